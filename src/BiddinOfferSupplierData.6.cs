@@ -2,7 +2,6 @@ using Galsavel.Sinapsis.Core.Data;
 using Galsavel.Sinapsis.Core.Domain;
 using Galsavel.Sinapsis.Core.Domain.Bidding;
 using Galsavel.Sinapsis.Core.Domain.IFF;
-using Galsavel.Sinapsis.Core.Domain.Logistic;
 using Galsavel.Sinapsis.Core.Domain.Product;
 using Galsavel.Sinapsis.Core.Domain.Supplier;
 using Galsavel.Sinapsis.Core.Infrastructure;

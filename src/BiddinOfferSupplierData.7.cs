@@ -1,5 +1,4 @@
 using Dapper;
-using Galsavel.Sinapsis.Core.Boss;
 using Galsavel.Sinapsis.Core.Data;
 using Galsavel.Sinapsis.Core.Domain.Bidding;
 using Galsavel.Sinapsis.Core.Domain.IFF;

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using System.Linq;
 using System.Data;
 using Galsavel.Sinapsis.Core.Infrastructure;
-using Galsavel.Sinapsis.Core.Extensions;
 using Galsavel.Sinapsis.Core.Data;
 using System.Data.Linq;
 using Galsavel.Sinapsis.Core.Domain.IFF;

@@ -4,7 +4,6 @@ using Galsavel.Sinapsis.Core.Domain.Contract;
 using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Standard.Data;
-using Galsavel.Standard.Extensions;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

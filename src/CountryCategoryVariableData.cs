@@ -9,7 +9,6 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     using Core.Infrastructure;
     using System.Data;
     using System.Data.SqlClient;
-    using Core.ContractsShop;
 
     /// <summary>
     /// Data access for country/category/variable links, backed by IFF stored procedures on the

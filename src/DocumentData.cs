@@ -6,9 +6,7 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Configuration;
-using Galsavel.Sinapsis.Data.SQLServer.Mappers;
 using Newtonsoft.Json;
-using Galsavel.Sinapsis.Data.SQLServer.Loggers;
 using Galsavel.Sinapsis.Core;
 
 namespace Galsavel.Sinapsis.Data.SQLServer

@@ -4,7 +4,6 @@ using System.Data.SqlClient;
 using Galsavel.Sinapsis.Core.Data;
 using Galsavel.Sinapsis.Core.Domain.Membership;
 using Galsavel.Sinapsis.Core.Infrastructure;
-using Galsavel.Sinapsis.Core.db;
 
 
 namespace Galsavel.Sinapsis.Data.SQLServer

@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using System.Data;
 using System.Data.SqlClient;
 using System.Configuration;
-using Galsavel.Sinapsis.Data.SQLServer.Mappers;
-using Galsavel.Sinapsis.Data.SQLServer.Loggers;
 
 namespace Galsavel.Sinapsis.Data.SQLServer
 {

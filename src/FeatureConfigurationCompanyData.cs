@@ -1,7 +1,6 @@
 using Galsavel.Sinapsis.Core.Data;
 using Galsavel.Sinapsis.Core.Domain.Company;
 using Galsavel.Sinapsis.Core.Domain.Feature;
-using Galsavel.Sinapsis.Core.Extensions;
 using Galsavel.Sinapsis.Core.Infrastructure;
 using System;
 using System.Collections.Generic;

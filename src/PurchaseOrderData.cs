@@ -17,7 +17,6 @@ using Galsavel.Sinapsis.Core.Infrastructure;
 using System.Data.SqlClient;
 using Newtonsoft.Json;
 using Galsavel.Sinapsis.Core.Data;
-using Galsavel.Sinapsis.Core.Configuration;
 
 #endregion
 

@@ -1,5 +1,4 @@
 using Galsavel.Sinapsis.Core.Data;
-using Galsavel.Sinapsis.Core.Domain.CustomEntities.PurchaseOrder;
 using Galsavel.Sinapsis.Core.Domain.PurchaseOrder;
 using Galsavel.Sinapsis.Core.Domain.Supplier;
 using Galsavel.Sinapsis.Core.Infrastructure;

@@ -6,8 +6,6 @@ using System.Data.SqlClient;
 using Galsavel.Sinapsis.Core.Infrastructure;
 using System.Collections.Generic;
 using Galsavel.Sinapsis.Core.Domain.IFF;
-using Galsavel.Sinapsis.Core.Domain.ProductFormula;
-using Galsavel.Sinapsis.Core.Domain.Warehouse;
 
 namespace Galsavel.Sinapsis.Data.SQLServer
 {

@@ -5,10 +5,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     using System.Data;
     using System.Data.SqlClient;
     using Galsavel.Sinapsis.Core.Data;
-    using Galsavel.Sinapsis.Core.Data.SQLServer;
     using Galsavel.Sinapsis.Core.Domain.IFF;
     using Galsavel.Sinapsis.Core.Domain.Supplier;
-    using Galsavel.Sinapsis.Core.Extensions;
     using Galsavel.Sinapsis.Core.Infrastructure;
 
 

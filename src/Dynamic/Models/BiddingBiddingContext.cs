@@ -5,7 +5,6 @@ using System.Data;
 using System.Linq.Expressions;
 using Galsavel.Sinapsis.Core.Domain.Bidding;
 using Galsavel.Sinapsis.Core.Domain.IFF;
-using Galsavel.Sinapsis.Core.Domain.CRM;
 using Galsavel.Sinapsis.Core.Domain.Product;
 
 namespace Galsavel.Sinapsis.Data.SqlServer.Dynamic.Models

@@ -1,4 +1,3 @@
-using Galsavel.Sinapsis.Common.Helpers;
 using Galsavel.Sinapsis.Core.Domain.IFF;
 using System;
 using System.Data.Linq;

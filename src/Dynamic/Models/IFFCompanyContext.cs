@@ -1,4 +1,3 @@
-using Galsavel.Sinapsis.Common.Exceptions;
 using System.Data.Linq;
 
 namespace Galsavel.Sinapsis.Data.SqlServer.Dynamic.Models

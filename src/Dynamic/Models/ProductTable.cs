@@ -1,4 +1,3 @@
-using Galsavel.Sinapsis.Common.Helpers;
 using Galsavel.Sinapsis.Core.Domain.Product;
 using System;
 using System.Data.Linq;

@@ -1,0 +1,10 @@
+namespace Galsavel.Sinapsis.Core.Domain.Membership
+{
+    /// <summary>
+    /// The module whose permissions are asked for; its name is what the procedures receive.
+    /// </summary>
+    public enum Modulos
+    {
+        Licitacion
+    }
+}

@@ -1,0 +1,7 @@
+namespace Galsavel.Sinapsis.Core.Infrastructure
+{
+    public class Filter
+    {
+        public FilterDetail FilterDetail { get; set; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Galsavel.Sinapsis.Core.Infrastructure
+{
+    public class FilterDetail
+    {
+        public string Field { get; set; }
+
+        public string Value { get; set; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Galsavel.Sinapsis.Core.Infrastructure
+{
+    public enum TypeResult
+    {
+        Success,
+        Fail
+    }
+}
