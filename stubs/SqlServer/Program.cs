@@ -45,6 +45,7 @@ static class Program
                     var body = new byte[(head[2] << 8 | head[3]) - 8];
                     if (!Fill(s, body)) return;
                     msg.Write(body);
+                    if ((head[1] & 0x18) != 0) Db.Session.Clear();
                     if ((head[1] & 1) != 0) break;
                 }
                 var w = new W();
@@ -133,6 +134,12 @@ static class Program
             ps.Add(new Par(pn, t, v, (status & 1) != 0));
         }
         var bare = name.Replace("[", "").Replace("]", "");
+        if (bare.Equals("sp_set_session_context", StringComparison.OrdinalIgnoreCase) || bare.Equals("sys.sp_set_session_context", StringComparison.OrdinalIgnoreCase))
+        {
+            Db.Session[(string)ps[0].V] = ps.Count > 1 ? ps[1].V : null;
+            w.B(0x79); w.I32(0); w.Done(0xFE, 0, 0, 0);
+            return;
+        }
         if (bare.Equals("sp_executesql", StringComparison.OrdinalIgnoreCase) || bare.Equals("sys.sp_executesql", StringComparison.OrdinalIgnoreCase))
         {
             Batch(w, db, ps.Count > 0 ? (string)ps[0].V : "", ps.Skip(2).ToList());
@@ -148,8 +155,7 @@ static class Program
         for (int i = 0; i < ps.Count; i++)
         {
             if (!ps[i].Out || !vars.TryGetValue(ps[i].Name, out var v)) continue;
-            var t = v.T ?? ps[i].T;
-            if (t.N == "nvarchar" && t.Len > 4000) t = t with { Len = -1 };
+            var t = Db.ColType(v.T ?? ps[i].T, [[v.V]], 0);
             w.B(0xAC); w.U16((ushort)i); w.BVar(ps[i].Name); w.B(1); w.I32(0); w.U16(1);
             w.TypeInfo(t); w.Value(t, v.V);
         }

@@ -38,7 +38,8 @@
 // write `CAST(SUM(Amount) AS decimal(18,2))`, `CAST(CASE WHEN ... THEN 1 ELSE 0 END AS bit)` where
 // the caller reads a decimal or a bool.
 // T-SQL rewrites (TOP, OFFSET/FETCH, TRUNCATE, CONVERT, ISNULL, '...' + x, ...): see Rewrite().
-// Functions added to SQLite: NEWID(), GETDATE(), GETUTCDATE(), LEN().
+// Functions added to SQLite: NEWID(), GETDATE(), GETUTCDATE(), LEN(), SESSION_CONTEXT(key), whose
+// values sp_set_session_context @key, @value sets on the connection until it is reset.
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Microsoft.Data.Sqlite;
@@ -113,6 +114,9 @@ class Db
     readonly Dictionary<string, Proc> procs = new(StringComparer.OrdinalIgnoreCase);
     readonly HashSet<string> schemas = new(StringComparer.OrdinalIgnoreCase) { "main", "temp" };
     readonly HashSet<string> views = new(StringComparer.OrdinalIgnoreCase);
+    // sp_set_session_context's keys and values, one set per connection (each has its own thread).
+    [ThreadStatic] static Dictionary<string, object> session;
+    public static Dictionary<string, object> Session => session ??= new(StringComparer.OrdinalIgnoreCase);
 
     public Db(string folder)
     {
@@ -121,6 +125,7 @@ class Db
         conn.CreateFunction("NEWID", () => Guid.NewGuid().ToString().ToUpperInvariant());
         conn.CreateFunction("GETDATE", () => DateTime.Now.ToString(DateFmt, Inv));
         conn.CreateFunction("GETUTCDATE", () => DateTime.UtcNow.ToString(DateFmt, Inv));
+        conn.CreateFunction("SESSION_CONTEXT", (string k) => Session.TryGetValue(k, out var v) ? Store(v, null) : null);
         conn.CreateFunction("LEN", (object v) => v == null ? null : (long?)Text(v).TrimEnd(' ').Length);
         Attach("dbo");
         var top = Path.Combine(folder, "Tables.sql");
@@ -344,7 +349,7 @@ class Db
         return last;
     }
 
-    static SqlType ColType(SqlType decl, List<object[]> rows, int k)
+    public static SqlType ColType(SqlType decl, List<object[]> rows, int k)
     {
         var vals = rows.Select(r => r[k]).Where(v => v != null).ToList();
         var t = decl
