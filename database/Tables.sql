@@ -17,3 +17,297 @@ CREATE TABLE [IFF].[PaymentMethod] (
     [PaymentMethodName] nvarchar(100) NOT NULL,
     [PaymentMethodWeight] int NOT NULL
 );
+
+CREATE TABLE [IFF].[Category] (
+    [CategoryID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CategoryName] nvarchar(100) NOT NULL,
+    [CategoryParent] uniqueidentifier NULL,
+    [CategoryWeight] int NOT NULL
+);
+
+CREATE TABLE [IFF].[IntegrationMode] (
+    [IntegrationModeID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [IntegrationModeName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[Manufacturer] (
+    [ManufacturerID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ManufacturerName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[PackageUnit] (
+    [PackageUnitID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PackageUnitName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[PaymentCondition] (
+    [PaymentConditionID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PaymentConditionName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[ProductType] (
+    [ProductTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ProductTypeName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[TypeSaleTax] (
+    [TypeSaleTaxID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [TypeSaleTaxName] nvarchar(100) NOT NULL,
+    [TypeSaleTaxPercent] decimal(18,2) NULL,
+    [TypeSaleTaxState] bit NOT NULL,
+    [TypeSaleTaxDefault] bit NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [IFF].[TypeSaleTaxCalculate] (
+    [TypeSaleTaxCalculateID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [TypeSaleTaxID] uniqueidentifier NULL REFERENCES [IFF].[TypeSaleTax],
+    [TypeSaleTaxCalculateOrigin] nvarchar(100) NOT NULL,
+    [TypeSaleTaxCalculateMarginalBase] decimal(18,2) NULL,
+    [TypeSaleTaxCalculateRound] bit NOT NULL,
+    [TypeSaleTaxCalculateState] bit NOT NULL
+);
+
+CREATE TABLE [IFF].[VariableType] (
+    [VariableTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [VariableTypeName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[Variable] (
+    [VariableID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [VariableName] nvarchar(100) NOT NULL,
+    [VariableDescription] nvarchar(500) NULL,
+    [VariableAlias] nvarchar(100) NULL,
+    [VariableTypeID] uniqueidentifier NOT NULL REFERENCES [IFF].[VariableType],
+    [VariableIsRequired] bit NOT NULL,
+    [VariableFormat] nvarchar(100) NULL,
+    [VariableToSupplier] bit NOT NULL,
+    [VariableValues] nvarchar(max) NULL
+);
+
+CREATE TABLE [IFF].[CountryCategoryVariable] (
+    [CountryCategoryVariableID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CountryID] uniqueidentifier NOT NULL REFERENCES [IFF].[Country],
+    [CategoryID] uniqueidentifier NOT NULL REFERENCES [IFF].[Category],
+    [VariableID] uniqueidentifier NOT NULL REFERENCES [IFF].[Variable]
+);
+
+CREATE TABLE [IFF].[AwardChangeReason] (
+    [AwardChangeReasonID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [AwardChangeReasonName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[AwardedOption] (
+    [AwardedOptionID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [AwardedOptionName] nvarchar(100) NOT NULL,
+    [AwardedOptionPrent] nvarchar(100) NULL,
+    [AwardedOptionPosition] int NULL,
+    [AwardedOptionExtra] bit NULL
+);
+
+CREATE TABLE [IFF].[BiddingStatus] (
+    [BiddingStatusID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingStatusName] nvarchar(100) NOT NULL,
+    [BiddingStatusDefault] bit NOT NULL DEFAULT 0,
+    [BiddingFinished] bit NOT NULL DEFAULT 0,
+    [BiddingStatusLock] bit NOT NULL DEFAULT 0,
+    [BiddingStatusPublish] bit NOT NULL DEFAULT 0,
+    [BiddingStatusOrder] int NOT NULL DEFAULT 0,
+    [BiddingStatusAward] bit NOT NULL DEFAULT 0,
+    [BiddingStatusClosed] bit NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [IFF].[ContractProductLockReason] (
+    [ContractProductLockReasonID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContractProductLockReasonName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[ContractStatus] (
+    [ContractStatusID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContractStatusName] nvarchar(100) NOT NULL,
+    [ContractStatusOrder] int NOT NULL DEFAULT 0,
+    [ContractStatusDefault] bit NOT NULL DEFAULT 0,
+    [ContractStatusRead] bit NOT NULL DEFAULT 0,
+    [ContractStatusAgree] bit NOT NULL DEFAULT 0,
+    [ContractStatusDisagree] bit NOT NULL DEFAULT 0,
+    [ContractStatusClosed] bit NOT NULL DEFAULT 0,
+    [ContractStatusCancel] bit NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [IFF].[GenerateContractReason] (
+    [GenerateContractReasonID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [GenerateContractReasonName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[PodiumCriteria] (
+    [PodiumCriteriaID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PodiumCriteriaName] nvarchar(100) NOT NULL,
+    [PodiumCriteriaValue] nvarchar(100) NOT NULL DEFAULT ''
+);
+
+CREATE TABLE [IFF].[PodiumCriteriaTemplate] (
+    [PodiumCriteriaTemplateID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PodiumCriteriaTemplateName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[TemplatePodiumCriteriaTemplate] (
+    [TemplatePodiumCriteriaTemplateID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PodiumCriteriaTemplateID] uniqueidentifier NOT NULL REFERENCES [IFF].[PodiumCriteriaTemplate],
+    [PodiumCriteriaID] uniqueidentifier NOT NULL REFERENCES [IFF].[PodiumCriteria],
+    [TemplatePodiumCriteriaTemplateWeight] decimal(18,2) NOT NULL,
+    [TemplatePodiumCriteriaTemplateFirstUnequal] bit NOT NULL,
+    [TemplatePodiumCriteriaTemplateSecondUnequal] bit NOT NULL
+);
+
+CREATE TABLE [IFF].[ProductQuality] (
+    [ProductQualityID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ProductQualityValue] int NOT NULL,
+    [ProductQualityIcon] nvarchar(100) NOT NULL DEFAULT ''
+);
+
+CREATE TABLE [IFF].[PurchaseMethod] (
+    [PurchaseMethodID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurchaseMethodName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[PurchaseOrderReason] (
+    [PurchaseOrderReasonID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurchaseOrderReasonName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[PurchaseOrderStatus] (
+    [PurchaseOrderStatusID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurchaseOrderStatusName] nvarchar(100) NOT NULL,
+    [PurchaseOrderStatusOrder] int NOT NULL DEFAULT 0,
+    [PurchaseOrderStatusDefault] bit NOT NULL DEFAULT 0,
+    [PurchaseOrderStatusRead] bit NOT NULL DEFAULT 0,
+    [PurchaseOrderStatusAgree] bit NOT NULL DEFAULT 0,
+    [PurchaseOrderStatusDisagree] bit NOT NULL DEFAULT 0,
+    [PurchaseOrderStatusCancel] bit NOT NULL DEFAULT 0,
+    [PurchaseOrderStatusPartialSended] bit NOT NULL DEFAULT 0,
+    [PurchaseOrderStatusCompleted] bit NOT NULL DEFAULT 0,
+    [PurchaseOrderStatusCreated] bit NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [IFF].[PurchaseOrderType] (
+    [PurchaseOrderTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurchaseOrderTypeName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[RehabilitateReason] (
+    [RehabilitateReasonID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [RehabilitateReasonName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[TeamFunction] (
+    [TeamFunctionID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [TeamFunctionName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [Concurrence].[Concurrence] (
+    [ConcurrenceID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ConcurrenceUserID] uniqueidentifier NOT NULL,
+    [ConcurrenceLock] bit NOT NULL,
+    [ConcurrenceDate] datetime NOT NULL,
+    [ConcurrenceDocumentID] uniqueidentifier NOT NULL,
+    [DocumentTypeID] uniqueidentifier NOT NULL
+);
+
+CREATE TABLE [IFF].[Acknowledgment] (
+    [AcknowledgmentID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [AcknowledgmentName] nvarchar(100) NOT NULL,
+    [AcknowledgmentWeight] decimal(18,2) NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [IFF].[AdressPurpose] (
+    [PurposeID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurposeName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[Certification] (
+    [CertificationID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CertificationName] nvarchar(100) NOT NULL,
+    [CertificationWeight] int NOT NULL
+);
+
+CREATE TABLE [IFF].[GeographicalState] (
+    [GeographicalStateID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [GeographicalStateName] nvarchar(100) NOT NULL,
+    [CountryID] uniqueidentifier NOT NULL REFERENCES [IFF].[Country]
+);
+
+CREATE TABLE [IFF].[City] (
+    [CityID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CityName] nvarchar(100) NOT NULL,
+    [GeographicalStateID] uniqueidentifier NOT NULL REFERENCES [IFF].[GeographicalState]
+);
+
+CREATE TABLE [IFF].[Ciudades] (
+    [CiudadesID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CiudadesName] nvarchar(100) NOT NULL,
+    [GeographicalStateID] uniqueidentifier NOT NULL REFERENCES [IFF].[GeographicalState]
+);
+
+CREATE TABLE [IFF].[ConfigurationTable] (
+    [ConfigurationTableID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ConfigurationTableName] nvarchar(100) NOT NULL,
+    [ConfigurationTableDescription] nvarchar(500) NOT NULL,
+    [ConfigurationTableValue] nvarchar(max) NOT NULL
+);
+
+CREATE TABLE [IFF].[CorporateSector] (
+    [CorporateSectorID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CorporateSectorName] nvarchar(150) NOT NULL
+);
+
+CREATE TABLE [IFF].[DeliveryAgreement] (
+    [DeliveryAgreementID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [DeliveryAgreementName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[Document] (
+    [DocumentID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [DocumentName] nvarchar(100) NOT NULL,
+    [HasTemplate] bit NOT NULL,
+    [TemplatePath] nvarchar(500) NULL,
+    [FileName] nvarchar(260) NULL
+);
+
+CREATE TABLE [IFF].[DocumentType] (
+    [DocumentTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [DocumentTypeName] nvarchar(100) NOT NULL,
+    [DocumentTypeModule] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [IFF].[LogisticCompany] (
+    [LogisticCompanyID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [LogisticCompanyName] nvarchar(100) NOT NULL,
+    [LogisticCompanyPhone] nvarchar(50) NULL,
+    [LogisticCompanyEmail] nvarchar(100) NULL,
+    [LogisticCompanyTrackingURI] nvarchar(500) NOT NULL
+);
+
+CREATE TABLE [IFF].[RiskLevel] (
+    [RiskLevelID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [RiskLevelName] nvarchar(100) NOT NULL,
+    [RiskLevelIndex] int NOT NULL
+);
+
+CREATE TABLE [IFF].[SalesExperience] (
+    [SalesExperienceID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SalesExperienceVolume] nvarchar(100) NOT NULL,
+    [SalesExperienceWeight] decimal(18,2) NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [COMPANY].[Company] (
+    [CompanyID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CompanyName] nvarchar(100) NOT NULL,
+    [CompanyTINNumber] nvarchar(50) NULL,
+    [CompanyQuantityEmployees] int NULL,
+    [CorporateSectorID] uniqueidentifier NULL REFERENCES [IFF].[CorporateSector],
+    [CompanyTypeID] uniqueidentifier NULL
+);
+
+CREATE TABLE [IFF].[ContactType] (
+    [ContactTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContactTypeName] nvarchar(100) NOT NULL
+);

@@ -211,7 +211,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             {
                 Open();
 
-                SqlCommand command = new SqlCommand(xquery, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly) { CommandType = CommandType.StoredProcedure };
+                SqlCommand command = new SqlCommand(xquery, _conn, null) { CommandType = CommandType.StoredProcedure };
 
                 if (gridOptions != null)
                 {

@@ -38,9 +38,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
                 SqlParameter[] _p = new SqlParameter[] 
                          {new SqlParameter("@CountryCategoryVariableID",data.CountryCategoryVariableID),
-                         new SqlParameter("@Country",data.Country),
-                         new SqlParameter("@Category",data.Category),
-                         new SqlParameter("@Variable",data.Variable)
+                         new SqlParameter("@Country",data.Country.CountryID),
+                         new SqlParameter("@Category",data.Category.CategoryID),
+                         new SqlParameter("@Variable",data.Variable.VariableID)
                          };
                 // The procedure writes the stored ID back into the first parameter, so it must
                 // stay first and stay InputOutput for the read below.
@@ -99,9 +99,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
                 SqlParameter[] _p = new SqlParameter[] {
                     new SqlParameter("@CountryCategoryVariableID",data.CountryCategoryVariableID),
-                         new SqlParameter("@Country",data.Country),
-                         new SqlParameter("@Category",data.Category),
-                         new SqlParameter("@Variable",data.Variable)
+                         new SqlParameter("@Country",data.Country.CountryID),
+                         new SqlParameter("@Category",data.Category.CategoryID),
+                         new SqlParameter("@Variable",data.Variable.VariableID)
                          };
 
                 //Execute command

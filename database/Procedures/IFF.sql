@@ -174,3 +174,1507 @@ BEGIN
     OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
 END
 GO
+
+CREATE PROCEDURE [IFF].[prcGetContactType]
+    @ContactTypeID uniqueidentifier
+AS
+BEGIN
+    SELECT ContactTypeID, ContactTypeName FROM [IFF].[ContactType] WHERE ContactTypeID = @ContactTypeID;
+END
+GO
+
+-- Lookups of issue 4, part 1 (acknowledgments, address purposes, certifications, geography, documents, ...).
+
+CREATE PROCEDURE [IFF].[prcAcknowledgment_ADD]
+    @AcknowledgmentID uniqueidentifier = NULL OUTPUT,
+    @AcknowledgmentName nvarchar(100)
+AS
+BEGIN
+    IF @AcknowledgmentID IS NULL OR @AcknowledgmentID = '00000000-0000-0000-0000-000000000000' SET @AcknowledgmentID = NEWID();
+    INSERT INTO [IFF].[Acknowledgment] (AcknowledgmentID, AcknowledgmentName) VALUES (@AcknowledgmentID, @AcknowledgmentName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAcknowledgment_UPD]
+    @AcknowledgmentID uniqueidentifier,
+    @AcknowledgmentName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[Acknowledgment] SET AcknowledgmentName = @AcknowledgmentName WHERE AcknowledgmentID = @AcknowledgmentID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAcknowledgment_DEL]
+    @AcknowledgmentID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[Acknowledgment] WHERE AcknowledgmentID = @AcknowledgmentID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAcknowledgment]
+    @AcknowledgmentID uniqueidentifier
+AS
+BEGIN
+    SELECT AcknowledgmentID, AcknowledgmentName FROM [IFF].[Acknowledgment] WHERE AcknowledgmentID = @AcknowledgmentID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAcknowledgmentList]
+AS
+BEGIN
+    SELECT AcknowledgmentID, AcknowledgmentName FROM [IFF].[Acknowledgment] ORDER BY AcknowledgmentName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAcknowledgmentPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT AcknowledgmentID, AcknowledgmentName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[Acknowledgment]
+    ORDER BY AcknowledgmentName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAdressPurpose_ADD]
+    @PurposeID uniqueidentifier = NULL OUTPUT,
+    @PurposeName nvarchar(100)
+AS
+BEGIN
+    IF @PurposeID IS NULL OR @PurposeID = '00000000-0000-0000-0000-000000000000' SET @PurposeID = NEWID();
+    INSERT INTO [IFF].[AdressPurpose] (PurposeID, PurposeName) VALUES (@PurposeID, @PurposeName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAdressPurpose_UPD]
+    @PurposeID uniqueidentifier,
+    @PurposeName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[AdressPurpose] SET PurposeName = @PurposeName WHERE PurposeID = @PurposeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAdressPurpose_DEL]
+    @PurposeID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[AdressPurpose] WHERE PurposeID = @PurposeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAdressPurpose]
+    @PurposeID uniqueidentifier
+AS
+BEGIN
+    SELECT PurposeID, PurposeName FROM [IFF].[AdressPurpose] WHERE PurposeID = @PurposeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAdressPurposeList]
+AS
+BEGIN
+    SELECT PurposeID, PurposeName FROM [IFF].[AdressPurpose] ORDER BY PurposeName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAdressPurposePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PurposeID, PurposeName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[AdressPurpose]
+    ORDER BY PurposeName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCertification_ADD]
+    @CertificationID uniqueidentifier = NULL OUTPUT,
+    @CertificationName nvarchar(100),
+    @CertificationWeight int
+AS
+BEGIN
+    IF @CertificationID IS NULL OR @CertificationID = '00000000-0000-0000-0000-000000000000' SET @CertificationID = NEWID();
+    INSERT INTO [IFF].[Certification] (CertificationID, CertificationName, CertificationWeight) VALUES (@CertificationID, @CertificationName, @CertificationWeight);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCertification_UPD]
+    @CertificationID uniqueidentifier,
+    @CertificationName nvarchar(100),
+    @CertificationWeight int
+AS
+BEGIN
+    UPDATE [IFF].[Certification] SET CertificationName = @CertificationName, CertificationWeight = @CertificationWeight WHERE CertificationID = @CertificationID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCertification_DEL]
+    @CertificationID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[Certification] WHERE CertificationID = @CertificationID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCertification]
+    @CertificationID uniqueidentifier
+AS
+BEGIN
+    SELECT CertificationID, CertificationName, CertificationWeight FROM [IFF].[Certification] WHERE CertificationID = @CertificationID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCertificationList]
+AS
+BEGIN
+    SELECT CertificationID, CertificationName, CertificationWeight FROM [IFF].[Certification] ORDER BY CertificationName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCertificationPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT CertificationID, CertificationName, CertificationWeight, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[Certification]
+    ORDER BY CertificationName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCorporateSector_ADD]
+    @CorporateSectorID uniqueidentifier = NULL OUTPUT,
+    @CorporateSectorName nvarchar(150)
+AS
+BEGIN
+    IF @CorporateSectorID IS NULL OR @CorporateSectorID = '00000000-0000-0000-0000-000000000000' SET @CorporateSectorID = NEWID();
+    INSERT INTO [IFF].[CorporateSector] (CorporateSectorID, CorporateSectorName) VALUES (@CorporateSectorID, @CorporateSectorName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCorporateSector_UPD]
+    @CorporateSectorID uniqueidentifier,
+    @CorporateSectorName nvarchar(150)
+AS
+BEGIN
+    UPDATE [IFF].[CorporateSector] SET CorporateSectorName = @CorporateSectorName WHERE CorporateSectorID = @CorporateSectorID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCorporateSector_DEL]
+    @CorporateSectorID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[CorporateSector] WHERE CorporateSectorID = @CorporateSectorID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCorporateSector]
+    @CorporateSectorID uniqueidentifier
+AS
+BEGIN
+    SELECT CorporateSectorID, CorporateSectorName FROM [IFF].[CorporateSector] WHERE CorporateSectorID = @CorporateSectorID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCorporateSectorList]
+AS
+BEGIN
+    SELECT CorporateSectorID, CorporateSectorName FROM [IFF].[CorporateSector] ORDER BY CorporateSectorName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCorporateSectorPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT CorporateSectorID, CorporateSectorName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[CorporateSector]
+    ORDER BY CorporateSectorName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDeliveryAgreement_ADD]
+    @DeliveryAgreementID uniqueidentifier = NULL OUTPUT,
+    @DeliveryAgreementName nvarchar(100)
+AS
+BEGIN
+    IF @DeliveryAgreementID IS NULL OR @DeliveryAgreementID = '00000000-0000-0000-0000-000000000000' SET @DeliveryAgreementID = NEWID();
+    INSERT INTO [IFF].[DeliveryAgreement] (DeliveryAgreementID, DeliveryAgreementName) VALUES (@DeliveryAgreementID, @DeliveryAgreementName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDeliveryAgreement_UPD]
+    @DeliveryAgreementID uniqueidentifier,
+    @DeliveryAgreementName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[DeliveryAgreement] SET DeliveryAgreementName = @DeliveryAgreementName WHERE DeliveryAgreementID = @DeliveryAgreementID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDeliveryAgreement_DEL]
+    @DeliveryAgreementID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[DeliveryAgreement] WHERE DeliveryAgreementID = @DeliveryAgreementID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDeliveryAgreement]
+    @DeliveryAgreementID uniqueidentifier
+AS
+BEGIN
+    SELECT DeliveryAgreementID, DeliveryAgreementName FROM [IFF].[DeliveryAgreement] WHERE DeliveryAgreementID = @DeliveryAgreementID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDeliveryAgreementList]
+AS
+BEGIN
+    SELECT DeliveryAgreementID, DeliveryAgreementName FROM [IFF].[DeliveryAgreement] ORDER BY DeliveryAgreementName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDeliveryAgreementPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT DeliveryAgreementID, DeliveryAgreementName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[DeliveryAgreement]
+    ORDER BY DeliveryAgreementName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDocument_ADD]
+    @DocumentID uniqueidentifier = NULL OUTPUT,
+    @DocumentName nvarchar(100),
+    @HasTemplate bit,
+    @TemplatePath nvarchar(500) = NULL,
+    @FileName nvarchar(260) = NULL
+AS
+BEGIN
+    IF @DocumentID IS NULL OR @DocumentID = '00000000-0000-0000-0000-000000000000' SET @DocumentID = NEWID();
+    INSERT INTO [IFF].[Document] (DocumentID, DocumentName, HasTemplate, TemplatePath, FileName) VALUES (@DocumentID, @DocumentName, @HasTemplate, @TemplatePath, @FileName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDocument_UPD]
+    @DocumentID uniqueidentifier,
+    @DocumentName nvarchar(100),
+    @HasTemplate bit,
+    @TemplatePath nvarchar(500) = NULL,
+    @FileName nvarchar(260) = NULL
+AS
+BEGIN
+    UPDATE [IFF].[Document] SET DocumentName = @DocumentName, HasTemplate = @HasTemplate, TemplatePath = @TemplatePath, FileName = @FileName WHERE DocumentID = @DocumentID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDocument_DEL]
+    @DocumentID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[Document] WHERE DocumentID = @DocumentID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDocument]
+    @DocumentID uniqueidentifier
+AS
+BEGIN
+    SELECT DocumentID, DocumentName, HasTemplate, TemplatePath, FileName FROM [IFF].[Document] WHERE DocumentID = @DocumentID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDocumentList]
+AS
+BEGIN
+    SELECT DocumentID, DocumentName, HasTemplate, TemplatePath, FileName FROM [IFF].[Document] ORDER BY DocumentName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDocumentPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT DocumentID, DocumentName, HasTemplate, TemplatePath, FileName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[Document]
+    ORDER BY DocumentName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDocumentType_ADD]
+    @DocumentTypeID uniqueidentifier = NULL OUTPUT,
+    @DocumentTypeName nvarchar(100),
+    @DocumentTypeModule nvarchar(100)
+AS
+BEGIN
+    IF @DocumentTypeID IS NULL OR @DocumentTypeID = '00000000-0000-0000-0000-000000000000' SET @DocumentTypeID = NEWID();
+    INSERT INTO [IFF].[DocumentType] (DocumentTypeID, DocumentTypeName, DocumentTypeModule) VALUES (@DocumentTypeID, @DocumentTypeName, @DocumentTypeModule);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDocumentType_UPD]
+    @DocumentTypeID uniqueidentifier,
+    @DocumentTypeName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[DocumentType] SET DocumentTypeName = @DocumentTypeName WHERE DocumentTypeID = @DocumentTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcDocumentType_DEL]
+    @DocumentTypeID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[DocumentType] WHERE DocumentTypeID = @DocumentTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDocumentType]
+    @DocumentTypeID uniqueidentifier
+AS
+BEGIN
+    SELECT DocumentTypeID, DocumentTypeName, DocumentTypeModule FROM [IFF].[DocumentType] WHERE DocumentTypeID = @DocumentTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDocumentTypeList]
+AS
+BEGIN
+    SELECT DocumentTypeID AS DocumentID, DocumentTypeName AS DocumentName, DocumentTypeModule AS DocumentModule FROM [IFF].[DocumentType] ORDER BY DocumentTypeName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetDocumentTypePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT DocumentTypeID AS DocumentID, DocumentTypeName AS DocumentName, DocumentTypeModule AS DocumentModule, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[DocumentType]
+    ORDER BY DocumentTypeName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcLogisticCompany_ADD]
+    @LogisticCompanyID uniqueidentifier = NULL OUTPUT,
+    @LogisticCompanyName nvarchar(100),
+    @LogisticCompanyPhone nvarchar(50) = NULL,
+    @LogisticCompanyEmail nvarchar(100) = NULL,
+    @LogisticCompanyTrackingURI nvarchar(500)
+AS
+BEGIN
+    IF @LogisticCompanyID IS NULL OR @LogisticCompanyID = '00000000-0000-0000-0000-000000000000' SET @LogisticCompanyID = NEWID();
+    INSERT INTO [IFF].[LogisticCompany] (LogisticCompanyID, LogisticCompanyName, LogisticCompanyPhone, LogisticCompanyEmail, LogisticCompanyTrackingURI) VALUES (@LogisticCompanyID, @LogisticCompanyName, @LogisticCompanyPhone, @LogisticCompanyEmail, @LogisticCompanyTrackingURI);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcLogisticCompany_UPD]
+    @LogisticCompanyID uniqueidentifier,
+    @LogisticCompanyName nvarchar(100),
+    @LogisticCompanyPhone nvarchar(50) = NULL,
+    @LogisticCompanyEmail nvarchar(100) = NULL,
+    @LogisticCompanyTrackingURI nvarchar(500)
+AS
+BEGIN
+    UPDATE [IFF].[LogisticCompany] SET LogisticCompanyName = @LogisticCompanyName, LogisticCompanyPhone = @LogisticCompanyPhone, LogisticCompanyEmail = @LogisticCompanyEmail, LogisticCompanyTrackingURI = @LogisticCompanyTrackingURI WHERE LogisticCompanyID = @LogisticCompanyID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcLogisticCompany_DEL]
+    @LogisticCompanyID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[LogisticCompany] WHERE LogisticCompanyID = @LogisticCompanyID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetLogisticCompany]
+    @LogisticCompanyID uniqueidentifier
+AS
+BEGIN
+    SELECT LogisticCompanyID, LogisticCompanyName, LogisticCompanyPhone, LogisticCompanyEmail, LogisticCompanyTrackingURI FROM [IFF].[LogisticCompany] WHERE LogisticCompanyID = @LogisticCompanyID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetLogisticCompanyList]
+AS
+BEGIN
+    SELECT LogisticCompanyID, LogisticCompanyName, LogisticCompanyPhone, LogisticCompanyEmail, LogisticCompanyTrackingURI FROM [IFF].[LogisticCompany] ORDER BY LogisticCompanyName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetLogisticCompanyPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT LogisticCompanyID, LogisticCompanyName, LogisticCompanyPhone, LogisticCompanyEmail, LogisticCompanyTrackingURI, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[LogisticCompany]
+    ORDER BY LogisticCompanyName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcRiskLevel_ADD]
+    @RiskLevelID uniqueidentifier = NULL OUTPUT,
+    @RiskLevelName nvarchar(100),
+    @RiskLevelIndex int
+AS
+BEGIN
+    IF @RiskLevelID IS NULL OR @RiskLevelID = '00000000-0000-0000-0000-000000000000' SET @RiskLevelID = NEWID();
+    INSERT INTO [IFF].[RiskLevel] (RiskLevelID, RiskLevelName, RiskLevelIndex) VALUES (@RiskLevelID, @RiskLevelName, @RiskLevelIndex);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcRiskLevel_UPD]
+    @RiskLevelID uniqueidentifier,
+    @RiskLevelName nvarchar(100),
+    @RiskLevelIndex int
+AS
+BEGIN
+    UPDATE [IFF].[RiskLevel] SET RiskLevelName = @RiskLevelName, RiskLevelIndex = @RiskLevelIndex WHERE RiskLevelID = @RiskLevelID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcRiskLevel_DEL]
+    @RiskLevelID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[RiskLevel] WHERE RiskLevelID = @RiskLevelID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetRiskLevel]
+    @RiskLevelID uniqueidentifier
+AS
+BEGIN
+    SELECT RiskLevelID, RiskLevelName, RiskLevelIndex FROM [IFF].[RiskLevel] WHERE RiskLevelID = @RiskLevelID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetRiskLevelList]
+AS
+BEGIN
+    SELECT RiskLevelID, RiskLevelName, RiskLevelIndex FROM [IFF].[RiskLevel] ORDER BY RiskLevelName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetRiskLevelPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT RiskLevelID, RiskLevelName, RiskLevelIndex, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[RiskLevel]
+    ORDER BY RiskLevelName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcSalesExperience_ADD]
+    @SalesExperienceID uniqueidentifier = NULL OUTPUT,
+    @SalesExperienceVolume nvarchar(100)
+AS
+BEGIN
+    IF @SalesExperienceID IS NULL OR @SalesExperienceID = '00000000-0000-0000-0000-000000000000' SET @SalesExperienceID = NEWID();
+    INSERT INTO [IFF].[SalesExperience] (SalesExperienceID, SalesExperienceVolume) VALUES (@SalesExperienceID, @SalesExperienceVolume);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcSalesExperience_UPD]
+    @SalesExperienceID uniqueidentifier,
+    @SalesExperienceVolume nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[SalesExperience] SET SalesExperienceVolume = @SalesExperienceVolume WHERE SalesExperienceID = @SalesExperienceID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcSalesExperience_DEL]
+    @SalesExperienceID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[SalesExperience] WHERE SalesExperienceID = @SalesExperienceID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSalesExperience]
+    @SalesExperienceID uniqueidentifier
+AS
+BEGIN
+    SELECT SalesExperienceID, SalesExperienceVolume FROM [IFF].[SalesExperience] WHERE SalesExperienceID = @SalesExperienceID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSalesExperienceList]
+AS
+BEGIN
+    SELECT SalesExperienceID, SalesExperienceVolume FROM [IFF].[SalesExperience] ORDER BY SalesExperienceVolume;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSalesExperiencePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT SalesExperienceID, SalesExperienceVolume, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[SalesExperience]
+    ORDER BY SalesExperienceVolume
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+
+CREATE PROCEDURE [IFF].[prcGeographicalState_ADD]
+    @GeographicalStateID uniqueidentifier = NULL OUTPUT,
+    @GeographicalStateName nvarchar(100),
+    @CountryID uniqueidentifier
+AS
+BEGIN
+    IF @GeographicalStateID IS NULL OR @GeographicalStateID = '00000000-0000-0000-0000-000000000000' SET @GeographicalStateID = NEWID();
+    INSERT INTO [IFF].[GeographicalState] (GeographicalStateID, GeographicalStateName, CountryID) VALUES (@GeographicalStateID, @GeographicalStateName, @CountryID);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGeographicalState_UPD]
+    @GeographicalStateID uniqueidentifier,
+    @GeographicalStateName nvarchar(100),
+    @CountryID uniqueidentifier
+AS
+BEGIN
+    UPDATE [IFF].[GeographicalState] SET GeographicalStateName = @GeographicalStateName, CountryID = @CountryID WHERE GeographicalStateID = @GeographicalStateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGeographicalState_DEL]
+    @GeographicalStateID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[GeographicalState] WHERE GeographicalStateID = @GeographicalStateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetGeographicalState]
+    @GeographicalStateID uniqueidentifier
+AS
+BEGIN
+    SELECT GeographicalStateID, GeographicalStateName, CountryID FROM [IFF].[GeographicalState] WHERE GeographicalStateID = @GeographicalStateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetGeographicalStateList]
+AS
+BEGIN
+    SELECT GeographicalStateID, GeographicalStateName, CountryID FROM [IFF].[GeographicalState] ORDER BY GeographicalStateName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetGeographicalStatePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT GeographicalStateID, GeographicalStateName, CountryID, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[GeographicalState]
+    ORDER BY GeographicalStateName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetGeographicalStateByCountry]
+    @CountryID uniqueidentifier
+AS
+BEGIN
+    SELECT GeographicalStateID, GeographicalStateName, CountryID FROM [IFF].[GeographicalState] WHERE CountryID = @CountryID ORDER BY GeographicalStateName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetGeographicalStateByCountryPaginado]
+    @CountryID uniqueidentifier,
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT GeographicalStateID, GeographicalStateName, CountryID, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[GeographicalState]
+    WHERE CountryID = @CountryID
+    ORDER BY GeographicalStateName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCity_ADD]
+    @CityID uniqueidentifier = NULL OUTPUT,
+    @CityName nvarchar(100),
+    @GeographicalStateID uniqueidentifier
+AS
+BEGIN
+    IF @CityID IS NULL OR @CityID = '00000000-0000-0000-0000-000000000000' SET @CityID = NEWID();
+    INSERT INTO [IFF].[City] (CityID, CityName, GeographicalStateID) VALUES (@CityID, @CityName, @GeographicalStateID);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCity_UPD]
+    @CityID uniqueidentifier,
+    @CityName nvarchar(100),
+    @GeographicalStateID uniqueidentifier
+AS
+BEGIN
+    UPDATE [IFF].[City] SET CityName = @CityName, GeographicalStateID = @GeographicalStateID WHERE CityID = @CityID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCity_DEL]
+    @CityID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[City] WHERE CityID = @CityID;
+END
+GO
+
+-- Columns by position: CityID, CityName, GeographicalStateID, GeographicalStateName, CountryName.
+CREATE PROCEDURE [IFF].[prcGetCity]
+    @CityID uniqueidentifier
+AS
+BEGIN
+    SELECT c.CityID, c.CityName, s.GeographicalStateID, s.GeographicalStateName, p.CountryName
+    FROM [IFF].[City] c
+    JOIN [IFF].[GeographicalState] s ON s.GeographicalStateID = c.GeographicalStateID
+    JOIN [IFF].[Country] p ON p.CountryID = s.CountryID
+    WHERE c.CityID = @CityID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCityList]
+AS
+BEGIN
+    SELECT c.CityID, c.CityName, s.GeographicalStateID, s.GeographicalStateName, p.CountryID, p.CountryName
+    FROM [IFF].[City] c
+    JOIN [IFF].[GeographicalState] s ON s.GeographicalStateID = c.GeographicalStateID
+    JOIN [IFF].[Country] p ON p.CountryID = s.CountryID
+    ORDER BY c.CityName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCityPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT c.CityID, c.CityName, s.GeographicalStateID, s.GeographicalStateName, p.CountryID, p.CountryName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[City] c
+    JOIN [IFF].[GeographicalState] s ON s.GeographicalStateID = c.GeographicalStateID
+    JOIN [IFF].[Country] p ON p.CountryID = s.CountryID
+    ORDER BY c.CityName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCityByGeographicalState]
+    @GeographicalStateID uniqueidentifier
+AS
+BEGIN
+    SELECT c.CityID, c.CityName, s.GeographicalStateID, s.GeographicalStateName, p.CountryID, p.CountryName
+    FROM [IFF].[City] c
+    JOIN [IFF].[GeographicalState] s ON s.GeographicalStateID = c.GeographicalStateID
+    JOIN [IFF].[Country] p ON p.CountryID = s.CountryID
+    WHERE c.GeographicalStateID = @GeographicalStateID
+    ORDER BY c.CityName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCityByGeographicalStatePaginado]
+    @GeographicalStateID uniqueidentifier,
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT c.CityID, c.CityName, s.GeographicalStateID, s.GeographicalStateName, p.CountryID, p.CountryName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[City] c
+    JOIN [IFF].[GeographicalState] s ON s.GeographicalStateID = c.GeographicalStateID
+    JOIN [IFF].[Country] p ON p.CountryID = s.CountryID
+    WHERE c.GeographicalStateID = @GeographicalStateID
+    ORDER BY c.CityName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCiudades_ADD]
+    @CiudadesID uniqueidentifier = NULL OUTPUT,
+    @CiudadesName nvarchar(100),
+    @GeographicalStateID uniqueidentifier
+AS
+BEGIN
+    IF @CiudadesID IS NULL OR @CiudadesID = '00000000-0000-0000-0000-000000000000' SET @CiudadesID = NEWID();
+    INSERT INTO [IFF].[Ciudades] (CiudadesID, CiudadesName, GeographicalStateID) VALUES (@CiudadesID, @CiudadesName, @GeographicalStateID);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCiudades_UPD]
+    @CiudadesID uniqueidentifier,
+    @CiudadesName nvarchar(100),
+    @GeographicalStateID uniqueidentifier
+AS
+BEGIN
+    UPDATE [IFF].[Ciudades] SET CiudadesName = @CiudadesName, GeographicalStateID = @GeographicalStateID WHERE CiudadesID = @CiudadesID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCiudades_DEL]
+    @CiudadesID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[Ciudades] WHERE CiudadesID = @CiudadesID;
+END
+GO
+
+-- Columns by position: CiudadesID, CiudadesName, GeographicalStateID, GeographicalStateName, CountryName.
+CREATE PROCEDURE [IFF].[prcGetCiudades]
+    @CiudadesID uniqueidentifier
+AS
+BEGIN
+    SELECT c.CiudadesID, c.CiudadesName, s.GeographicalStateID, s.GeographicalStateName, p.CountryName
+    FROM [IFF].[Ciudades] c
+    JOIN [IFF].[GeographicalState] s ON s.GeographicalStateID = c.GeographicalStateID
+    JOIN [IFF].[Country] p ON p.CountryID = s.CountryID
+    WHERE c.CiudadesID = @CiudadesID;
+END
+GO
+
+-- The branch office is the address purpose named 'Branch Office' (the first by ID if several).
+CREATE PROCEDURE [IFF].[prcGetAdressPurposeBranchOffice]
+AS
+BEGIN
+    SELECT TOP (1) PurposeID, PurposeName FROM [IFF].[AdressPurpose] WHERE PurposeName = N'Branch Office' ORDER BY PurposeID;
+END
+GO
+
+-- The rows of one configuration entry, by name: ID, name, description, value (read by position).
+CREATE PROCEDURE [IFF].[prcGetConfigurationTable]
+    @ConfigurationTableName nvarchar(100)
+AS
+BEGIN
+    SELECT ConfigurationTableID, ConfigurationTableName, ConfigurationTableDescription, ConfigurationTableValue
+    FROM [IFF].[ConfigurationTable]
+    WHERE ConfigurationTableName = @ConfigurationTableName
+    ORDER BY ConfigurationTableDescription;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCategory_ADD]
+    @CategoryID uniqueidentifier = NULL OUTPUT,
+    @CategoryName nvarchar(100),
+    @CategoryWeight int
+AS
+BEGIN
+    IF @CategoryID IS NULL OR @CategoryID = '00000000-0000-0000-0000-000000000000' SET @CategoryID = NEWID();
+    INSERT INTO [IFF].[Category] (CategoryID, CategoryName, CategoryWeight) VALUES (@CategoryID, @CategoryName, @CategoryWeight);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCategory_UPD]
+    @CategoryID uniqueidentifier,
+    @CategoryName nvarchar(100),
+    @CategoryWeight int
+AS
+BEGIN
+    UPDATE [IFF].[Category] SET CategoryName = @CategoryName, CategoryWeight = @CategoryWeight WHERE CategoryID = @CategoryID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCategory_DEL]
+    @CategoryID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[Category] WHERE CategoryID = @CategoryID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCategory]
+    @CategoryID uniqueidentifier
+AS
+BEGIN
+    SELECT CategoryID, CategoryName, CategoryParent, CategoryWeight
+    FROM [IFF].[Category]
+    WHERE CategoryID = @CategoryID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCategoryList]
+AS
+BEGIN
+    SELECT CategoryID, CategoryName, CategoryParent, CategoryWeight
+    FROM [IFF].[Category]
+    ORDER BY CategoryName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCategoryPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT CategoryID, CategoryName, CategoryParent, CategoryWeight, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[Category]
+    ORDER BY CategoryName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcIntegrationMode_ADD]
+    @IntegrationModeID uniqueidentifier = NULL OUTPUT,
+    @IntegrationModeName nvarchar(100)
+AS
+BEGIN
+    IF @IntegrationModeID IS NULL OR @IntegrationModeID = '00000000-0000-0000-0000-000000000000' SET @IntegrationModeID = NEWID();
+    INSERT INTO [IFF].[IntegrationMode] (IntegrationModeID, IntegrationModeName) VALUES (@IntegrationModeID, @IntegrationModeName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcIntegrationMode_UPD]
+    @IntegrationModeID uniqueidentifier,
+    @IntegrationModeName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[IntegrationMode] SET IntegrationModeName = @IntegrationModeName WHERE IntegrationModeID = @IntegrationModeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcIntegrationMode_DEL]
+    @IntegrationModeID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[IntegrationMode] WHERE IntegrationModeID = @IntegrationModeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetIntegrationMode]
+    @IntegrationModeID uniqueidentifier
+AS
+BEGIN
+    SELECT IntegrationModeID, IntegrationModeName
+    FROM [IFF].[IntegrationMode]
+    WHERE IntegrationModeID = @IntegrationModeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetIntegrationModeList]
+AS
+BEGIN
+    SELECT IntegrationModeID, IntegrationModeName
+    FROM [IFF].[IntegrationMode]
+    ORDER BY IntegrationModeName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetIntegrationModePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT IntegrationModeID, IntegrationModeName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[IntegrationMode]
+    ORDER BY IntegrationModeName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcManufacturer_ADD]
+    @ManufacturerID uniqueidentifier = NULL OUTPUT,
+    @ManufacturerName nvarchar(100)
+AS
+BEGIN
+    IF @ManufacturerID IS NULL OR @ManufacturerID = '00000000-0000-0000-0000-000000000000' SET @ManufacturerID = NEWID();
+    INSERT INTO [IFF].[Manufacturer] (ManufacturerID, ManufacturerName) VALUES (@ManufacturerID, @ManufacturerName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcManufacturer_UPD]
+    @ManufacturerID uniqueidentifier,
+    @ManufacturerName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[Manufacturer] SET ManufacturerName = @ManufacturerName WHERE ManufacturerID = @ManufacturerID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcManufacturer_DEL]
+    @ManufacturerID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[Manufacturer] WHERE ManufacturerID = @ManufacturerID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetManufacturer]
+    @ManufacturerID uniqueidentifier
+AS
+BEGIN
+    SELECT ManufacturerID, ManufacturerName
+    FROM [IFF].[Manufacturer]
+    WHERE ManufacturerID = @ManufacturerID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetManufacturerList]
+AS
+BEGIN
+    SELECT ManufacturerID, ManufacturerName
+    FROM [IFF].[Manufacturer]
+    ORDER BY ManufacturerName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetManufacturerPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT ManufacturerID, ManufacturerName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[Manufacturer]
+    ORDER BY ManufacturerName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPackageUnit_ADD]
+    @PackageUnitID uniqueidentifier = NULL OUTPUT,
+    @PackageUnitName nvarchar(100)
+AS
+BEGIN
+    IF @PackageUnitID IS NULL OR @PackageUnitID = '00000000-0000-0000-0000-000000000000' SET @PackageUnitID = NEWID();
+    INSERT INTO [IFF].[PackageUnit] (PackageUnitID, PackageUnitName) VALUES (@PackageUnitID, @PackageUnitName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPackageUnit_UPD]
+    @PackageUnitID uniqueidentifier,
+    @PackageUnitName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[PackageUnit] SET PackageUnitName = @PackageUnitName WHERE PackageUnitID = @PackageUnitID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPackageUnit_DEL]
+    @PackageUnitID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[PackageUnit] WHERE PackageUnitID = @PackageUnitID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPackageUnit]
+    @PackageUnitID uniqueidentifier
+AS
+BEGIN
+    SELECT PackageUnitID, PackageUnitName
+    FROM [IFF].[PackageUnit]
+    WHERE PackageUnitID = @PackageUnitID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPackageUnitList]
+AS
+BEGIN
+    SELECT PackageUnitID, PackageUnitName
+    FROM [IFF].[PackageUnit]
+    ORDER BY PackageUnitName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPackageUnitPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PackageUnitID, PackageUnitName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[PackageUnit]
+    ORDER BY PackageUnitName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPaymentCondition_ADD]
+    @PaymentConditionID uniqueidentifier = NULL OUTPUT,
+    @PaymentConditionName nvarchar(100)
+AS
+BEGIN
+    IF @PaymentConditionID IS NULL OR @PaymentConditionID = '00000000-0000-0000-0000-000000000000' SET @PaymentConditionID = NEWID();
+    INSERT INTO [IFF].[PaymentCondition] (PaymentConditionID, PaymentConditionName) VALUES (@PaymentConditionID, @PaymentConditionName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPaymentCondition_UPD]
+    @PaymentConditionID uniqueidentifier,
+    @PaymentConditionName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[PaymentCondition] SET PaymentConditionName = @PaymentConditionName WHERE PaymentConditionID = @PaymentConditionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPaymentCondition_DEL]
+    @PaymentConditionID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[PaymentCondition] WHERE PaymentConditionID = @PaymentConditionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPaymentCondition]
+    @PaymentConditionID uniqueidentifier
+AS
+BEGIN
+    SELECT PaymentConditionID, PaymentConditionName
+    FROM [IFF].[PaymentCondition]
+    WHERE PaymentConditionID = @PaymentConditionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPaymentConditionList]
+AS
+BEGIN
+    SELECT PaymentConditionID, PaymentConditionName
+    FROM [IFF].[PaymentCondition]
+    ORDER BY PaymentConditionName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPaymentConditionPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PaymentConditionID, PaymentConditionName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[PaymentCondition]
+    ORDER BY PaymentConditionName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductType_ADD]
+    @ProductTypeID uniqueidentifier = NULL OUTPUT,
+    @ProductTypeName nvarchar(100)
+AS
+BEGIN
+    IF @ProductTypeID IS NULL OR @ProductTypeID = '00000000-0000-0000-0000-000000000000' SET @ProductTypeID = NEWID();
+    INSERT INTO [IFF].[ProductType] (ProductTypeID, ProductTypeName) VALUES (@ProductTypeID, @ProductTypeName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductType_UPD]
+    @ProductTypeID uniqueidentifier,
+    @ProductTypeName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[ProductType] SET ProductTypeName = @ProductTypeName WHERE ProductTypeID = @ProductTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductType_DEL]
+    @ProductTypeID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[ProductType] WHERE ProductTypeID = @ProductTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductType]
+    @ProductTypeID uniqueidentifier
+AS
+BEGIN
+    SELECT ProductTypeID, ProductTypeName
+    FROM [IFF].[ProductType]
+    WHERE ProductTypeID = @ProductTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductTypeList]
+AS
+BEGIN
+    SELECT ProductTypeID, ProductTypeName
+    FROM [IFF].[ProductType]
+    ORDER BY ProductTypeName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductTypePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT ProductTypeID, ProductTypeName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[ProductType]
+    ORDER BY ProductTypeName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTypeSaleTax_ADD]
+    @TypeSaleTaxID uniqueidentifier = NULL OUTPUT,
+    @TypeSaleTaxName nvarchar(100),
+    @TypeSaleTaxPercent decimal(18,2),
+    @TypeSaleTaxState bit
+AS
+BEGIN
+    IF @TypeSaleTaxID IS NULL OR @TypeSaleTaxID = '00000000-0000-0000-0000-000000000000' SET @TypeSaleTaxID = NEWID();
+    INSERT INTO [IFF].[TypeSaleTax] (TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxPercent, TypeSaleTaxState) VALUES (@TypeSaleTaxID, @TypeSaleTaxName, @TypeSaleTaxPercent, @TypeSaleTaxState);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTypeSaleTax_UPD]
+    @TypeSaleTaxID uniqueidentifier,
+    @TypeSaleTaxName nvarchar(100),
+    @TypeSaleTaxPercent decimal(18,2),
+    @TypeSaleTaxState bit
+AS
+BEGIN
+    UPDATE [IFF].[TypeSaleTax] SET TypeSaleTaxName = @TypeSaleTaxName, TypeSaleTaxPercent = @TypeSaleTaxPercent, TypeSaleTaxState = @TypeSaleTaxState WHERE TypeSaleTaxID = @TypeSaleTaxID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTypeSaleTax_DEL]
+    @TypeSaleTaxID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[TypeSaleTax] WHERE TypeSaleTaxID = @TypeSaleTaxID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTypeSaleTax]
+    @TypeSaleTaxID uniqueidentifier
+AS
+BEGIN
+    SELECT TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxPercent, TypeSaleTaxState, TypeSaleTaxDefault
+    FROM [IFF].[TypeSaleTax]
+    WHERE TypeSaleTaxID = @TypeSaleTaxID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTypeSaleTaxList]
+AS
+BEGIN
+    SELECT TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxPercent, TypeSaleTaxState, TypeSaleTaxDefault
+    FROM [IFF].[TypeSaleTax]
+    ORDER BY TypeSaleTaxName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTypeSaleTaxPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxPercent, TypeSaleTaxState, TypeSaleTaxDefault, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[TypeSaleTax]
+    ORDER BY TypeSaleTaxName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTypeSaleTaxCalculate_ADD]
+    @TypeSaleTaxCalculateID uniqueidentifier = NULL OUTPUT,
+    @TypeSaleTaxID uniqueidentifier,
+    @TypeSaleTaxCalculateOrigin nvarchar(100),
+    @TypeSaleTaxCalculateMarginalBase decimal(18,2),
+    @TypeSaleTaxCalculateRound bit,
+    @TypeSaleTaxCalculateState bit
+AS
+BEGIN
+    IF @TypeSaleTaxCalculateID IS NULL OR @TypeSaleTaxCalculateID = '00000000-0000-0000-0000-000000000000' SET @TypeSaleTaxCalculateID = NEWID();
+    INSERT INTO [IFF].[TypeSaleTaxCalculate] (TypeSaleTaxCalculateID, TypeSaleTaxID, TypeSaleTaxCalculateOrigin, TypeSaleTaxCalculateMarginalBase, TypeSaleTaxCalculateRound, TypeSaleTaxCalculateState) VALUES (@TypeSaleTaxCalculateID, @TypeSaleTaxID, @TypeSaleTaxCalculateOrigin, @TypeSaleTaxCalculateMarginalBase, @TypeSaleTaxCalculateRound, @TypeSaleTaxCalculateState);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTypeSaleTaxCalculate_UPD]
+    @TypeSaleTaxCalculateID uniqueidentifier,
+    @TypeSaleTaxID uniqueidentifier,
+    @TypeSaleTaxCalculateOrigin nvarchar(100),
+    @TypeSaleTaxCalculateMarginalBase decimal(18,2),
+    @TypeSaleTaxCalculateRound bit,
+    @TypeSaleTaxCalculateState bit
+AS
+BEGIN
+    UPDATE [IFF].[TypeSaleTaxCalculate] SET TypeSaleTaxID = @TypeSaleTaxID, TypeSaleTaxCalculateOrigin = @TypeSaleTaxCalculateOrigin, TypeSaleTaxCalculateMarginalBase = @TypeSaleTaxCalculateMarginalBase, TypeSaleTaxCalculateRound = @TypeSaleTaxCalculateRound, TypeSaleTaxCalculateState = @TypeSaleTaxCalculateState WHERE TypeSaleTaxCalculateID = @TypeSaleTaxCalculateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTypeSaleTaxCalculate_DEL]
+    @TypeSaleTaxCalculateID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[TypeSaleTaxCalculate] WHERE TypeSaleTaxCalculateID = @TypeSaleTaxCalculateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTypeSaleTaxCalculate]
+    @TypeSaleTaxCalculateID uniqueidentifier
+AS
+BEGIN
+    SELECT TypeSaleTaxCalculateID, TypeSaleTaxID, TypeSaleTaxCalculateOrigin, TypeSaleTaxCalculateMarginalBase, TypeSaleTaxCalculateRound, TypeSaleTaxCalculateState
+    FROM [IFF].[TypeSaleTaxCalculate]
+    WHERE TypeSaleTaxCalculateID = @TypeSaleTaxCalculateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTypeSaleTaxCalculateList]
+AS
+BEGIN
+    SELECT TypeSaleTaxCalculateID, TypeSaleTaxID, TypeSaleTaxCalculateOrigin, TypeSaleTaxCalculateMarginalBase, TypeSaleTaxCalculateRound, TypeSaleTaxCalculateState
+    FROM [IFF].[TypeSaleTaxCalculate]
+    ORDER BY TypeSaleTaxCalculateOrigin;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTypeSaleTaxCalculatePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT TypeSaleTaxCalculateID, TypeSaleTaxID, TypeSaleTaxCalculateOrigin, TypeSaleTaxCalculateMarginalBase, TypeSaleTaxCalculateRound, TypeSaleTaxCalculateState, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[TypeSaleTaxCalculate]
+    ORDER BY TypeSaleTaxCalculateOrigin
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcVariable_ADD]
+    @VariableID uniqueidentifier = NULL OUTPUT,
+    @VariableName nvarchar(100),
+    @VariableDescription nvarchar(500),
+    @VariableTypeID uniqueidentifier,
+    @VariableIsRequired bit,
+    @VariableFormat nvarchar(100),
+    @VariableToSupplier bit,
+    @VariableValues nvarchar(max)
+AS
+BEGIN
+    IF @VariableID IS NULL OR @VariableID = '00000000-0000-0000-0000-000000000000' SET @VariableID = NEWID();
+    INSERT INTO [IFF].[Variable] (VariableID, VariableName, VariableDescription, VariableTypeID, VariableIsRequired, VariableFormat, VariableToSupplier, VariableValues) VALUES (@VariableID, @VariableName, @VariableDescription, @VariableTypeID, @VariableIsRequired, @VariableFormat, @VariableToSupplier, @VariableValues);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcVariable_UPD]
+    @VariableID uniqueidentifier,
+    @VariableName nvarchar(100),
+    @VariableDescription nvarchar(500),
+    @VariableTypeID uniqueidentifier,
+    @VariableIsRequired bit,
+    @VariableFormat nvarchar(100),
+    @VariableToSupplier bit,
+    @VariableValues nvarchar(max)
+AS
+BEGIN
+    UPDATE [IFF].[Variable] SET VariableName = @VariableName, VariableDescription = @VariableDescription, VariableTypeID = @VariableTypeID, VariableIsRequired = @VariableIsRequired, VariableFormat = @VariableFormat, VariableToSupplier = @VariableToSupplier, VariableValues = @VariableValues WHERE VariableID = @VariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcVariable_DEL]
+    @VariableID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[Variable] WHERE VariableID = @VariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetVariable]
+    @VariableID uniqueidentifier
+AS
+BEGIN
+    SELECT v.VariableID, v.VariableName, v.VariableDescription, v.VariableTypeID, vt.VariableTypeName, v.VariableIsRequired, v.VariableFormat, v.VariableToSupplier, v.VariableValues
+    FROM [IFF].[Variable] v
+    INNER JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    WHERE v.VariableID = @VariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetVariableList]
+AS
+BEGIN
+    SELECT v.VariableID, v.VariableName, v.VariableDescription, v.VariableTypeID, vt.VariableTypeName, v.VariableIsRequired, v.VariableFormat, v.VariableToSupplier, v.VariableValues
+    FROM [IFF].[Variable] v
+    INNER JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    ORDER BY v.VariableName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetVariablePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT v.VariableID, v.VariableName, v.VariableDescription, v.VariableTypeID, vt.VariableTypeName, v.VariableIsRequired, v.VariableFormat, v.VariableToSupplier, v.VariableValues, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[Variable] v
+    INNER JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    ORDER BY v.VariableName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+
+CREATE PROCEDURE [IFF].[prcCountryCategoryVariable_ADD]
+    @CountryCategoryVariableID uniqueidentifier = NULL OUTPUT,
+    @Country uniqueidentifier,
+    @Category uniqueidentifier,
+    @Variable uniqueidentifier
+AS
+BEGIN
+    IF @CountryCategoryVariableID IS NULL OR @CountryCategoryVariableID = '00000000-0000-0000-0000-000000000000' SET @CountryCategoryVariableID = NEWID();
+    INSERT INTO [IFF].[CountryCategoryVariable] (CountryCategoryVariableID, CountryID, CategoryID, VariableID) VALUES (@CountryCategoryVariableID, @Country, @Category, @Variable);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCountryCategoryVariable_UPD]
+    @CountryCategoryVariableID uniqueidentifier,
+    @Country uniqueidentifier,
+    @Category uniqueidentifier,
+    @Variable uniqueidentifier
+AS
+BEGIN
+    UPDATE [IFF].[CountryCategoryVariable] SET CountryID = @Country, CategoryID = @Category, VariableID = @Variable WHERE CountryCategoryVariableID = @CountryCategoryVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcCountryCategoryVariable_DEL]
+    @CountryCategoryVariableID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[CountryCategoryVariable] WHERE CountryCategoryVariableID = @CountryCategoryVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCountryCategoryVariable]
+    @CountryCategoryVariableID uniqueidentifier
+AS
+BEGIN
+    SELECT CountryCategoryVariableID, CountryID, CategoryID, VariableID
+    FROM [IFF].[CountryCategoryVariable]
+    WHERE CountryCategoryVariableID = @CountryCategoryVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCountryCategoryVariableList]
+AS
+BEGIN
+    SELECT ccv.CountryCategoryVariableID, ccv.CountryID, ccv.CategoryID, c.CategoryName, ccv.VariableID, v.VariableFormat, v.VariableToSupplier,
+        v.VariableIsRequired, v.VariableName, v.VariableDescription, v.VariableTypeID, vt.VariableTypeName, v.VariableValues
+    FROM [IFF].[CountryCategoryVariable] ccv
+    INNER JOIN [IFF].[Category] c ON c.CategoryID = ccv.CategoryID
+    INNER JOIN [IFF].[Variable] v ON v.VariableID = ccv.VariableID
+    INNER JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    ORDER BY c.CategoryName, v.VariableName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCountryCategoryVariablePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT ccv.CountryCategoryVariableID, ccv.CountryID, ccv.CategoryID, c.CategoryName, ccv.VariableID, v.VariableFormat, v.VariableToSupplier,
+        v.VariableIsRequired, v.VariableName, v.VariableDescription, v.VariableTypeID, vt.VariableTypeName, v.VariableValues, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[CountryCategoryVariable] ccv
+    INNER JOIN [IFF].[Category] c ON c.CategoryID = ccv.CategoryID
+    INNER JOIN [IFF].[Variable] v ON v.VariableID = ccv.VariableID
+    INNER JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    ORDER BY c.CategoryName, v.VariableName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCountryCategoryVariableListByCountry]
+    @CountryID uniqueidentifier
+AS
+BEGIN
+    SELECT ccv.CountryCategoryVariableID, ccv.CountryID, ccv.CategoryID, c.CategoryName, ccv.VariableID, v.VariableFormat, v.VariableToSupplier,
+        v.VariableIsRequired, v.VariableName, v.VariableDescription, v.VariableTypeID, vt.VariableTypeName, v.VariableAlias, v.VariableValues
+    FROM [IFF].[CountryCategoryVariable] ccv
+    INNER JOIN [IFF].[Category] c ON c.CategoryID = ccv.CategoryID
+    INNER JOIN [IFF].[Variable] v ON v.VariableID = ccv.VariableID
+    INNER JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    WHERE ccv.CountryID = @CountryID
+    ORDER BY c.CategoryName, v.VariableName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetCountryCategoryVariableListByCategory]
+    @CategoryID uniqueidentifier
+AS
+BEGIN
+    SELECT ccv.CountryCategoryVariableID, ccv.CountryID, ccv.CategoryID, c.CategoryName, ccv.VariableID, v.VariableFormat, v.VariableToSupplier,
+        v.VariableIsRequired, v.VariableName, v.VariableDescription, v.VariableTypeID, vt.VariableTypeName, v.VariableAlias, v.VariableValues
+    FROM [IFF].[CountryCategoryVariable] ccv
+    INNER JOIN [IFF].[Category] c ON c.CategoryID = ccv.CategoryID
+    INNER JOIN [IFF].[Variable] v ON v.VariableID = ccv.VariableID
+    INNER JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    WHERE ccv.CategoryID = @CategoryID
+    ORDER BY v.VariableName;
+END
+GO

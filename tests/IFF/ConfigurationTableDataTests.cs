@@ -1,0 +1,48 @@
+using Galsavel.Sinapsis.Core.Domain.IFF;
+using Galsavel.Sinapsis.Data.SQLServer;
+using System;
+using System.Configuration;
+using System.Data.SqlClient;
+using System.Linq;
+using Xunit;
+
+namespace Galsavel.Sinapsis.Data.Tests.IFF
+{
+    [Collection("Database")]
+    public class ConfigurationTableDataTests
+    {
+        // The repository has no Add, so the rows are inserted here.
+        static Guid Insert(string name, string description, string value)
+        {
+            var id = Guid.NewGuid();
+            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
+            {
+                conn.Open();
+                var cmd = new SqlCommand("INSERT INTO IFF.ConfigurationTable (ConfigurationTableID, ConfigurationTableName, ConfigurationTableDescription, ConfigurationTableValue) VALUES (@id, @name, @description, @value)", conn);
+                cmd.Parameters.AddWithValue("@id", id);
+                cmd.Parameters.AddWithValue("@name", name);
+                cmd.Parameters.AddWithValue("@description", description);
+                cmd.Parameters.AddWithValue("@value", value);
+                cmd.ExecuteNonQuery();
+            }
+            return id;
+        }
+
+        [Fact]
+        public void GetListByOtherValuesListsTheEntriesOfAName()
+        {
+            var name = "Setting " + Guid.NewGuid();
+            var first = Insert(name, "A first", "10");
+            var second = Insert(name, "B second", "20");
+            Insert("Setting " + Guid.NewGuid(), "Other", "30");
+
+            var result = new ConfigurationTableData<ConfigurationTable<Guid>>().GetListByOtherValues(Guid.Empty, identifer2: name);
+
+            Assert.Equal(new[] { first, second }, result.Data.Select(c => c.ConfigurationTableID));
+            Assert.Equal(new[] { "A first", "B second" }, result.Data.Select(c => c.ConfigurationTableDescription));
+            Assert.Equal(new[] { "10", "20" }, result.Data.Select(c => c.ConfigurationTableValue));
+            Assert.All(result.Data, c => Assert.Equal(name, c.ConfigurationTableName));
+            Assert.Equal(0, result.Total);
+        }
+    }
+}
