@@ -275,7 +275,10 @@ CREATE TABLE [IFF].[Document] (
 CREATE TABLE [IFF].[DocumentType] (
     [DocumentTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
     [DocumentTypeName] nvarchar(100) NOT NULL,
-    [DocumentTypeModule] nvarchar(100) NOT NULL
+    [DocumentTypeModule] nvarchar(100) NOT NULL,
+    [DocumentTypeParent] nvarchar(100) NULL,
+    [DocumentMaster] nvarchar(100) NULL,
+    [DocumentDetail] nvarchar(100) NULL
 );
 
 CREATE TABLE [IFF].[LogisticCompany] (
@@ -303,11 +306,175 @@ CREATE TABLE [COMPANY].[Company] (
     [CompanyName] nvarchar(100) NOT NULL,
     [CompanyTINNumber] nvarchar(50) NULL,
     [CompanyQuantityEmployees] int NULL,
-    [CorporateSectorID] uniqueidentifier NULL REFERENCES [IFF].[CorporateSector],
+    [CorporateSectorID] uniqueidentifier NULL,
     [CompanyTypeID] uniqueidentifier NULL
 );
 
 CREATE TABLE [IFF].[ContactType] (
     [ContactTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
     [ContactTypeName] nvarchar(100) NOT NULL
+);
+
+-- Membership: roles, menus, domain entities and objects, audit settings (issue 8).
+-- A role belongs to one company; the role lists show the company of the session context.
+CREATE TABLE [Membership].[Role] (
+    [RoleID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [RoleName] nvarchar(100) NOT NULL,
+    [RoleDescription] nvarchar(250) NOT NULL,
+    [CompanyID] uniqueidentifier NOT NULL
+);
+
+CREATE TABLE [Membership].[Menu] (
+    [MenuID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [MenuName] nvarchar(100) NOT NULL,
+    [MenuDescription] nvarchar(250) NOT NULL,
+    [MenuParentID] uniqueidentifier NULL REFERENCES [Membership].[Menu],
+    [MenuURL] nvarchar(250) NULL,
+    [MenuIcon] nvarchar(100) NULL
+);
+
+CREATE TABLE [Membership].[MenuRole] (
+    [MenuRoleID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [MenuID] uniqueidentifier NOT NULL REFERENCES [Membership].[Menu],
+    [RoleID] uniqueidentifier NOT NULL REFERENCES [Membership].[Role],
+    [MenuRoleVisible] bit NOT NULL
+);
+
+CREATE TABLE [Membership].[DomainEntity] (
+    [DomainEntityID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [DomainEntityName] nvarchar(100) NOT NULL,
+    [DomainEntityDescription] nvarchar(250) NOT NULL,
+    [DomainEntityParentID] uniqueidentifier NULL REFERENCES [Membership].[DomainEntity],
+    [DomainEntityAlias] nvarchar(100) NOT NULL,
+    [Modulo] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [Membership].[DomainObject] (
+    [DomainObjectID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [DomainEntityID] uniqueidentifier NOT NULL REFERENCES [Membership].[DomainEntity],
+    [DomainObjectName] nvarchar(100) NOT NULL,
+    [DomainObjectDescription] nvarchar(250) NOT NULL,
+    [DomainObjectAlias] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [Membership].[DomainObjectRole] (
+    [DomainObjectRoleID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [DomainObjectID] uniqueidentifier NOT NULL REFERENCES [Membership].[DomainObject],
+    [RoleID] uniqueidentifier NOT NULL REFERENCES [Membership].[Role],
+    [DomainObjectRoleEnable] bit NOT NULL,
+    [DomainObjectRoleVisible] bit NOT NULL
+);
+
+CREATE TABLE [Membership].[AuditEntity] (
+    [AuditEntityID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [AuditEntityName] nvarchar(100) NOT NULL,
+    [AuditEntityValue] nvarchar(100) NOT NULL,
+    [AuditEntityAdvanceApply] bit NOT NULL,
+    [AuditEntityApply] bit NOT NULL
+);
+
+CREATE TABLE [Membership].[AuditEntityCompany] (
+    [AuditCompanyID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [AuditEntityID] uniqueidentifier NOT NULL REFERENCES [Membership].[AuditEntity],
+    [CompanyID] uniqueidentifier NOT NULL,
+    [AuditEntityON] bit NOT NULL,
+    [AuditEntityAdvance] bit NOT NULL
+);
+
+-- An audited entity's table (DAOAudit reads <Schema>.<Entity> by <Entity>ID): Entity.Student.
+CREATE TABLE [People].[Student] (
+    [StudentID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [StudentName] nvarchar(100) NOT NULL
+);
+
+-- Team: teams and their members (issue 8).
+CREATE TABLE [Team].[Team] (
+    [TeamID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [TeamName] nvarchar(100) NOT NULL,
+    [TeamState] bit NOT NULL
+);
+
+CREATE TABLE [Team].[TeamMember] (
+    [TeamMemberID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [TeamID] uniqueidentifier NOT NULL REFERENCES [Team].[Team],
+    [TeamMemberName] nvarchar(100) NOT NULL,
+    [TeamFunctionID] uniqueidentifier NOT NULL,
+    [TeamMemberState] bit NOT NULL,
+    [TeamMemberAdmin] bit NOT NULL
+);
+
+-- Notifications: the templates of the notifications, found by id or by NotificationTemplate name.
+CREATE TABLE [Notifications].[Template] (
+    [IdTemplate] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Name] nvarchar(100) NOT NULL,
+    [Body] nvarchar(max) NOT NULL,
+    [Value] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [COMPANY].[CompanyAddress] (
+    [CompanyAddressID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CompanyID] uniqueidentifier NOT NULL REFERENCES [COMPANY].[Company],
+    [CompanyAddressDescription] nvarchar(200) NOT NULL,
+    [PurposeID] uniqueidentifier NOT NULL,
+    [AddressNumber] nvarchar(200) NOT NULL,
+    [CityID] uniqueidentifier NOT NULL,
+    [PostalCode] nvarchar(20) NULL,
+    [CompanyAddressPrincipal] bit NOT NULL,
+    [PrincipalForContry] bit NOT NULL
+);
+
+CREATE TABLE [COMPANY].[CompanyContact] (
+    [CompanyContactID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CompanyID] uniqueidentifier NOT NULL REFERENCES [COMPANY].[Company],
+    [CompanyContactDecripcion] nvarchar(200) NOT NULL,
+    [ContactTypeID] uniqueidentifier NOT NULL,
+    [CompanyContactAdress] nvarchar(200) NOT NULL,
+    [CompanyContactNumber] nvarchar(50) NOT NULL,
+    [CompanyContactPrincipal] bit NOT NULL
+);
+
+CREATE TABLE [CUSTOMER].[Customer] (
+    [CustomerID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CustomerTINNumber] nvarchar(50) NOT NULL,
+    [CustomerName] nvarchar(200) NOT NULL,
+    [CorporateSectorID] uniqueidentifier NOT NULL,
+    [CustomerState] bit NOT NULL,
+    [IntegrationModeID] uniqueidentifier NOT NULL,
+    [CustomerViePlatformIntegrationURI] nvarchar(500) NULL,
+    [CityID] uniqueidentifier NULL
+);
+
+CREATE TABLE [CUSTOMER].[CustomerAddress] (
+    [CustomerAddressID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CustomerID] uniqueidentifier NOT NULL REFERENCES [CUSTOMER].[Customer],
+    [CustomerAddressDescription] nvarchar(200) NOT NULL,
+    [PurposeID] uniqueidentifier NOT NULL,
+    [AddressNumber] nvarchar(200) NOT NULL,
+    [CityID] uniqueidentifier NOT NULL,
+    [PostalCode] nvarchar(20) NULL,
+    [CustomerAddressPrincipal] bit NOT NULL,
+    [PrincipalForContry] bit NOT NULL
+);
+
+CREATE TABLE [CUSTOMER].[CustomerContact] (
+    [CustomerContactID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CustomerID] uniqueidentifier NOT NULL REFERENCES [CUSTOMER].[Customer],
+    [CustomerContactDecripcion] nvarchar(200) NOT NULL,
+    [ContactTypeID] uniqueidentifier NOT NULL,
+    [CustomerContactAdress] nvarchar(200) NOT NULL,
+    [CustomerContactNumber] nvarchar(50) NOT NULL,
+    [CustomerContactPrincipal] bit NOT NULL
+);
+
+CREATE TABLE [Feature].[FeatureConfiguration] (
+    [FeatureConfigurationID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [FeatureConfigurationName] nvarchar(100) NOT NULL,
+    [FeatureConfigurationDescription] nvarchar(500) NOT NULL
+);
+
+CREATE TABLE [Feature].[FeatureConfigurationCompany] (
+    [FeatureConfigurationCompanyID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [FeatureConfigurationID] uniqueidentifier NOT NULL REFERENCES [Feature].[FeatureConfiguration],
+    [CompanyID] uniqueidentifier NOT NULL,
+    [FeatureConfigurationCompanyValue] nvarchar(max) NOT NULL
 );

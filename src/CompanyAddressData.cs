@@ -17,9 +17,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     /// </summary>
     public class CompanyAddressData<T, P, CO, CI, GS>: BaseData<T, Guid>, ISpecializedData<T, Guid, Guid>
         where T : CompanyAddress<Guid>
-        where P : AdressPurpose<Guid>
+        where P : AdressPurpose<Guid>, new()
         where CO : Country<Guid>
-        where CI : City<Guid>
+        where CI : City<Guid>, new()
         where GS : GeographicalState<Guid>
     {
         /// <summary>

@@ -15,8 +15,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     public class CustomerAddressData<T, S, AP, Ci, GS, Co, CS, IM> : BaseData<T, Guid>
         where T : CustomerAddress<Guid>
         where S : Customer<Guid>
-        where AP : AdressPurpose<Guid>
-        where Ci : City<Guid>
+        where AP : AdressPurpose<Guid>, new()
+        where Ci : City<Guid>, new()
         where GS : GeographicalState<Guid>
         where Co : Country<Guid>
         where CS : CorporateSector<Guid>

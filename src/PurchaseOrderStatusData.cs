@@ -120,10 +120,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 if (_conn.State == ConnectionState.Open) base.Close();
 
                 Open();
-                // This calls the contract-status get procedure while passing
-                // @PurchaseOrderStatusID, so the returned columns must carry the purchase-order
-                // names read below or GetOrdinal throws.
-                SqlCommand cmd = new SqlCommand("IFF.prcGetcontractstatus", _conn);
+                SqlCommand cmd = new SqlCommand("IFF.prcGetPurchaseOrderStatus", _conn);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.Add(ContractStatusID);
 

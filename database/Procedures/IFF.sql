@@ -1678,3 +1678,950 @@ BEGIN
     ORDER BY v.VariableName;
 END
 GO
+
+-- Issue 5: bidding, contract, order and team lookups.
+
+CREATE PROCEDURE [IFF].[prcAwardChangeReason_ADD]
+    @AwardChangeReasonID uniqueidentifier = NULL OUTPUT,
+    @AwardChangeReasonName nvarchar(100)
+AS
+BEGIN
+    IF @AwardChangeReasonID IS NULL OR @AwardChangeReasonID = '00000000-0000-0000-0000-000000000000' SET @AwardChangeReasonID = NEWID();
+    INSERT INTO [IFF].[AwardChangeReason] (AwardChangeReasonID, AwardChangeReasonName) VALUES (@AwardChangeReasonID, @AwardChangeReasonName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAwardChangeReason_UPD]
+    @AwardChangeReasonID uniqueidentifier,
+    @AwardChangeReasonName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[AwardChangeReason] SET AwardChangeReasonName = @AwardChangeReasonName WHERE AwardChangeReasonID = @AwardChangeReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAwardChangeReason_DEL]
+    @AwardChangeReasonID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[AwardChangeReason] WHERE AwardChangeReasonID = @AwardChangeReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAwardChangeReason]
+    @AwardChangeReasonID uniqueidentifier
+AS
+BEGIN
+    SELECT AwardChangeReasonID, AwardChangeReasonName FROM [IFF].[AwardChangeReason] WHERE AwardChangeReasonID = @AwardChangeReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAwardChangeReasonList]
+AS
+BEGIN
+    SELECT AwardChangeReasonID, AwardChangeReasonName FROM [IFF].[AwardChangeReason] ORDER BY AwardChangeReasonName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAwardChangeReasonPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT AwardChangeReasonID, AwardChangeReasonName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[AwardChangeReason]
+    ORDER BY AwardChangeReasonName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+-- AwardedOption: the lists return ID, name, position and extra flag in that order (read by position).
+
+CREATE PROCEDURE [IFF].[prcAwardedOption_ADD]
+    @AwardedOptionID uniqueidentifier = NULL OUTPUT,
+    @AwardedOptionName nvarchar(100)
+AS
+BEGIN
+    IF @AwardedOptionID IS NULL OR @AwardedOptionID = '00000000-0000-0000-0000-000000000000' SET @AwardedOptionID = NEWID();
+    INSERT INTO [IFF].[AwardedOption] (AwardedOptionID, AwardedOptionName) VALUES (@AwardedOptionID, @AwardedOptionName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAwardedOption_UPD]
+    @AwardedOptionID uniqueidentifier,
+    @AwardedOptionName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[AwardedOption] SET AwardedOptionName = @AwardedOptionName WHERE AwardedOptionID = @AwardedOptionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcAwardedOption_DEL]
+    @AwardedOptionID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[AwardedOption] WHERE AwardedOptionID = @AwardedOptionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAwardedOption]
+    @AwardedOptionID uniqueidentifier
+AS
+BEGIN
+    SELECT AwardedOptionID, AwardedOptionName FROM [IFF].[AwardedOption] WHERE AwardedOptionID = @AwardedOptionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAwardedOptionList]
+AS
+BEGIN
+    SELECT AwardedOptionID, AwardedOptionName, AwardedOptionPosition, AwardedOptionExtra FROM [IFF].[AwardedOption] ORDER BY AwardedOptionPosition, AwardedOptionName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAwardedOptionPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT AwardedOptionID, AwardedOptionName, AwardedOptionPosition, AwardedOptionExtra, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[AwardedOption]
+    ORDER BY AwardedOptionPosition, AwardedOptionName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcBiddingStatus_ADD]
+    @BiddingStatusID uniqueidentifier = NULL OUTPUT,
+    @BiddingStatusName nvarchar(100),
+    @BiddingStatusDefault bit
+AS
+BEGIN
+    IF @BiddingStatusID IS NULL OR @BiddingStatusID = '00000000-0000-0000-0000-000000000000' SET @BiddingStatusID = NEWID();
+    INSERT INTO [IFF].[BiddingStatus] (BiddingStatusID, BiddingStatusName, BiddingStatusDefault) VALUES (@BiddingStatusID, @BiddingStatusName, @BiddingStatusDefault);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcBiddingStatus_UPD]
+    @BiddingStatusID uniqueidentifier,
+    @BiddingStatusName nvarchar(100),
+    @BiddingStatusDefault bit
+AS
+BEGIN
+    UPDATE [IFF].[BiddingStatus] SET BiddingStatusName = @BiddingStatusName, BiddingStatusDefault = @BiddingStatusDefault WHERE BiddingStatusID = @BiddingStatusID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcBiddingStatus_DEL]
+    @BiddingStatusID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[BiddingStatus] WHERE BiddingStatusID = @BiddingStatusID;
+END
+GO
+
+-- prcGetBiddingStatus: BiddingStatusData.Get takes the rows of other ids as the status's options
+-- and the row of the id asked for as the status itself, read last. The options chosen here are
+-- all the other statuses, by order; no rows when the id is unknown.
+CREATE PROCEDURE [IFF].[prcGetBiddingStatus]
+    @BiddingStatusID uniqueidentifier
+AS
+BEGIN
+    SELECT BiddingStatusID, BiddingStatusName, BiddingStatusDefault, BiddingFinished, BiddingStatusLock, BiddingStatusPublish, BiddingStatusOrder, BiddingStatusAward, BiddingStatusClosed
+    FROM [IFF].[BiddingStatus]
+    WHERE EXISTS (SELECT 1 FROM [IFF].[BiddingStatus] WHERE BiddingStatusID = @BiddingStatusID)
+    ORDER BY CASE WHEN BiddingStatusID = @BiddingStatusID THEN 1 ELSE 0 END, BiddingStatusOrder, BiddingStatusName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetBiddingStatusList]
+AS
+BEGIN
+    SELECT BiddingStatusID, BiddingStatusName, BiddingStatusDefault, BiddingFinished, BiddingStatusLock, BiddingStatusPublish, BiddingStatusOrder, BiddingStatusAward, BiddingStatusClosed FROM [IFF].[BiddingStatus] ORDER BY BiddingStatusOrder, BiddingStatusName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetBiddingStatusPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT BiddingStatusID, BiddingStatusName, BiddingStatusDefault, BiddingFinished, BiddingStatusLock, BiddingStatusPublish, BiddingStatusOrder, BiddingStatusAward, BiddingStatusClosed, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[BiddingStatus]
+    ORDER BY BiddingStatusOrder, BiddingStatusName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcContractProductLockReason_ADD]
+    @ContractProductLockReasonID uniqueidentifier = NULL OUTPUT,
+    @ContractProductLockReasonName nvarchar(100)
+AS
+BEGIN
+    IF @ContractProductLockReasonID IS NULL OR @ContractProductLockReasonID = '00000000-0000-0000-0000-000000000000' SET @ContractProductLockReasonID = NEWID();
+    INSERT INTO [IFF].[ContractProductLockReason] (ContractProductLockReasonID, ContractProductLockReasonName) VALUES (@ContractProductLockReasonID, @ContractProductLockReasonName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcContractProductLockReason_UPD]
+    @ContractProductLockReasonID uniqueidentifier,
+    @ContractProductLockReasonName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[ContractProductLockReason] SET ContractProductLockReasonName = @ContractProductLockReasonName WHERE ContractProductLockReasonID = @ContractProductLockReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcContractProductLockReason_DEL]
+    @ContractProductLockReasonID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[ContractProductLockReason] WHERE ContractProductLockReasonID = @ContractProductLockReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetContractProductLockReason]
+    @ContractProductLockReasonID uniqueidentifier
+AS
+BEGIN
+    SELECT ContractProductLockReasonID, ContractProductLockReasonName FROM [IFF].[ContractProductLockReason] WHERE ContractProductLockReasonID = @ContractProductLockReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetContractProductLockReasonList]
+AS
+BEGIN
+    SELECT ContractProductLockReasonID, ContractProductLockReasonName FROM [IFF].[ContractProductLockReason] ORDER BY ContractProductLockReasonName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetContractProductLockReasonPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT ContractProductLockReasonID, ContractProductLockReasonName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[ContractProductLockReason]
+    ORDER BY ContractProductLockReasonName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcContractStatus_ADD]
+    @ContractStatusID uniqueidentifier = NULL OUTPUT,
+    @ContractStatusName nvarchar(100),
+    @ContractStatusDefault bit
+AS
+BEGIN
+    IF @ContractStatusID IS NULL OR @ContractStatusID = '00000000-0000-0000-0000-000000000000' SET @ContractStatusID = NEWID();
+    INSERT INTO [IFF].[ContractStatus] (ContractStatusID, ContractStatusName, ContractStatusDefault) VALUES (@ContractStatusID, @ContractStatusName, @ContractStatusDefault);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcContractStatus_UPD]
+    @ContractStatusID uniqueidentifier,
+    @ContractStatusName nvarchar(100),
+    @ContractStatusDefault bit
+AS
+BEGIN
+    UPDATE [IFF].[ContractStatus] SET ContractStatusName = @ContractStatusName, ContractStatusDefault = @ContractStatusDefault WHERE ContractStatusID = @ContractStatusID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcContractStatus_DEL]
+    @ContractStatusID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[ContractStatus] WHERE ContractStatusID = @ContractStatusID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetContractStatus]
+    @ContractStatusID uniqueidentifier
+AS
+BEGIN
+    SELECT ContractStatusID, ContractStatusName, ContractStatusOrder, ContractStatusDefault, ContractStatusRead, ContractStatusAgree, ContractStatusDisagree, ContractStatusClosed, ContractStatusCancel FROM [IFF].[ContractStatus] WHERE ContractStatusID = @ContractStatusID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetContractStatusList]
+AS
+BEGIN
+    SELECT ContractStatusID, ContractStatusName, ContractStatusOrder, ContractStatusDefault, ContractStatusRead, ContractStatusAgree, ContractStatusDisagree, ContractStatusClosed, ContractStatusCancel FROM [IFF].[ContractStatus] ORDER BY ContractStatusOrder, ContractStatusName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetContractStatusPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT ContractStatusID, ContractStatusName, ContractStatusOrder, ContractStatusDefault, ContractStatusRead, ContractStatusAgree, ContractStatusDisagree, ContractStatusClosed, ContractStatusCancel, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[ContractStatus]
+    ORDER BY ContractStatusOrder, ContractStatusName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGenerateContractReason_ADD]
+    @GenerateContractReasonID uniqueidentifier = NULL OUTPUT,
+    @GenerateContractReasonName nvarchar(100)
+AS
+BEGIN
+    IF @GenerateContractReasonID IS NULL OR @GenerateContractReasonID = '00000000-0000-0000-0000-000000000000' SET @GenerateContractReasonID = NEWID();
+    INSERT INTO [IFF].[GenerateContractReason] (GenerateContractReasonID, GenerateContractReasonName) VALUES (@GenerateContractReasonID, @GenerateContractReasonName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGenerateContractReason_UPD]
+    @GenerateContractReasonID uniqueidentifier,
+    @GenerateContractReasonName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[GenerateContractReason] SET GenerateContractReasonName = @GenerateContractReasonName WHERE GenerateContractReasonID = @GenerateContractReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGenerateContractReason_DEL]
+    @GenerateContractReasonID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[GenerateContractReason] WHERE GenerateContractReasonID = @GenerateContractReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetGenerateContractReason]
+    @GenerateContractReasonID uniqueidentifier
+AS
+BEGIN
+    SELECT GenerateContractReasonID, GenerateContractReasonName FROM [IFF].[GenerateContractReason] WHERE GenerateContractReasonID = @GenerateContractReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetGenerateContractReasonList]
+AS
+BEGIN
+    SELECT GenerateContractReasonID, GenerateContractReasonName FROM [IFF].[GenerateContractReason] ORDER BY GenerateContractReasonName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetGenerateContractReasonPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT GenerateContractReasonID, GenerateContractReasonName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[GenerateContractReason]
+    ORDER BY GenerateContractReasonName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPodiumCriteria_ADD]
+    @PodiumCriteriaID uniqueidentifier = NULL OUTPUT,
+    @PodiumCriteriaName nvarchar(100)
+AS
+BEGIN
+    IF @PodiumCriteriaID IS NULL OR @PodiumCriteriaID = '00000000-0000-0000-0000-000000000000' SET @PodiumCriteriaID = NEWID();
+    INSERT INTO [IFF].[PodiumCriteria] (PodiumCriteriaID, PodiumCriteriaName) VALUES (@PodiumCriteriaID, @PodiumCriteriaName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPodiumCriteria_UPD]
+    @PodiumCriteriaID uniqueidentifier,
+    @PodiumCriteriaName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[PodiumCriteria] SET PodiumCriteriaName = @PodiumCriteriaName WHERE PodiumCriteriaID = @PodiumCriteriaID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPodiumCriteria_DEL]
+    @PodiumCriteriaID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[PodiumCriteria] WHERE PodiumCriteriaID = @PodiumCriteriaID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPodiumCriteria]
+    @PodiumCriteriaID uniqueidentifier
+AS
+BEGIN
+    SELECT PodiumCriteriaID, PodiumCriteriaName, PodiumCriteriaValue FROM [IFF].[PodiumCriteria] WHERE PodiumCriteriaID = @PodiumCriteriaID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPodiumCriteriaList]
+AS
+BEGIN
+    SELECT PodiumCriteriaID, PodiumCriteriaName, PodiumCriteriaValue FROM [IFF].[PodiumCriteria] ORDER BY PodiumCriteriaName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPodiumCriteriaPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PodiumCriteriaID, PodiumCriteriaName, PodiumCriteriaValue, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[PodiumCriteria]
+    ORDER BY PodiumCriteriaName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPodiumCriteriaTemplate_ADD]
+    @PodiumCriteriaTemplateID uniqueidentifier = NULL OUTPUT,
+    @PodiumCriteriaTemplateName nvarchar(100)
+AS
+BEGIN
+    IF @PodiumCriteriaTemplateID IS NULL OR @PodiumCriteriaTemplateID = '00000000-0000-0000-0000-000000000000' SET @PodiumCriteriaTemplateID = NEWID();
+    INSERT INTO [IFF].[PodiumCriteriaTemplate] (PodiumCriteriaTemplateID, PodiumCriteriaTemplateName) VALUES (@PodiumCriteriaTemplateID, @PodiumCriteriaTemplateName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPodiumCriteriaTemplate_UPD]
+    @PodiumCriteriaTemplateID uniqueidentifier,
+    @PodiumCriteriaTemplateName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[PodiumCriteriaTemplate] SET PodiumCriteriaTemplateName = @PodiumCriteriaTemplateName WHERE PodiumCriteriaTemplateID = @PodiumCriteriaTemplateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPodiumCriteriaTemplate_DEL]
+    @PodiumCriteriaTemplateID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[PodiumCriteriaTemplate] WHERE PodiumCriteriaTemplateID = @PodiumCriteriaTemplateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPodiumCriteriaTemplate]
+    @PodiumCriteriaTemplateID uniqueidentifier
+AS
+BEGIN
+    SELECT PodiumCriteriaTemplateID, PodiumCriteriaTemplateName FROM [IFF].[PodiumCriteriaTemplate] WHERE PodiumCriteriaTemplateID = @PodiumCriteriaTemplateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPodiumCriteriaTemplateList]
+AS
+BEGIN
+    SELECT PodiumCriteriaTemplateID, PodiumCriteriaTemplateName FROM [IFF].[PodiumCriteriaTemplate] ORDER BY PodiumCriteriaTemplateName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPodiumCriteriaTemplatePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PodiumCriteriaTemplateID, PodiumCriteriaTemplateName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[PodiumCriteriaTemplate]
+    ORDER BY PodiumCriteriaTemplateName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductQuality_ADD]
+    @ProductQualityID uniqueidentifier = NULL OUTPUT,
+    @ProductQualityValue int
+AS
+BEGIN
+    IF @ProductQualityID IS NULL OR @ProductQualityID = '00000000-0000-0000-0000-000000000000' SET @ProductQualityID = NEWID();
+    INSERT INTO [IFF].[ProductQuality] (ProductQualityID, ProductQualityValue) VALUES (@ProductQualityID, @ProductQualityValue);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductQuality_UPD]
+    @ProductQualityID uniqueidentifier,
+    @ProductQualityValue int
+AS
+BEGIN
+    UPDATE [IFF].[ProductQuality] SET ProductQualityValue = @ProductQualityValue WHERE ProductQualityID = @ProductQualityID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductQuality_DEL]
+    @ProductQualityID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[ProductQuality] WHERE ProductQualityID = @ProductQualityID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductQuality]
+    @ProductQualityID uniqueidentifier
+AS
+BEGIN
+    SELECT ProductQualityID, ProductQualityValue, ProductQualityIcon FROM [IFF].[ProductQuality] WHERE ProductQualityID = @ProductQualityID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductQualityList]
+AS
+BEGIN
+    SELECT ProductQualityID, ProductQualityValue, ProductQualityIcon FROM [IFF].[ProductQuality] ORDER BY ProductQualityValue;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductQualityPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT ProductQualityID, ProductQualityValue, ProductQualityIcon, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[ProductQuality]
+    ORDER BY ProductQualityValue
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseMethod_ADD]
+    @PurchaseMethodID uniqueidentifier = NULL OUTPUT,
+    @PurchaseMethodName nvarchar(100)
+AS
+BEGIN
+    IF @PurchaseMethodID IS NULL OR @PurchaseMethodID = '00000000-0000-0000-0000-000000000000' SET @PurchaseMethodID = NEWID();
+    INSERT INTO [IFF].[PurchaseMethod] (PurchaseMethodID, PurchaseMethodName) VALUES (@PurchaseMethodID, @PurchaseMethodName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseMethod_UPD]
+    @PurchaseMethodID uniqueidentifier,
+    @PurchaseMethodName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[PurchaseMethod] SET PurchaseMethodName = @PurchaseMethodName WHERE PurchaseMethodID = @PurchaseMethodID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseMethod_DEL]
+    @PurchaseMethodID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[PurchaseMethod] WHERE PurchaseMethodID = @PurchaseMethodID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseMethod]
+    @PurchaseMethodID uniqueidentifier
+AS
+BEGIN
+    SELECT PurchaseMethodID, PurchaseMethodName FROM [IFF].[PurchaseMethod] WHERE PurchaseMethodID = @PurchaseMethodID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseMethodList]
+AS
+BEGIN
+    SELECT PurchaseMethodID, PurchaseMethodName FROM [IFF].[PurchaseMethod] ORDER BY PurchaseMethodName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseMethodPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PurchaseMethodID, PurchaseMethodName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[PurchaseMethod]
+    ORDER BY PurchaseMethodName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderReason_ADD]
+    @PurchaseOrderReasonID uniqueidentifier = NULL OUTPUT,
+    @PurchaseOrderReasonName nvarchar(100)
+AS
+BEGIN
+    IF @PurchaseOrderReasonID IS NULL OR @PurchaseOrderReasonID = '00000000-0000-0000-0000-000000000000' SET @PurchaseOrderReasonID = NEWID();
+    INSERT INTO [IFF].[PurchaseOrderReason] (PurchaseOrderReasonID, PurchaseOrderReasonName) VALUES (@PurchaseOrderReasonID, @PurchaseOrderReasonName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderReason_UPD]
+    @PurchaseOrderReasonID uniqueidentifier,
+    @PurchaseOrderReasonName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[PurchaseOrderReason] SET PurchaseOrderReasonName = @PurchaseOrderReasonName WHERE PurchaseOrderReasonID = @PurchaseOrderReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderReason_DEL]
+    @PurchaseOrderReasonID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[PurchaseOrderReason] WHERE PurchaseOrderReasonID = @PurchaseOrderReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderReason]
+    @PurchaseOrderReasonID uniqueidentifier
+AS
+BEGIN
+    SELECT PurchaseOrderReasonID, PurchaseOrderReasonName FROM [IFF].[PurchaseOrderReason] WHERE PurchaseOrderReasonID = @PurchaseOrderReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderReasonList]
+AS
+BEGIN
+    SELECT PurchaseOrderReasonID, PurchaseOrderReasonName FROM [IFF].[PurchaseOrderReason] ORDER BY PurchaseOrderReasonName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderReasonPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PurchaseOrderReasonID, PurchaseOrderReasonName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[PurchaseOrderReason]
+    ORDER BY PurchaseOrderReasonName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderStatus_ADD]
+    @PurchaseOrderStatusID uniqueidentifier = NULL OUTPUT,
+    @PurchaseOrderStatusName nvarchar(100),
+    @PurchaseOrderStatusDefault bit
+AS
+BEGIN
+    IF @PurchaseOrderStatusID IS NULL OR @PurchaseOrderStatusID = '00000000-0000-0000-0000-000000000000' SET @PurchaseOrderStatusID = NEWID();
+    INSERT INTO [IFF].[PurchaseOrderStatus] (PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusDefault) VALUES (@PurchaseOrderStatusID, @PurchaseOrderStatusName, @PurchaseOrderStatusDefault);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderStatus_UPD]
+    @PurchaseOrderStatusID uniqueidentifier,
+    @PurchaseOrderStatusName nvarchar(100),
+    @PurchaseOrderStatusDefault bit
+AS
+BEGIN
+    UPDATE [IFF].[PurchaseOrderStatus] SET PurchaseOrderStatusName = @PurchaseOrderStatusName, PurchaseOrderStatusDefault = @PurchaseOrderStatusDefault WHERE PurchaseOrderStatusID = @PurchaseOrderStatusID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderStatus_DEL]
+    @PurchaseOrderStatusID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[PurchaseOrderStatus] WHERE PurchaseOrderStatusID = @PurchaseOrderStatusID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderStatus]
+    @PurchaseOrderStatusID uniqueidentifier
+AS
+BEGIN
+    SELECT PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusOrder, PurchaseOrderStatusDefault, PurchaseOrderStatusRead, PurchaseOrderStatusAgree, PurchaseOrderStatusDisagree, PurchaseOrderStatusCancel, PurchaseOrderStatusPartialSended, PurchaseOrderStatusCompleted, PurchaseOrderStatusCreated FROM [IFF].[PurchaseOrderStatus] WHERE PurchaseOrderStatusID = @PurchaseOrderStatusID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderStatusList]
+AS
+BEGIN
+    SELECT PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusOrder, PurchaseOrderStatusDefault, PurchaseOrderStatusRead, PurchaseOrderStatusAgree, PurchaseOrderStatusDisagree, PurchaseOrderStatusCancel, PurchaseOrderStatusPartialSended, PurchaseOrderStatusCompleted, PurchaseOrderStatusCreated FROM [IFF].[PurchaseOrderStatus] ORDER BY PurchaseOrderStatusOrder, PurchaseOrderStatusName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderStatusPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusOrder, PurchaseOrderStatusDefault, PurchaseOrderStatusRead, PurchaseOrderStatusAgree, PurchaseOrderStatusDisagree, PurchaseOrderStatusCancel, PurchaseOrderStatusPartialSended, PurchaseOrderStatusCompleted, PurchaseOrderStatusCreated, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[PurchaseOrderStatus]
+    ORDER BY PurchaseOrderStatusOrder, PurchaseOrderStatusName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderType_ADD]
+    @PurchaseOrderTypeID uniqueidentifier = NULL OUTPUT,
+    @PurchaseOrderTypeName nvarchar(100)
+AS
+BEGIN
+    IF @PurchaseOrderTypeID IS NULL OR @PurchaseOrderTypeID = '00000000-0000-0000-0000-000000000000' SET @PurchaseOrderTypeID = NEWID();
+    INSERT INTO [IFF].[PurchaseOrderType] (PurchaseOrderTypeID, PurchaseOrderTypeName) VALUES (@PurchaseOrderTypeID, @PurchaseOrderTypeName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderType_UPD]
+    @PurchaseOrderTypeID uniqueidentifier,
+    @PurchaseOrderTypeName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[PurchaseOrderType] SET PurchaseOrderTypeName = @PurchaseOrderTypeName WHERE PurchaseOrderTypeID = @PurchaseOrderTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcPurchaseOrderType_DEL]
+    @PurchaseOrderTypeID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[PurchaseOrderType] WHERE PurchaseOrderTypeID = @PurchaseOrderTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderType]
+    @PurchaseOrderTypeID uniqueidentifier
+AS
+BEGIN
+    SELECT PurchaseOrderTypeID, PurchaseOrderTypeName FROM [IFF].[PurchaseOrderType] WHERE PurchaseOrderTypeID = @PurchaseOrderTypeID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderTypeList]
+AS
+BEGIN
+    SELECT PurchaseOrderTypeID, PurchaseOrderTypeName FROM [IFF].[PurchaseOrderType] ORDER BY PurchaseOrderTypeName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetPurchaseOrderTypePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT PurchaseOrderTypeID, PurchaseOrderTypeName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[PurchaseOrderType]
+    ORDER BY PurchaseOrderTypeName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcRehabilitateReason_ADD]
+    @RehabilitateReasonID uniqueidentifier = NULL OUTPUT,
+    @RehabilitateReasonName nvarchar(100)
+AS
+BEGIN
+    IF @RehabilitateReasonID IS NULL OR @RehabilitateReasonID = '00000000-0000-0000-0000-000000000000' SET @RehabilitateReasonID = NEWID();
+    INSERT INTO [IFF].[RehabilitateReason] (RehabilitateReasonID, RehabilitateReasonName) VALUES (@RehabilitateReasonID, @RehabilitateReasonName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcRehabilitateReason_UPD]
+    @RehabilitateReasonID uniqueidentifier,
+    @RehabilitateReasonName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[RehabilitateReason] SET RehabilitateReasonName = @RehabilitateReasonName WHERE RehabilitateReasonID = @RehabilitateReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcRehabilitateReason_DEL]
+    @RehabilitateReasonID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[RehabilitateReason] WHERE RehabilitateReasonID = @RehabilitateReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetRehabilitateReason]
+    @RehabilitateReasonID uniqueidentifier
+AS
+BEGIN
+    SELECT RehabilitateReasonID, RehabilitateReasonName FROM [IFF].[RehabilitateReason] WHERE RehabilitateReasonID = @RehabilitateReasonID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetRehabilitateReasonList]
+AS
+BEGIN
+    SELECT RehabilitateReasonID, RehabilitateReasonName FROM [IFF].[RehabilitateReason] ORDER BY RehabilitateReasonName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetRehabilitateReasonPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT RehabilitateReasonID, RehabilitateReasonName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[RehabilitateReason]
+    ORDER BY RehabilitateReasonName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTeamFunction_ADD]
+    @TeamFunctionID uniqueidentifier = NULL OUTPUT,
+    @TeamFunctionName nvarchar(100)
+AS
+BEGIN
+    IF @TeamFunctionID IS NULL OR @TeamFunctionID = '00000000-0000-0000-0000-000000000000' SET @TeamFunctionID = NEWID();
+    INSERT INTO [IFF].[TeamFunction] (TeamFunctionID, TeamFunctionName) VALUES (@TeamFunctionID, @TeamFunctionName);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTeamFunction_UPD]
+    @TeamFunctionID uniqueidentifier,
+    @TeamFunctionName nvarchar(100)
+AS
+BEGIN
+    UPDATE [IFF].[TeamFunction] SET TeamFunctionName = @TeamFunctionName WHERE TeamFunctionID = @TeamFunctionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTeamFunction_DEL]
+    @TeamFunctionID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[TeamFunction] WHERE TeamFunctionID = @TeamFunctionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTeamFunction]
+    @TeamFunctionID uniqueidentifier
+AS
+BEGIN
+    SELECT TeamFunctionID, TeamFunctionName FROM [IFF].[TeamFunction] WHERE TeamFunctionID = @TeamFunctionID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTeamFunctionList]
+AS
+BEGIN
+    SELECT TeamFunctionID, TeamFunctionName FROM [IFF].[TeamFunction] ORDER BY TeamFunctionName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTeamFunctionPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT TeamFunctionID, TeamFunctionName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[TeamFunction]
+    ORDER BY TeamFunctionName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTemplatePodiumCriteriaTemplate_ADD]
+    @TemplatePodiumCriteriaTemplateID uniqueidentifier = NULL OUTPUT,
+    @PodiumCriteriaTemplateID uniqueidentifier,
+    @PodiumCriteriaID uniqueidentifier,
+    @TemplatePodiumCriteriaTemplateWeight decimal(18,2),
+    @TemplatePodiumCriteriaTemplateFirstUnequal bit,
+    @TemplatePodiumCriteriaTemplateSecondUnequal bit
+AS
+BEGIN
+    IF @TemplatePodiumCriteriaTemplateID IS NULL OR @TemplatePodiumCriteriaTemplateID = '00000000-0000-0000-0000-000000000000' SET @TemplatePodiumCriteriaTemplateID = NEWID();
+    INSERT INTO [IFF].[TemplatePodiumCriteriaTemplate] (TemplatePodiumCriteriaTemplateID, PodiumCriteriaTemplateID, PodiumCriteriaID, TemplatePodiumCriteriaTemplateWeight, TemplatePodiumCriteriaTemplateFirstUnequal, TemplatePodiumCriteriaTemplateSecondUnequal) VALUES (@TemplatePodiumCriteriaTemplateID, @PodiumCriteriaTemplateID, @PodiumCriteriaID, @TemplatePodiumCriteriaTemplateWeight, @TemplatePodiumCriteriaTemplateFirstUnequal, @TemplatePodiumCriteriaTemplateSecondUnequal);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTemplatePodiumCriteriaTemplate_UPD]
+    @TemplatePodiumCriteriaTemplateID uniqueidentifier,
+    @PodiumCriteriaTemplateID uniqueidentifier,
+    @PodiumCriteriaID uniqueidentifier,
+    @TemplatePodiumCriteriaTemplateWeight decimal(18,2),
+    @TemplatePodiumCriteriaTemplateFirstUnequal bit,
+    @TemplatePodiumCriteriaTemplateSecondUnequal bit
+AS
+BEGIN
+    UPDATE [IFF].[TemplatePodiumCriteriaTemplate] SET PodiumCriteriaTemplateID = @PodiumCriteriaTemplateID, PodiumCriteriaID = @PodiumCriteriaID, TemplatePodiumCriteriaTemplateWeight = @TemplatePodiumCriteriaTemplateWeight, TemplatePodiumCriteriaTemplateFirstUnequal = @TemplatePodiumCriteriaTemplateFirstUnequal, TemplatePodiumCriteriaTemplateSecondUnequal = @TemplatePodiumCriteriaTemplateSecondUnequal WHERE TemplatePodiumCriteriaTemplateID = @TemplatePodiumCriteriaTemplateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcTemplatePodiumCriteriaTemplate_DEL]
+    @TemplatePodiumCriteriaTemplateID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[TemplatePodiumCriteriaTemplate] WHERE TemplatePodiumCriteriaTemplateID = @TemplatePodiumCriteriaTemplateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTemplatePodiumCriteriaTemplate]
+    @TemplatePodiumCriteriaTemplateID uniqueidentifier
+AS
+BEGIN
+    SELECT t.TemplatePodiumCriteriaTemplateID, t.TemplatePodiumCriteriaTemplateWeight, t.TemplatePodiumCriteriaTemplateFirstUnequal, t.TemplatePodiumCriteriaTemplateSecondUnequal,
+           t.PodiumCriteriaTemplateID, pt.PodiumCriteriaTemplateName, t.PodiumCriteriaID, pc.PodiumCriteriaName, pc.PodiumCriteriaValue
+    FROM [IFF].[TemplatePodiumCriteriaTemplate] t
+    JOIN [IFF].[PodiumCriteriaTemplate] pt ON pt.PodiumCriteriaTemplateID = t.PodiumCriteriaTemplateID
+    JOIN [IFF].[PodiumCriteria] pc ON pc.PodiumCriteriaID = t.PodiumCriteriaID
+    WHERE t.TemplatePodiumCriteriaTemplateID = @TemplatePodiumCriteriaTemplateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTemplatePodiumCriteriaTemplateList]
+AS
+BEGIN
+    SELECT TemplatePodiumCriteriaTemplateID FROM [IFF].[TemplatePodiumCriteriaTemplate] ORDER BY TemplatePodiumCriteriaTemplateID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTemplatePodiumCriteriaTemplatePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT TemplatePodiumCriteriaTemplateID, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[TemplatePodiumCriteriaTemplate]
+    ORDER BY TemplatePodiumCriteriaTemplateID
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetTemplatePodiumCriteriaTemplateByPodiumCriteriaTemplate]
+    @PodiumCriteriaTemplateID uniqueidentifier
+AS
+BEGIN
+    SELECT t.TemplatePodiumCriteriaTemplateID, t.TemplatePodiumCriteriaTemplateWeight, t.TemplatePodiumCriteriaTemplateFirstUnequal, t.TemplatePodiumCriteriaTemplateSecondUnequal,
+           t.PodiumCriteriaTemplateID, pt.PodiumCriteriaTemplateName, t.PodiumCriteriaID, pc.PodiumCriteriaName, pc.PodiumCriteriaValue
+    FROM [IFF].[TemplatePodiumCriteriaTemplate] t
+    JOIN [IFF].[PodiumCriteriaTemplate] pt ON pt.PodiumCriteriaTemplateID = t.PodiumCriteriaTemplateID
+    JOIN [IFF].[PodiumCriteria] pc ON pc.PodiumCriteriaID = t.PodiumCriteriaID
+    WHERE t.PodiumCriteriaTemplateID = @PodiumCriteriaTemplateID
+    ORDER BY pc.PodiumCriteriaName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetAuditEntity]
+    @AuditEntityID uniqueidentifier
+AS
+BEGIN
+    SELECT AuditEntityID, AuditEntityName FROM [Membership].[AuditEntity] WHERE AuditEntityID = @AuditEntityID;
+END
+GO

@@ -122,6 +122,7 @@ class Db
     {
         conn.Open();
         h = conn.Handle;
+        Exec("PRAGMA foreign_keys = OFF"); // REFERENCES are kept as written, not enforced
         conn.CreateFunction("NEWID", () => Guid.NewGuid().ToString().ToUpperInvariant());
         conn.CreateFunction("GETDATE", () => DateTime.Now.ToString(DateFmt, Inv));
         conn.CreateFunction("GETUTCDATE", () => DateTime.UtcNow.ToString(DateFmt, Inv));

@@ -1,0 +1,213 @@
+-- Procedures of the Company schema (tables [COMPANY].[...]); conventions as in IFF.sql.
+
+CREATE PROCEDURE [Company].[prcCompanyAddress_ADD]
+    @CompanyAddressID uniqueidentifier = NULL OUTPUT,
+    @CompanyID uniqueidentifier,
+    @CompanyAddressDescription nvarchar(200),
+    @PurposeID uniqueidentifier,
+    @AddressNumber nvarchar(200),
+    @CityID uniqueidentifier,
+    @PostalCode nvarchar(20) = NULL,
+    @CompanyAddressPrincipal bit,
+    @PrincipalForContry bit
+AS
+BEGIN
+    IF @CompanyAddressID IS NULL OR @CompanyAddressID = '00000000-0000-0000-0000-000000000000' SET @CompanyAddressID = NEWID();
+    INSERT INTO [COMPANY].[CompanyAddress] (CompanyAddressID, CompanyID, CompanyAddressDescription, PurposeID, AddressNumber, CityID, PostalCode, CompanyAddressPrincipal, PrincipalForContry)
+    VALUES (@CompanyAddressID, @CompanyID, @CompanyAddressDescription, @PurposeID, @AddressNumber, @CityID, @PostalCode, @CompanyAddressPrincipal, @PrincipalForContry);
+END
+GO
+
+CREATE PROCEDURE [Company].[prcCompanyAddress_UPD]
+    @CompanyAddressID uniqueidentifier,
+    @CompanyID uniqueidentifier,
+    @CompanyAddressDescription nvarchar(200),
+    @PurposeID uniqueidentifier,
+    @AddressNumber nvarchar(200),
+    @CityID uniqueidentifier,
+    @PostalCode nvarchar(20) = NULL,
+    @CompanyAddressPrincipal bit,
+    @PrincipalForContry bit
+AS
+BEGIN
+    UPDATE [COMPANY].[CompanyAddress]
+    SET CompanyID = @CompanyID, CompanyAddressDescription = @CompanyAddressDescription, PurposeID = @PurposeID,
+        AddressNumber = @AddressNumber, CityID = @CityID, PostalCode = @PostalCode,
+        CompanyAddressPrincipal = @CompanyAddressPrincipal, PrincipalForContry = @PrincipalForContry
+    WHERE CompanyAddressID = @CompanyAddressID;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcCompanyAddress_DEL]
+    @CompanyAddressID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [COMPANY].[CompanyAddress] WHERE CompanyAddressID = @CompanyAddressID;
+END
+GO
+
+-- Read by position: ID, CompanyID, description, purpose, number, city, the two flags, postal code.
+CREATE PROCEDURE [Company].[prcGetCompanyAddress]
+    @CompanyAddressID uniqueidentifier
+AS
+BEGIN
+    SELECT CompanyAddressID, CompanyID, CompanyAddressDescription, PurposeID, AddressNumber, CityID,
+           CompanyAddressPrincipal, PrincipalForContry, PostalCode
+    FROM [COMPANY].[CompanyAddress] WHERE CompanyAddressID = @CompanyAddressID;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcGetCompanyAddressList]
+AS
+BEGIN
+    SELECT CompanyAddressID, CompanyID, CompanyAddressDescription, PurposeID, AddressNumber, CityID,
+           PostalCode, CompanyAddressPrincipal, PrincipalForContry
+    FROM [COMPANY].[CompanyAddress] ORDER BY CompanyAddressDescription;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcGetCompanyAddressPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT CompanyAddressID, CompanyID, CompanyAddressDescription, PurposeID, AddressNumber, CityID,
+           PostalCode, CompanyAddressPrincipal, PrincipalForContry, COUNT(*) OVER () AS [Rows]
+    FROM [COMPANY].[CompanyAddress]
+    ORDER BY CompanyAddressDescription
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+-- Read by position: ID, description, purpose, number, city, postal code, the two flags, CompanyID.
+CREATE PROCEDURE [Company].[prcGetCompanyAddressListByCompany]
+    @CompanyID uniqueidentifier
+AS
+BEGIN
+    SELECT CompanyAddressID, CompanyAddressDescription, PurposeID, AddressNumber, CityID, PostalCode,
+           CompanyAddressPrincipal, PrincipalForContry, CompanyID
+    FROM [COMPANY].[CompanyAddress] WHERE CompanyID = @CompanyID ORDER BY CompanyAddressDescription;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcGetCompanyAddressListByCompanyPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL,
+    @CompanyID uniqueidentifier
+AS
+BEGIN
+    SELECT CompanyAddressID, CompanyAddressDescription, PurposeID, AddressNumber, CityID, PostalCode,
+           CompanyAddressPrincipal, PrincipalForContry, CompanyID, COUNT(*) OVER () AS [Rows]
+    FROM [COMPANY].[CompanyAddress] WHERE CompanyID = @CompanyID
+    ORDER BY CompanyAddressDescription
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcCompanyContact_ADD]
+    @CompanyContactID uniqueidentifier = NULL OUTPUT,
+    @CompanyID uniqueidentifier,
+    @CompanyContactDecripcion nvarchar(200),
+    @ContactTypeID uniqueidentifier,
+    @CompanyContactAdress nvarchar(200),
+    @CompanyContactNumber nvarchar(50),
+    @CompanyContactPrincipal bit
+AS
+BEGIN
+    IF @CompanyContactID IS NULL OR @CompanyContactID = '00000000-0000-0000-0000-000000000000' SET @CompanyContactID = NEWID();
+    INSERT INTO [COMPANY].[CompanyContact] (CompanyContactID, CompanyID, CompanyContactDecripcion, ContactTypeID, CompanyContactAdress, CompanyContactNumber, CompanyContactPrincipal)
+    VALUES (@CompanyContactID, @CompanyID, @CompanyContactDecripcion, @ContactTypeID, @CompanyContactAdress, @CompanyContactNumber, @CompanyContactPrincipal);
+END
+GO
+
+CREATE PROCEDURE [Company].[prcCompanyContact_UPD]
+    @CompanyContactID uniqueidentifier,
+    @CompanyID uniqueidentifier,
+    @CompanyContactDecripcion nvarchar(200),
+    @ContactTypeID uniqueidentifier,
+    @CompanyContactAdress nvarchar(200),
+    @CompanyContactNumber nvarchar(50),
+    @CompanyContactPrincipal bit
+AS
+BEGIN
+    UPDATE [COMPANY].[CompanyContact]
+    SET CompanyID = @CompanyID, CompanyContactDecripcion = @CompanyContactDecripcion, ContactTypeID = @ContactTypeID,
+        CompanyContactAdress = @CompanyContactAdress, CompanyContactNumber = @CompanyContactNumber,
+        CompanyContactPrincipal = @CompanyContactPrincipal
+    WHERE CompanyContactID = @CompanyContactID;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcCompanyContact_DEL]
+    @CompanyContactID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [COMPANY].[CompanyContact] WHERE CompanyContactID = @CompanyContactID;
+END
+GO
+
+-- Read by position: ID, CompanyID, description, contact type, address, number, principal flag.
+CREATE PROCEDURE [Company].[prcGetCompanyContact]
+    @CompanyContactID uniqueidentifier
+AS
+BEGIN
+    SELECT CompanyContactID, CompanyID, CompanyContactDecripcion, ContactTypeID, CompanyContactAdress,
+           CompanyContactNumber, CompanyContactPrincipal
+    FROM [COMPANY].[CompanyContact] WHERE CompanyContactID = @CompanyContactID;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcGetCompanyContactList]
+AS
+BEGIN
+    SELECT CompanyContactID, CompanyID, CompanyContactDecripcion, ContactTypeID, CompanyContactAdress,
+           CompanyContactNumber, CompanyContactPrincipal
+    FROM [COMPANY].[CompanyContact] ORDER BY CompanyContactDecripcion;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcGetCompanyContactPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT CompanyContactID, CompanyID, CompanyContactDecripcion, ContactTypeID, CompanyContactAdress,
+           CompanyContactNumber, CompanyContactPrincipal, COUNT(*) OVER () AS [Rows]
+    FROM [COMPANY].[CompanyContact]
+    ORDER BY CompanyContactDecripcion
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+-- Read by position: ID, description, contact type, address, number, principal flag, CompanyID.
+CREATE PROCEDURE [Company].[prcGetCompanyContactListByCompany]
+    @CompanyID uniqueidentifier
+AS
+BEGIN
+    SELECT CompanyContactID, CompanyContactDecripcion, ContactTypeID, CompanyContactAdress,
+           CompanyContactNumber, CompanyContactPrincipal, CompanyID
+    FROM [COMPANY].[CompanyContact] WHERE CompanyID = @CompanyID ORDER BY CompanyContactDecripcion;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcGetCompanyContactListByCompanyPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL,
+    @CompanyID uniqueidentifier
+AS
+BEGIN
+    SELECT CompanyContactID, CompanyContactDecripcion, ContactTypeID, CompanyContactAdress,
+           CompanyContactNumber, CompanyContactPrincipal, CompanyID, COUNT(*) OVER () AS [Rows]
+    FROM [COMPANY].[CompanyContact] WHERE CompanyID = @CompanyID
+    ORDER BY CompanyContactDecripcion
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
