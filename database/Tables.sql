@@ -381,10 +381,11 @@ CREATE TABLE [Membership].[AuditEntityCompany] (
     [AuditEntityAdvance] bit NOT NULL
 );
 
--- An audited entity's table (DAOAudit reads <Schema>.<Entity> by <Entity>ID): Entity.Student.
-CREATE TABLE [People].[Student] (
-    [StudentID] uniqueidentifier NOT NULL PRIMARY KEY,
-    [StudentName] nvarchar(100) NOT NULL
+-- An audited entity's table (DAOAudit reads <Schema>.<Entity> by <Entity>ID):
+-- Entity.ProyectoTrabajoGrado, whose schema is dbo.
+CREATE TABLE [dbo].[ProyectoTrabajoGrado] (
+    [ProyectoTrabajoGradoID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ProyectoTrabajoGradoName] nvarchar(100) NOT NULL
 );
 
 -- Team: teams and their members (issue 8).

@@ -311,7 +311,7 @@ CREATE PROCEDURE [Membership].[GetPreviousValue]
     @MyPrimaryKeyValue uniqueidentifier
 AS
 BEGIN
-    IF @MyTable = 'People.Student' AND @MyPrimaryKey = 'StudentID'
-        SELECT * FROM [People].[Student] WHERE StudentID = @MyPrimaryKeyValue;
+    IF @MyTable = 'dbo.ProyectoTrabajoGrado' AND @MyPrimaryKey = 'ProyectoTrabajoGradoID'
+        SELECT * FROM [dbo].[ProyectoTrabajoGrado] WHERE ProyectoTrabajoGradoID = @MyPrimaryKeyValue;
 END
 GO

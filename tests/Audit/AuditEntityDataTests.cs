@@ -1,0 +1,51 @@
+using Galsavel.Sinapsis.Core.Domain.Audit;
+using Galsavel.Sinapsis.Data.SQLServer;
+using Galsavel.Sinapsis.Data.Tests.Membership;
+using System;
+using Xunit;
+
+namespace Galsavel.Sinapsis.Data.Tests.Audit
+{
+    [Collection("Database")]
+    public class AuditEntityDataTests
+    {
+        internal static Guid AddEntity(string name, bool apply)
+        {
+            var id = Guid.NewGuid();
+            Db.Exec("INSERT INTO Membership.AuditEntity (AuditEntityID, AuditEntityName, AuditEntityValue, AuditEntityAdvanceApply, AuditEntityApply) VALUES (@id, @n, @v, 1, @a)",
+                "@id", id, "@n", name, "@v", "Value of " + name, "@a", apply);
+            return id;
+        }
+
+        [Fact]
+        public void GetReadsTheEntity()
+        {
+            var name = "Entity " + Guid.NewGuid();
+            var id = AddEntity(name, false);
+
+            var entity = new AuditEntityData<AuditEntity<Guid>>().Get(id);
+
+            Assert.Equal(id, entity.AuditEntityID);
+            Assert.Equal(name, entity.AuditEntityName);
+        }
+
+        [Fact]
+        public void UpdatePutsTheEntityUnderAuditAsTheComponentListShows()
+        {
+            var name = "Entity " + Guid.NewGuid();
+            var id = AddEntity(name, false);
+            var before = new AuditEntityData<AuditEntity<Guid>>().GetListforAuditComponent().Find(e => e.AuditEntity.AuditEntityID == id);
+
+            new AuditEntityData<AuditEntity<Guid>>().Update(new AuditEntity<Guid> { AuditEntityID = id });
+
+            var after = new AuditEntityData<AuditEntity<Guid>>().GetListforAuditComponent().Find(e => e.AuditEntity.AuditEntityID == id);
+            Assert.False(before.AuditEntity.AuditEntityApply);
+            Assert.True(after.AuditEntity.AuditEntityApply);
+            Assert.True(after.AuditEntity.AuditEntityAdvanceApply);
+            Assert.Equal(name, after.AuditEntity.AuditEntityName);
+            Assert.Equal("Value of " + name, after.AuditEntity.AuditEntityValue);
+            Assert.Throws<ApplicationException>(() =>
+                new AuditEntityData<AuditEntity<Guid>>().Update(new AuditEntity<Guid> { AuditEntityID = Guid.NewGuid() }));
+        }
+    }
+}

@@ -1,0 +1,30 @@
+using Galsavel.Sinapsis.Core.Audit;
+using Galsavel.Sinapsis.DAO.Audit;
+using Galsavel.Sinapsis.Data.Tests.Membership;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Xunit;
+
+namespace Galsavel.Sinapsis.Data.Tests.Audit
+{
+    [Collection("Database")]
+    public class DAOAuditTests
+    {
+        [Fact]
+        public void GetPreviousValueGivesTheStoredRowOfTheEntity()
+        {
+            var id = Guid.NewGuid();
+            var name = "Project " + Guid.NewGuid();
+            const string insert = "INSERT INTO dbo.ProyectoTrabajoGrado (ProyectoTrabajoGradoID, ProyectoTrabajoGradoName) VALUES (@id, @n)";
+            Db.Exec(insert, "@id", id, "@n", name);
+            Db.Exec(insert, "@id", Guid.NewGuid(), "@n", "Other");
+
+            object rows = new DAOAudit<AuditResponse<Guid>>().GetPreviousValue(Entity.ProyectoTrabajoGrado, id);
+
+            var row = (IDictionary<string, object>)((IEnumerable<object>)rows).Single();
+            Assert.Equal(id, row["ProyectoTrabajoGradoID"]);
+            Assert.Equal(name, row["ProyectoTrabajoGradoName"]);
+        }
+    }
+}
