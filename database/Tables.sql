@@ -21,7 +21,7 @@ CREATE TABLE [IFF].[PaymentMethod] (
 CREATE TABLE [IFF].[Category] (
     [CategoryID] uniqueidentifier NOT NULL PRIMARY KEY,
     [CategoryName] nvarchar(100) NOT NULL,
-    [CategoryParent] uniqueidentifier NULL,
+    [CategoryParent] uniqueidentifier NULL DEFAULT '00000000-0000-0000-0000-000000000000',
     [CategoryWeight] int NOT NULL
 );
 
@@ -306,8 +306,8 @@ CREATE TABLE [COMPANY].[Company] (
     [CompanyName] nvarchar(100) NOT NULL,
     [CompanyTINNumber] nvarchar(50) NULL,
     [CompanyQuantityEmployees] int NULL,
-    [CorporateSectorID] uniqueidentifier NULL,
-    [CompanyTypeID] uniqueidentifier NULL
+    [CorporateSectorID] uniqueidentifier NULL DEFAULT '00000000-0000-0000-0000-000000000000',
+    [CompanyTypeID] uniqueidentifier NULL DEFAULT '00000000-0000-0000-0000-000000000000'
 );
 
 CREATE TABLE [IFF].[ContactType] (
@@ -442,7 +442,7 @@ CREATE TABLE [CUSTOMER].[Customer] (
     [CustomerState] bit NOT NULL,
     [IntegrationModeID] uniqueidentifier NOT NULL,
     [CustomerViePlatformIntegrationURI] nvarchar(500) NULL,
-    [CityID] uniqueidentifier NULL
+    [CityID] uniqueidentifier NULL DEFAULT '00000000-0000-0000-0000-000000000000'
 );
 
 CREATE TABLE [CUSTOMER].[CustomerAddress] (
@@ -479,3 +479,338 @@ CREATE TABLE [Feature].[FeatureConfigurationCompany] (
     [CompanyID] uniqueidentifier NOT NULL,
     [FeatureConfigurationCompanyValue] nvarchar(max) NOT NULL
 );
+
+CREATE TABLE [PRODUCT].[Product] (
+    [ProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ProductSKU] nvarchar(50) NOT NULL,
+    [ProductName] nvarchar(250) NOT NULL,
+    [ProductLookUp] nvarchar(250) NULL,
+    [ProductTypeID] uniqueidentifier NOT NULL REFERENCES [IFF].[ProductType],
+    [PackageUnitID] uniqueidentifier NOT NULL REFERENCES [IFF].[PackageUnit],
+    [TypeSaleTaxID] uniqueidentifier NOT NULL REFERENCES [IFF].[TypeSaleTax],
+    [ProductPriceControl] bit NOT NULL,
+    [ManufacturerID] uniqueidentifier NOT NULL REFERENCES [IFF].[Manufacturer],
+    [ProductState] bit NOT NULL,
+    [CategoryID] uniqueidentifier NULL REFERENCES [IFF].[Category],
+    [LastPrice] money NOT NULL DEFAULT 0,
+    [LastQuantity] int NOT NULL DEFAULT 0,
+    [LastSupplier] nvarchar(250) NULL,
+    [LastBrand] nvarchar(250) NULL
+);
+
+CREATE TABLE [PRODUCT].[ProductVariable] (
+    [ProductVariableID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
+    [VariableID] uniqueidentifier NOT NULL REFERENCES [IFF].[Variable],
+    [VariableValue] nvarchar(max) NULL
+);
+
+CREATE VIEW [PRODUCT].[View_ProductGrid] AS
+SELECT p.ProductID, p.ProductSKU, p.ProductName, p.ProductLookUp, p.ProductPriceControl, p.ProductState,
+    pt.ProductTypeName, pu.PackageUnitName, m.ManufacturerName, c.CategoryName, t.TypeSaleTaxName
+FROM [PRODUCT].[Product] p
+    JOIN [IFF].[ProductType] pt ON pt.ProductTypeID = p.ProductTypeID
+    JOIN [IFF].[PackageUnit] pu ON pu.PackageUnitID = p.PackageUnitID
+    JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
+    JOIN [IFF].[Manufacturer] m ON m.ManufacturerID = p.ManufacturerID
+    LEFT JOIN [IFF].[Category] c ON c.CategoryID = p.CategoryID;
+
+CREATE TABLE [BIDDING].[Bidding] (
+    [BiddingID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingCode] nvarchar(50) NOT NULL,
+    [BiddingName] nvarchar(250) NOT NULL,
+    [BiddingIsPrivate] bit NOT NULL,
+    [BiddingHasEndPrice] bit NOT NULL,
+    [BiddingComment] nvarchar(max) NULL,
+    [BiddingStartDate] datetime NOT NULL,
+    [BiddingEndDate] datetime NULL,
+    [BiddingStatusID] uniqueidentifier NOT NULL REFERENCES [IFF].[BiddingStatus],
+    [CurrencyID] uniqueidentifier NOT NULL REFERENCES [IFF].[Currency],
+    [PaymentMethodID] uniqueidentifier NOT NULL REFERENCES [IFF].[PaymentMethod],
+    [BiddingCreationDate] datetime NULL,
+    [BiddingCreationUser] nvarchar(100) NULL,
+    [PurchaseMethodID] uniqueidentifier NOT NULL REFERENCES [IFF].[PurchaseMethod],
+    [BiddingRehabilitate] bit NOT NULL DEFAULT 0
+);
+
+CREATE VIEW [BIDDING].[View_BiddingGrid] AS
+SELECT b.BiddingID, b.BiddingCode, b.BiddingName, b.BiddingIsPrivate, b.BiddingComment, b.BiddingEndDate,
+    s.BiddingStatusName, s.BiddingStatusOrder, pm.PurchaseMethodName
+FROM [BIDDING].[Bidding] b
+    JOIN [IFF].[BiddingStatus] s ON s.BiddingStatusID = b.BiddingStatusID
+    JOIN [IFF].[PurchaseMethod] pm ON pm.PurchaseMethodID = b.PurchaseMethodID;
+
+CREATE TABLE [BIDDING].[BiddingCategory] (
+    [BiddingCategoryID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[Bidding],
+    [CategoryID] uniqueidentifier NOT NULL REFERENCES [IFF].[Category]
+);
+
+CREATE TABLE [BIDDING].[BiddingCustomer] (
+    [BiddingCustomerID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[Bidding],
+    [CustomerID] uniqueidentifier NOT NULL REFERENCES [CUSTOMER].[Customer]
+);
+
+CREATE TABLE [BIDDING].[BiddingProduct] (
+    [BiddingProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[Bidding],
+    [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
+    [BiddingProductQuantity] int NOT NULL,
+    [BiddingProductComment] nvarchar(max) NULL,
+    [BiddingProductDeliveryDate] datetime NULL,
+    [ManufacturerID] uniqueidentifier NULL REFERENCES [IFF].[Manufacturer],
+    [ManufacturerRequired] bit NOT NULL DEFAULT 0
+);
+
+CREATE TABLE [BIDDING].[BiddingSupplier] (
+    [BiddingSupplierID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[Bidding],
+    [SupplierID] uniqueidentifier NOT NULL
+);
+
+CREATE TABLE [BIDDING].[BiddingPodiumCriteria] (
+    [BiddingPodiumCriteriaID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[Bidding],
+    [PodiumCriteriaID] uniqueidentifier NOT NULL REFERENCES [IFF].[PodiumCriteria],
+    [BiddingPodiumCriteriaWeight] decimal(18,2) NOT NULL,
+    [BiddingPodiumCriteriaFirstUnequal] bit NOT NULL,
+    [BiddingPodiumCriteriaSecondUnequal] bit NOT NULL
+);
+
+-- A user's draft of a bidding in the creation wizard: one value per entity (see
+-- Procedures/Bidding.sql, prcBiddingPasoFinalWizardOferta), and the draft's product lines.
+CREATE TABLE [BIDDING].[BiddingWorkData] (
+    [BiddingWorkDataID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingWorkDataEntity] nvarchar(100) NOT NULL,
+    [BiddingWorkDataUserID] uniqueidentifier NOT NULL,
+    [BiddingWorkDataValue] nvarchar(max) NOT NULL
+);
+
+CREATE TABLE [BIDDING].[BiddingWorkDataProduct] (
+    [BiddingProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingID] uniqueidentifier NULL,
+    [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
+    [BiddingProductQuantity] int NOT NULL,
+    [BiddingProductComment] nvarchar(max) NULL,
+    [BiddingProductDeliveryDate] datetime NULL,
+    [ManufacturerID] uniqueidentifier NULL,
+    [ManufacturerRequired] bit NOT NULL DEFAULT 0,
+    [Token] uniqueidentifier NOT NULL
+);
+
+CREATE TABLE [BIDDING].[BiddingOfferSupplierPriceHistorical] (
+    [BiddingOfferSupplierPriceHistoricalID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingProductID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[BiddingProduct],
+    [SupplierID] uniqueidentifier NOT NULL,
+    [BiddingOfferSupplierPriceHistoricalPrice] money NOT NULL,
+    [BiddingOfferSupplierPriceHistoricalDate] datetime NOT NULL
+);
+
+-- LINQ to SQL models (issue 13): the company type that CompanyTable's association maps.
+CREATE TABLE [IFF].[CompanyType] (
+    [CompanyTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CompanyTypeName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [Supplier].[Supplier] (
+    [SupplierID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierName] nvarchar(200) NOT NULL,
+    [SupplierTIN] nvarchar(50) NOT NULL,
+    [SupplierFundationDate] datetime NULL,
+    [SalesExperienceID] uniqueidentifier NOT NULL REFERENCES [IFF].[SalesExperience],
+    [SupplierEmployeesNumber] int NOT NULL,
+    [AcknowledgmentID] uniqueidentifier NOT NULL REFERENCES [IFF].[Acknowledgment],
+    [SupplierNegotiableRates] bit NOT NULL,
+    [SupplierDeadlinesFlexibility] bit NOT NULL,
+    [SupplierChangeQuantityFlexibility] bit NOT NULL
+);
+
+CREATE TABLE [Supplier].[SupplierAddress] (
+    [SupplierAddressID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierID] uniqueidentifier NOT NULL REFERENCES [Supplier].[Supplier],
+    [SupplierAddressDescription] nvarchar(200) NOT NULL,
+    [PurposeID] uniqueidentifier NOT NULL REFERENCES [IFF].[AdressPurpose],
+    [AddressNumber] nvarchar(50) NOT NULL,
+    [CityID] uniqueidentifier NOT NULL REFERENCES [IFF].[City],
+    [PostalCode] nvarchar(20) NULL,
+    [SupplierAddressPrincipal] bit NOT NULL,
+    [PrincipalForContry] bit NOT NULL
+);
+
+CREATE TABLE [Supplier].[SupplierCategory] (
+    [SupplierCategoryID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierID] uniqueidentifier NOT NULL REFERENCES [Supplier].[Supplier],
+    [CategoryID] uniqueidentifier NOT NULL REFERENCES [IFF].[Category]
+);
+
+CREATE TABLE [Supplier].[SupplierCertification] (
+    [SupplierCertificationID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierID] uniqueidentifier NOT NULL REFERENCES [Supplier].[Supplier],
+    [CertificationID] uniqueidentifier NOT NULL REFERENCES [IFF].[Certification],
+    [SupplierCertificationValidity] datetime NOT NULL
+);
+
+CREATE TABLE [Supplier].[SupplierContact] (
+    [SupplierContactID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierID] uniqueidentifier NOT NULL REFERENCES [Supplier].[Supplier],
+    [SupplierContactDecripcion] nvarchar(200) NOT NULL,
+    [ContactTypeID] uniqueidentifier NOT NULL REFERENCES [IFF].[ContactType],
+    [SupplierContactAdress] nvarchar(200) NOT NULL,
+    [SupplierContactNumber] nvarchar(50) NOT NULL,
+    [SupplierContactPrincipal] bit NOT NULL
+);
+
+CREATE TABLE [Supplier].[SupplierUsers] (
+    [SupplierUsersID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierParentID] uniqueidentifier NOT NULL REFERENCES [Supplier].[Supplier],
+    [SupplierUserID] uniqueidentifier NOT NULL REFERENCES [Supplier].[Supplier],
+    [IsActive] bit NOT NULL
+);
+
+CREATE TABLE [Supplier].[SupplierProduct] (
+    [SupplierProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierProductSKU] nvarchar(100) NOT NULL,
+    [SupplierProductName] nvarchar(200) NOT NULL,
+    [SupplierProductLookUp] nvarchar(200) NOT NULL,
+    [ProductTypeID] uniqueidentifier NOT NULL REFERENCES [IFF].[ProductType],
+    [SupplierProductState] bit NOT NULL,
+    [CategoryID] uniqueidentifier NOT NULL REFERENCES [IFF].[Category]
+);
+
+CREATE TABLE [Supplier].[SupplierProductVariable] (
+    [SupplierProductVariableID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierProductID] uniqueidentifier NOT NULL REFERENCES [Supplier].[SupplierProduct],
+    [VariableID] uniqueidentifier NOT NULL REFERENCES [IFF].[Variable],
+    [VariableValue] nvarchar(max) NOT NULL
+);
+
+CREATE TABLE [IFF].[EvaluationConfiguration] (
+    [IdConfiguration] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierNegotiableRates] decimal(18,2) NOT NULL,
+    [SupplierDeadlinesFlexibility] decimal(18,2) NOT NULL,
+    [SupplierChangeQuantityFlexibility] decimal(18,2) NOT NULL
+);
+
+CREATE TABLE [Supplier].[EvaluationFormula] (
+    [IdFormula] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Formulation] nvarchar(max) NOT NULL
+);
+
+CREATE TABLE [Supplier].[EvaluationParameter] (
+    [ParameterName] nvarchar(100) NOT NULL PRIMARY KEY,
+    [ObjectName] nvarchar(100) NOT NULL,
+    [ObjectParameter] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [COMPANY].[CompanySupplier] (
+    [CompanySupplierID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CompanyID] uniqueidentifier NULL REFERENCES [COMPANY].[Company],
+    [SupplierID] uniqueidentifier NOT NULL REFERENCES [Supplier].[Supplier],
+    [CompanySupplierState] bit NOT NULL DEFAULT 1
+);
+
+CREATE TABLE [IFF].[INVIMA] (
+    [INVIMAID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [INVIMAName] nvarchar(200) NOT NULL
+);
+
+CREATE TABLE [IFF].[INVIMAProduct] (
+    [INVIMAProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [INVIMAID] uniqueidentifier NOT NULL REFERENCES [IFF].[INVIMA],
+    [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product]
+);
+
+CREATE TABLE [IFF].[INVIMASupplierProduct] (
+    [INVIMASupplierProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [INVIMAID] uniqueidentifier NOT NULL REFERENCES [IFF].[INVIMA],
+    [SupplierProductID] uniqueidentifier NOT NULL REFERENCES [Supplier].[SupplierProduct]
+);
+
+CREATE TABLE [PRODUCT].[ProductSupplierProduct] (
+    [ProductSupplierProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [CompanyID] uniqueidentifier NULL REFERENCES [COMPANY].[Company],
+    [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
+    [SupplierProductID] uniqueidentifier NOT NULL REFERENCES [Supplier].[SupplierProduct],
+    [ProductQualityID] uniqueidentifier NOT NULL REFERENCES [IFF].[ProductQuality],
+    [Price] money NOT NULL
+);
+
+CREATE TABLE [Contract].[Contract] (
+    [ContractID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContractCode] nvarchar(100) NOT NULL,
+    [ContractName] nvarchar(250) NOT NULL,
+    [ContractComments] nvarchar(max) NULL,
+    [ContractStartDate] datetime NOT NULL,
+    [ContractEndDate] datetime NULL,
+    [BiddingID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[Bidding],
+    [SupplierID] uniqueidentifier NOT NULL REFERENCES [Supplier].[Supplier],
+    [CurrencyID] uniqueidentifier NOT NULL REFERENCES [IFF].[Currency],
+    [PaymentMethodID] uniqueidentifier NOT NULL REFERENCES [IFF].[PaymentMethod],
+    [ContractStatusID] uniqueidentifier NOT NULL REFERENCES [IFF].[ContractStatus],
+    [ContractStatusReason] nvarchar(max) NULL,
+    [AutomaticContractAgree] bit NOT NULL DEFAULT 0,
+    [CompanyID] uniqueidentifier NULL REFERENCES [COMPANY].[Company]
+);
+
+CREATE TABLE [Contract].[ContractProduct] (
+    [ContractProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContractID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract],
+    [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
+    [ContractProductQuantity] int NOT NULL,
+    [ContractProductComment] nvarchar(max) NULL,
+    [ContractProductDeliveryDate] datetime NULL,
+    [ContractProductLock] bit NOT NULL DEFAULT 0,
+    [ContractProductLockReasonID] uniqueidentifier NULL REFERENCES [IFF].[ContractProductLockReason],
+    [ContractProductLockComment] nvarchar(max) NULL
+);
+
+CREATE TABLE [Contract].[ContractCategory] (
+    [ContractCategoryID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContractID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract],
+    [CategoryID] uniqueidentifier NOT NULL REFERENCES [IFF].[Category]
+);
+
+CREATE TABLE [Contract].[ContractCustomer] (
+    [ContractCustomerID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContractID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract],
+    [CustomerID] uniqueidentifier NOT NULL REFERENCES [CUSTOMER].[Customer]
+);
+
+-- A contract generated from a parent contract, the reason it was generated and whether the
+-- parent's products are blocked by it.
+CREATE TABLE [Contract].[ContractBlock] (
+    [ContractBlockID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContractID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract],
+    [ContractParentID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract],
+    [GenerateContractReasonID] uniqueidentifier NOT NULL REFERENCES [IFF].[GenerateContractReason],
+    [GenerateContractReasonComment] nvarchar(max) NOT NULL,
+    [User] uniqueidentifier NOT NULL,
+    [Block] bit NOT NULL
+);
+
+CREATE TABLE [Contract].[JoinContract] (
+    [JoinContractID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [Contract_PrincipalID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract],
+    [Contract_JoinID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract]
+);
+
+-- Purchase orders, only as far as the contract lists read them (QuantityPOP: the quantity of a
+-- contract's product already ordered); the purchase-order area adds its other columns.
+CREATE TABLE [PurchaseOrder].[PurchaseOrder] (
+    [PurchaseOrderID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [ContractID] uniqueidentifier NULL REFERENCES [Contract].[Contract]
+);
+
+CREATE TABLE [PurchaseOrder].[PurchaseOrderProduct] (
+    [PurchaseOrderProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurchaseOrderID] uniqueidentifier NOT NULL REFERENCES [PurchaseOrder].[PurchaseOrder],
+    [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
+    [PurchaseOrderProductQuantity] int NOT NULL
+);
+
+-- PowerBI: the reporting views that PowerBIData reads by the names of PowerBIViews' members.
+CREATE VIEW [PowerBI].[View_Bidding] AS
+SELECT b.BiddingID, b.BiddingCode, b.BiddingName, b.BiddingStartDate, b.BiddingEndDate, s.BiddingStatusName
+FROM [BIDDING].[Bidding] b
+LEFT JOIN [IFF].[BiddingStatus] s ON s.BiddingStatusID = b.BiddingStatusID;

@@ -19,8 +19,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 where BS : BiddingStatus<Guid>
                 where C : Currency<Guid>
                 where PM : PaymentMethod<Guid>
-                where Cat : Category<Guid>
-                where PuM : PurchaseMethod<Guid>
+                where Cat : Category<Guid>, new()
+                where PuM : PurchaseMethod<Guid>, new()
     {
         #region CATEGORY
         /// <summary>
@@ -99,7 +99,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 var parameters = new[]{
                     new SqlParameter ("@BiddingCategoryID", data.BiddingCategoryID),
                     new SqlParameter ("@BiddingID", data.Bidding.BiddingID),
-                    new SqlParameter ("@SupplierID", data.Category.CategoryID)
+                    new SqlParameter ("@CategoryID", data.Category.CategoryID)
                 };
                 var cmd = new SqlCommand("Bidding.prcBiddingCategory_UPD", _conn);
                 cmd.CommandType = CommandType.StoredProcedure;

@@ -24,7 +24,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where PM : PaymentMethod<Guid>
         where CS : CorporateSector<Guid>
         where IM : IntegrationMode<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
         /// <summary>
         /// Helper readers are scoped to the same company. They fill each link's Bidding and

@@ -17,7 +17,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where BS : BiddingStatus<Guid>
         where C : Currency<Guid>
         where PM : PaymentMethod<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
 
 

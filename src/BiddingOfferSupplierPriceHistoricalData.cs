@@ -45,9 +45,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 // Forces the price to SQL money, so the decimal is sent with money's four-decimal
                 // scale rather than an inferred decimal type.
                 pars[4].SqlDbType = SqlDbType.Money;
-                // Column encryption is enabled for this command, so parameters bound to encrypted
-                // columns are encrypted by the client before they are sent.
-                SqlCommand command = new SqlCommand("Bidding.prcBiddingOfferSupplierPriceHistorical_ADD", _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                SqlCommand command = new SqlCommand("Bidding.prcBiddingOfferSupplierPriceHistorical_ADD", _conn, null);
                 command.CommandType = CommandType.StoredProcedure;
                 command.Parameters.AddRange(pars);
                 // The object returned is new and carries only the key; the caller's data is not
@@ -237,9 +235,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 
                 this.Open();
                 string commnad = gridOptions != null? null : "Bidding.prcGetBiddingOfferSupplierPriceHistoricalByBidding";
-                // ResultSetOnly decrypts encrypted columns in the results while the parameters are
-                // sent as plain values.
-                SqlCommand command = new SqlCommand(commnad, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly)
+                SqlCommand command = new SqlCommand(commnad, _conn, null)
                 { CommandType = CommandType.StoredProcedure };
                 if (gridOptions != null)
                 {
@@ -327,7 +323,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 // Unlike the by-bidding list, AddFilter is never called here, so a non-null
                 // gridOptions leaves the command text null.
                 string commnad = gridOptions != null ? null : "Bidding.prcGetBiddingOfferSupplierPriceHistoricalBySupplier";
-                SqlCommand command = new SqlCommand(commnad, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly)
+                SqlCommand command = new SqlCommand(commnad, _conn, null)
                 { CommandType = CommandType.StoredProcedure };
 
                 command.Parameters.AddRange(param);

@@ -100,9 +100,7 @@ namespace Galsavel.Sinapsis.Data.SqlServer
                             supplier.SupplierEmployeesNumber = reader.GetSqlInt32(reader.GetOrdinal("SupplierEmployeesNumber")).Value;
                             supplier.SupplierNegotiableRates = reader.GetSqlBoolean(reader.GetOrdinal("SupplierNegotiableRates")).Value;
                             supplier.SupplierDeadlinesFlexibility = reader.GetSqlBoolean(reader.GetOrdinal("SupplierDeadlinesFlexibility")).Value;
-                            // This reads the SupplierDeadlinesFlexibility column, so both
-                            // flexibility flags always hold the same value.
-                            supplier.SupplierChangeQuantityFlexibility = reader.GetSqlBoolean(reader.GetOrdinal("SupplierDeadlinesFlexibility")).Value;
+                            supplier.SupplierChangeQuantityFlexibility = reader.GetSqlBoolean(reader.GetOrdinal("SupplierChangeQuantityFlexibility")).Value;
                             // GetDateTime throws on a NULL foundation date, the same as the
                             // SqlDateTime read above it.
                             supplier.SupplierTrayectory = GetTrayectory(reader.GetDateTime(reader.GetOrdinal("SupplierFundationDate")));

@@ -324,10 +324,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 Open();
 
                 var procedure = gridOptions != null ? "Contract.prcGetContractBlockByContractParentandProductPaginado" : "Contract.prcGetContractBlockByContractParentandProduct";
-                // This command is built with no transaction and with column encryption set to
-                // ResultSetOnly. The other commands in this class use the two-argument
-                // constructor.
-                var command = new SqlCommand(procedure, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly) { CommandType = CommandType.StoredProcedure };
+                // This command is built with no transaction. The other commands in this class
+                // use the two-argument constructor.
+                var command = new SqlCommand(procedure, _conn, null) { CommandType = CommandType.StoredProcedure };
 
                 if (gridOptions != null)
                 {

@@ -29,13 +29,13 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         BaseData<T, Guid>,
         ISpecializedData<T, Guid, Guid>
         where T : ContractCategory<Guid>, new()
-        where C : Contract<Guid>
+        where C : Contract<Guid>, new()
         where Cu : Currency<Guid>
         where PM : PaymentMethod<Guid>
-        where Cat : Category<Guid>
+        where Cat : Category<Guid>, new()
         where B : Bidding<Guid>
         where BS : BiddingStatus<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
         /// <summary>
         /// Built with the company ID so that contract lookups run under the same company as this
@@ -231,13 +231,13 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             // GetOrdinal throws IndexOutOfRangeException for a name the result set
                             // does not contain, so the column names here must match what the
                             // procedure returns.
-                            contractCate.ContractCategoryID = sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value;
+                            contractCate.ContractCategoryID = sqlReader.GetSqlGuid(sqlReader.GetOrdinal("ContractCategoryID")).Value;
                             // Each row makes two further database calls, one for the contract and
                             // one for the category, so a page of N rows makes 2N extra round
                             // trips.
-                            contractCate.Contract = _Contract.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value);
+                            contractCate.Contract = _Contract.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("ContractID")).Value);
                             _Contract.CreateConnection();
-                            contractCate.Category = _Category.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value);
+                            contractCate.Category = _Category.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("CategoryID")).Value);
                             _Category.CreateConnection();
 
 
@@ -380,10 +380,10 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                         while (sqlReader.Read())
                         {
                             var c = new T();
-                            c.ContractCategoryID = sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value;
-                            c.Contract = _Contract.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value);
+                            c.ContractCategoryID = sqlReader.GetSqlGuid(sqlReader.GetOrdinal("ContractCategoryID")).Value;
+                            c.Contract = _Contract.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("ContractID")).Value);
                             _Contract.CreateConnection();
-                            c.Category = _Category.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value);
+                            c.Category = _Category.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("CategoryID")).Value);
                             _Category.CreateConnection();
 
                             if (gridOptions != null)

@@ -31,7 +31,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         BaseData<T,Guid>,
         ISpecializedData<T, Guid, Guid>
         where T : ContractCustomer<Guid>, new()
-        where C : Contract<Guid>
+        where C : Contract<Guid>, new()
         where Cus : Customer<Guid>
         where Cu : Currency<Guid>
         where PM : PaymentMethod<Guid>
@@ -39,7 +39,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where IM : IntegrationMode<Guid>
         where B : Bidding<Guid>
         where BS : BiddingStatus<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
         ContractData<C, Cu, PM, B, BS, PuM> _Contract;
         CustomerData<Cus, CS, IM> _Customer;
@@ -213,10 +213,10 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             var contractCust = new T();
                             // The column names passed to GetOrdinal must match the result set,
                             // otherwise IndexOutOfRangeException is thrown on the first row.
-                            contractCust.ContractCustomerID = sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value;
-                            contractCust.Contract = _Contract.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value);
+                            contractCust.ContractCustomerID = sqlReader.GetSqlGuid(sqlReader.GetOrdinal("ContractCustomerID")).Value;
+                            contractCust.Contract = _Contract.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("ContractID")).Value);
                             _Contract.CreateConnection();
-                            contractCust.Customer = _Customer.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("")).Value);
+                            contractCust.Customer = _Customer.Get(sqlReader.GetSqlGuid(sqlReader.GetOrdinal("CustomerID")).Value);
                             _Customer.CreateConnection();
 
 

@@ -30,7 +30,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 			where PM : PaymentMethod<Guid>
 			where B : Bidding<Guid>
 			where BS : BiddingStatus<Guid>
-			where PuM : PurchaseMethod<Guid>
+			where PuM : PurchaseMethod<Guid>, new()
 	{
 		CurrencyData<Cu> _Currency = new CurrencyData<Cu>();
 		PaymentMethodData<PM> _PaymentMethod = new PaymentMethodData<PM>();

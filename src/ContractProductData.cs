@@ -234,7 +234,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             contractProduct.ContractProductQuantity = reader.GetSqlInt32(reader.GetOrdinal("ContractProductQuantity")).Value;
                             contractProduct.ContractProductComment = !string.IsNullOrEmpty(reader.GetSqlString(reader.GetOrdinal("ContractProductComment")).Value)
                                                                       ? reader.GetSqlString(reader.GetOrdinal("ContractProductComment")).Value : string.Empty;
-                            contractProduct.ContractProductDeliveryDate = string.IsNullOrEmpty(reader.GetSqlString(reader.GetOrdinal("ContractProductDeliveryDate")).Value)
+                            contractProduct.ContractProductDeliveryDate = string.IsNullOrEmpty(reader["ContractProductDeliveryDate"].ToString())
                                                                           ? null : (DateTime?)reader.GetSqlDateTime(reader.GetOrdinal("ContractProductDeliveryDate")).Value;
 
                             if (gridOptions != null)
@@ -374,9 +374,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                     spName = gridOptions != null ? "Contract.prcGetProductsContractsByProductPaginado" : "Contract.prcGetProductsContractsByProduct";
                 }
 
-                // ResultSetOnly lets the client driver decrypt Always Encrypted columns in the
-                // result set, while parameters are sent without encryption.
-                SqlCommand command = new SqlCommand(spName, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly);
+                SqlCommand command = new SqlCommand(spName, _conn, null);
                 command.CommandType = CommandType.StoredProcedure;
 
                 // Filter parameters are added before the ID parameters, so the paged procedures

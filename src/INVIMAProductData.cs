@@ -32,8 +32,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 				Open();
 				var parameters = new[] {
                     new SqlParameter("@INVIMAProductID", data.INVIMAProductID),
-                    new SqlParameter("@INVIMA", data.INVIMA),
-                    new SqlParameter("@Product", data.Product),
+                    new SqlParameter("@INVIMA", data.INVIMA.INVIMAID),
+                    new SqlParameter("@Product", data.Product.ProductID),
                 };
 				// The procedure returns the link's ID through this parameter, so it needs
 				// InputOutput direction to be readable after execution.
@@ -84,8 +84,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 				Open();
 				var parameters = new[] {
                     new SqlParameter("@INVIMAProductID", data.INVIMAProductID),
-                    new SqlParameter("@INVIMA", data.INVIMA),
-                    new SqlParameter("@Product", data.Product),
+                    new SqlParameter("@INVIMA", data.INVIMA.INVIMAID),
+                    new SqlParameter("@Product", data.Product.ProductID),
                 };				
 
 				var cmd = new SqlCommand("IFF.prcINVIMAProduct_UPD", _conn);

@@ -33,12 +33,11 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             using (_conn)
             {
                 Open();
-                // INVIMA and SupplierProduct are passed as whole objects, not as their IDs.
                 SqlParameter[] parms = new SqlParameter[]
                 {
                     new SqlParameter("@INVIMASupplierProductID", data.INVIMASupplierProductID),
-                    new SqlParameter("@INVIMA", data.INVIMA),
-                    new SqlParameter("@SupplierProduct", data.SupplierProduct),
+                    new SqlParameter("@INVIMA", data.INVIMA.INVIMAID),
+                    new SqlParameter("@SupplierProduct", data.SupplierProduct.SupplierProductID),
                 };
                 parms[0].Direction = ParameterDirection.InputOutput;
 
@@ -81,8 +80,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 SqlParameter[] parms = new SqlParameter[]
                 {
                     new SqlParameter("@INVIMASupplierProductID", data.INVIMASupplierProductID),
-                    new SqlParameter("@INVIMA", data.INVIMA),
-                    new SqlParameter("@SupplierProduct", data.SupplierProduct),
+                    new SqlParameter("@INVIMA", data.INVIMA.INVIMAID),
+                    new SqlParameter("@SupplierProduct", data.SupplierProduct.SupplierProductID),
                 };
 
                 SqlCommand cmd = new SqlCommand("IFF.prcINVIMASupplierProduct_UPD", _conn);

@@ -16,7 +16,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     /// Data access for links between a principal contract and a joined contract. It also reads
     /// contracts by bidding and checks whether two contracts can be unjoined.
     /// </summary>
-    public class JoinContractData<T, C, Cu, PM, B, BS, PuM> : BaseData<T, Guid>, ISpecializedData<T, Guid, Guid>, IData<T, Guid>, IDisposable, IDataOperations<T, Guid> where T : JoinContract<Guid>, new() where C : Core.Domain.Contract.Contract<Guid> where Cu : Core.Domain.IFF.Currency<Guid> where PM : Core.Domain.IFF.PaymentMethod<Guid> where B : Core.Domain.Bidding.Bidding<Guid> where BS : BiddingStatus<Guid> where PuM : PurchaseMethod<Guid>
+    public class JoinContractData<T, C, Cu, PM, B, BS, PuM> : BaseData<T, Guid>, ISpecializedData<T, Guid, Guid>, IData<T, Guid>, IDisposable, IDataOperations<T, Guid> where T : JoinContract<Guid>, new() where C : Core.Domain.Contract.Contract<Guid>, new() where Cu : Core.Domain.IFF.Currency<Guid> where PM : Core.Domain.IFF.PaymentMethod<Guid> where B : Core.Domain.Bidding.Bidding<Guid> where BS : BiddingStatus<Guid> where PuM : PurchaseMethod<Guid>, new()
     {
         /// <summary>
         /// This is used to load the full principal and joined contracts for each link row. Because

@@ -20,7 +20,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where PU : PackageUnit<Guid>
         where TST : TypeSaleTax<Guid>
         where M : Manufacturer<Guid>
-        where Cat : Category<Guid>
+        where Cat : Category<Guid>, new()
     {   
         //Objetos Necesarios
         private ProductTypeData< PT > _ProductType = new ProductTypeData<PT>();
@@ -68,8 +68,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 // Index 11 is @LastPrice, which is sent as Currency. If a parameter is inserted
                 // before it, this index must change to match.
                 sqlParameters[11].DbType = DbType.Currency;
-                // Column encryption is enabled for the parameters of this command.
-                SqlCommand cmd = new SqlCommand("Product.prcProduct_ADD", _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                SqlCommand cmd = new SqlCommand("Product.prcProduct_ADD", _conn, null);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddRange(sqlParameters);
 
@@ -137,7 +136,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
                     // Index 11 is @LastPrice here as well, and it must track the array order.
                     sqlParameters[11].DbType = DbType.Currency;
-                    SqlCommand cmd = new SqlCommand("[PRODUCT].[prcProduct_UPD]", _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                    SqlCommand cmd = new SqlCommand("[PRODUCT].[prcProduct_UPD]", _conn, null);
                     cmd.CommandType = CommandType.StoredProcedure;
                     cmd.Parameters.AddRange(sqlParameters);
                     int rowsAffected = cmd.ExecuteNonQuery();
@@ -165,9 +164,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             using ( _conn)
             {
                 Open();
-                // ResultSetOnly applies column encryption to the returned columns only, not to the
-                // parameter.
-                SqlCommand Comand = new SqlCommand("Product.prcGetProduct", _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly);
+                SqlCommand Comand = new SqlCommand("Product.prcGetProduct", _conn, null);
                 Comand.CommandType = CommandType.StoredProcedure;
                 Comand.Parameters.Add(sqlParameters);
 
@@ -615,7 +612,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 // index 11 for the Currency type.
                 sqlParameters[0].Direction = ParameterDirection.InputOutput;
                 sqlParameters[11].DbType = DbType.Currency;
-                SqlCommand cmd = new SqlCommand("Product.prcProduct_ADD_Masive", _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                SqlCommand cmd = new SqlCommand("Product.prcProduct_ADD_Masive", _conn, null);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddRange(sqlParameters);
 
@@ -681,7 +678,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
                 // Index 2 is @LastPrice, sent as Currency. This index must follow the array order.
                 sqlParameters[2].DbType = DbType.Currency;
-                SqlCommand cmd = new SqlCommand("[PRODUCT].[prcProduct_UPD_LastInfo]", _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                SqlCommand cmd = new SqlCommand("[PRODUCT].[prcProduct_UPD_LastInfo]", _conn, null);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddRange(sqlParameters);
                 int rowsAffected = cmd.ExecuteNonQuery();

@@ -18,9 +18,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     /// </summary>
     public class SupplierAddressData<T, S, AP, Ci, GS, Co> : BaseData<T, Guid>
         where T : SupplierAddress<Guid>
-        where S : Supplier<Guid>
-        where AP : AdressPurpose<Guid>
-        where Ci : City<Guid>
+        where S : Supplier<Guid>, new()
+        where AP : AdressPurpose<Guid>, new()
+        where Ci : City<Guid>, new()
         where GS : GeographicalState<Guid>
         where Co : Country<Guid>
     {

@@ -16,9 +16,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     /// </summary>
     public class SupplierCategoryData<T, Cat, S, CI, GS, Co> : Core.Data.BaseData<T, Guid>
         where T : SupplierCategory<Guid>, new()
-        where Cat : Category<Guid>
-        where S : Supplier<Guid>
-        where CI : City<Guid>
+        where Cat : Category<Guid>, new()
+        where S : Supplier<Guid>, new()
+        where CI : City<Guid>, new()
         where GS : GeographicalState<Guid>
         where Co : Country<Guid>
     {

@@ -16,9 +16,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     /// </summary>
     public class SupplierCertificationData<T, S, C, CI, GS, Co> : Core.Data.BaseData<T, Guid>
         where T : SupplierCertification<Guid>, new()
-        where S : Supplier<Guid>
+        where S : Supplier<Guid>, new()
         where C : Certification<Guid>
-        where CI : City<Guid>
+        where CI : City<Guid>, new()
         where GS : GeographicalState<Guid>
         where Co : Country<Guid>
     {

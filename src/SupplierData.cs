@@ -16,7 +16,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     /// </summary>
     public class SupplierData<T,C,GS,Co> : BaseData<T, Guid>
         where T : Supplier<Guid>, new()
-        where C : City<Guid>
+        where C : City<Guid>, new()
         where GS : GeographicalState<Guid>
         where Co : Country<Guid>
     {

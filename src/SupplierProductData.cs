@@ -140,7 +140,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 						while (rdr.Read())
 						{
 							product.SupplierProductID = rdr.GetSqlGuid(rdr.GetOrdinal("SupplierProductID")).Value;
-							product.SupplierProductName = rdr.GetSqlString(rdr.GetOrdinal("")).Value;
+							product.SupplierProductName = rdr.GetSqlString(rdr.GetOrdinal("SupplierProductName")).Value;
 							product.SupplierProductSKU = rdr.GetSqlString(rdr.GetOrdinal("SupplierProductSKU")).Value;
 							product.SupplierProductLookUp = rdr.GetSqlString(rdr.GetOrdinal("SupplierProductLookUp")).Value;
 							product.ProductType = new ProductType<Guid>() { ProductTypeID = rdr.GetSqlGuid(rdr.GetOrdinal("ProductTypeID")).Value };
@@ -196,7 +196,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 							var product = Activator.CreateInstance<T>();
 
 							product.SupplierProductID = rdr.GetSqlGuid(rdr.GetOrdinal("SupplierProductID")).Value;
-							product.SupplierProductName = rdr.GetSqlString(rdr.GetOrdinal("")).Value;
+							product.SupplierProductName = rdr.GetSqlString(rdr.GetOrdinal("SupplierProductName")).Value;
 							product.SupplierProductSKU = rdr.GetSqlString(rdr.GetOrdinal("SupplierProductSKU")).Value;
 							product.SupplierProductLookUp = rdr.GetSqlString(rdr.GetOrdinal("SupplierProductLookUp")).Value;
 							product.ProductType = new ProductType<Guid>() { ProductTypeID = rdr.GetSqlGuid(rdr.GetOrdinal("ProductTypeID")).Value };

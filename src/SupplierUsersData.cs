@@ -337,7 +337,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             T obj = new T();
                             Category<Guid> category_items = new Category<Guid>();
 
-                            obj.SupplierUsersID = dr.GetSqlGuid(dr.GetOrdinal("")).Value;
+                            obj.SupplierUsersID = dr.GetSqlGuid(dr.GetOrdinal("SupplierUsersID")).Value;
 
 
                             if (gridOptions != null)

@@ -211,3 +211,109 @@ BEGIN
     OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
 END
 GO
+
+-- Company-supplier links belong to the company in the session context; a new link is active
+-- (CompanySupplierState 1).
+CREATE PROCEDURE [Company].[prcCompanySupplier_ADD]
+    @CompanySupplierID uniqueidentifier = NULL,
+    @SupplierID uniqueidentifier
+AS
+BEGIN
+    IF @CompanySupplierID IS NULL OR @CompanySupplierID = '00000000-0000-0000-0000-000000000000' SET @CompanySupplierID = NEWID();
+    INSERT INTO [COMPANY].[CompanySupplier] (CompanySupplierID, CompanyID, SupplierID, CompanySupplierState)
+    VALUES (@CompanySupplierID, SESSION_CONTEXT(N'CompanyID'), @SupplierID, 1);
+END
+GO
+
+CREATE PROCEDURE [Company].[prcCompanySupplier_UPD]
+    @CompanySupplierID uniqueidentifier,
+    @CompanySupplierState bit
+AS
+BEGIN
+    UPDATE [COMPANY].[CompanySupplier] SET CompanySupplierState = @CompanySupplierState WHERE CompanySupplierID = @CompanySupplierID;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcGetCompanySupplier]
+    @CompanySupplierID uniqueidentifier
+AS
+BEGIN
+    SELECT cs.CompanySupplierID, s.SupplierID, s.SupplierName, s.SupplierTIN, s.SupplierFundationDate, s.SupplierEmployeesNumber,
+        s.SupplierNegotiableRates, s.SupplierDeadlinesFlexibility, s.SupplierChangeQuantityFlexibility,
+        s.AcknowledgmentID, a.AcknowledgmentName, s.SalesExperienceID, e.SalesExperienceVolume, cs.CompanySupplierState
+    FROM [COMPANY].[CompanySupplier] cs
+    JOIN [Supplier].[Supplier] s ON s.SupplierID = cs.SupplierID
+    JOIN [IFF].[Acknowledgment] a ON a.AcknowledgmentID = s.AcknowledgmentID
+    JOIN [IFF].[SalesExperience] e ON e.SalesExperienceID = s.SalesExperienceID
+    WHERE cs.CompanySupplierID = @CompanySupplierID;
+END
+GO
+
+-- The session company's active suppliers that hold a category (Supplier.SupplierCategory): with
+-- @BiddingID, one of that bidding's categories (BIDDING.BiddingCategory); with the empty Guid (the
+-- default GetSupplierActiveByCategory sends), any. @Usuario and @Entidad are taken and filter nothing.
+CREATE PROCEDURE [Company].[prcGetSupplierActiveByCategory]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL,
+    @Usuario uniqueidentifier = NULL,
+    @Entidad nvarchar(200) = NULL,
+    @BiddingID uniqueidentifier = NULL
+AS
+BEGIN
+    IF @BiddingID IS NULL OR @BiddingID = '00000000-0000-0000-0000-000000000000'
+        SELECT s.SupplierID, s.SupplierName
+        FROM [COMPANY].[CompanySupplier] cs
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = cs.SupplierID
+        WHERE cs.CompanyID = SESSION_CONTEXT(N'CompanyID') AND cs.CompanySupplierState = 1
+          AND EXISTS (SELECT 1 FROM [Supplier].[SupplierCategory] sc WHERE sc.SupplierID = s.SupplierID)
+        ORDER BY s.SupplierName;
+    ELSE
+        SELECT s.SupplierID, s.SupplierName
+        FROM [COMPANY].[CompanySupplier] cs
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = cs.SupplierID
+        WHERE cs.CompanyID = SESSION_CONTEXT(N'CompanyID') AND cs.CompanySupplierState = 1
+          AND EXISTS (SELECT 1 FROM [Supplier].[SupplierCategory] sc JOIN [BIDDING].[BiddingCategory] bc ON bc.CategoryID = sc.CategoryID
+                      WHERE sc.SupplierID = s.SupplierID AND bc.BiddingID = @BiddingID)
+        ORDER BY s.SupplierName;
+END
+GO
+
+-- The session company's suppliers in the state @CompanySupplierState. @TypeFilter, which
+-- GetCompanySupplierByState sets from the grid's filter, orders them by TIN ('nit') or by name
+-- ('name'). @DeleteSupplier and @BCSupplier are taken and filter nothing.
+CREATE PROCEDURE [Company].[prcGetCompanySupplierByStateList]
+    @CompanySupplierState bit,
+    @TypeFilter nvarchar(10) = N'name',
+    @DeleteSupplier bit = 0,
+    @BCSupplier nvarchar(50) = NULL
+AS
+BEGIN
+    SELECT cs.CompanySupplierID, cs.CompanySupplierState, s.SupplierID, s.SupplierName, s.SupplierTIN
+    FROM [COMPANY].[CompanySupplier] cs
+    JOIN [Supplier].[Supplier] s ON s.SupplierID = cs.SupplierID
+    WHERE cs.CompanyID = SESSION_CONTEXT(N'CompanyID') AND cs.CompanySupplierState = @CompanySupplierState
+    ORDER BY CASE WHEN @TypeFilter = N'nit' THEN s.SupplierTIN ELSE s.SupplierName END;
+END
+GO
+
+CREATE PROCEDURE [Company].[prcGetCompanySupplierByStatePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL,
+    @CompanySupplierState bit,
+    @TypeFilter nvarchar(10) = N'name',
+    @DeleteSupplier bit = 0,
+    @BCSupplier nvarchar(50) = NULL
+AS
+BEGIN
+    SELECT cs.CompanySupplierID, cs.CompanySupplierState, s.SupplierID, s.SupplierName, s.SupplierTIN, COUNT(*) OVER () AS [Rows]
+    FROM [COMPANY].[CompanySupplier] cs
+    JOIN [Supplier].[Supplier] s ON s.SupplierID = cs.SupplierID
+    WHERE cs.CompanyID = SESSION_CONTEXT(N'CompanyID') AND cs.CompanySupplierState = @CompanySupplierState
+    ORDER BY CASE WHEN @TypeFilter = N'nit' THEN s.SupplierTIN ELSE s.SupplierName END
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO

@@ -2625,3 +2625,393 @@ BEGIN
     SELECT AuditEntityID, AuditEntityName FROM [Membership].[AuditEntity] WHERE AuditEntityID = @AuditEntityID;
 END
 GO
+
+CREATE PROCEDURE [IFF].[prcProductVariable_ADD]
+    @ProductVariableID uniqueidentifier = NULL OUTPUT,
+    @ProductID uniqueidentifier,
+    @VariableID uniqueidentifier,
+    @VariableValue nvarchar(max) = NULL
+AS
+BEGIN
+    IF @ProductVariableID IS NULL OR @ProductVariableID = '00000000-0000-0000-0000-000000000000' SET @ProductVariableID = NEWID();
+    INSERT INTO [PRODUCT].[ProductVariable] (ProductVariableID, ProductID, VariableID, VariableValue) VALUES (@ProductVariableID, @ProductID, @VariableID, @VariableValue);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductVariable_UPD]
+    @ProductVariableID uniqueidentifier,
+    @ProductID uniqueidentifier,
+    @VariableID uniqueidentifier,
+    @VariableValue nvarchar(max) = NULL
+AS
+BEGIN
+    UPDATE [PRODUCT].[ProductVariable] SET ProductID = @ProductID, VariableID = @VariableID, VariableValue = @VariableValue
+    WHERE ProductVariableID = @ProductVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductVariable_DEL]
+    @ProductVariableID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [PRODUCT].[ProductVariable] WHERE ProductVariableID = @ProductVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductVariable]
+    @ProductVariableID uniqueidentifier
+AS
+BEGIN
+    SELECT ProductVariableID, ProductID, VariableID, VariableValue FROM [PRODUCT].[ProductVariable] WHERE ProductVariableID = @ProductVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductVariableList]
+AS
+BEGIN
+    SELECT ProductVariableID, ProductID, VariableID, VariableValue FROM [PRODUCT].[ProductVariable] ORDER BY ProductID, VariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductVariablePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT ProductVariableID, ProductID, VariableID, VariableValue, COUNT(*) OVER () AS [Rows]
+    FROM [PRODUCT].[ProductVariable]
+    ORDER BY ProductID, VariableID
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetEvaluationConfiguration]
+AS
+BEGIN
+    SELECT IdConfiguration, SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility FROM [IFF].[EvaluationConfiguration];
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMA_ADD]
+    @INVIMAID uniqueidentifier = NULL OUTPUT,
+    @Value nvarchar(200)
+AS
+BEGIN
+    IF @INVIMAID IS NULL OR @INVIMAID = '00000000-0000-0000-0000-000000000000' SET @INVIMAID = NEWID();
+    INSERT INTO [IFF].[INVIMA] (INVIMAID, INVIMAName) VALUES (@INVIMAID, @Value);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMA_UPD]
+    @INVIMAID uniqueidentifier,
+    @Value nvarchar(200)
+AS
+BEGIN
+    UPDATE [IFF].[INVIMA] SET INVIMAName = @Value WHERE INVIMAID = @INVIMAID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMA_DEL]
+    @INVIMAID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[INVIMA] WHERE INVIMAID = @INVIMAID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMA]
+    @INVIMAID uniqueidentifier
+AS
+BEGIN
+    SELECT INVIMAID, INVIMAName FROM [IFF].[INVIMA] WHERE INVIMAID = @INVIMAID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMAList]
+AS
+BEGIN
+    SELECT INVIMAID, INVIMAName FROM [IFF].[INVIMA] ORDER BY INVIMAName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMAPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT INVIMAID, INVIMAName, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[INVIMA]
+    ORDER BY INVIMAName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMAProduct_ADD]
+    @INVIMAProductID uniqueidentifier = NULL OUTPUT,
+    @INVIMA uniqueidentifier,
+    @Product uniqueidentifier
+AS
+BEGIN
+    IF @INVIMAProductID IS NULL OR @INVIMAProductID = '00000000-0000-0000-0000-000000000000' SET @INVIMAProductID = NEWID();
+    INSERT INTO [IFF].[INVIMAProduct] (INVIMAProductID, INVIMAID, ProductID) VALUES (@INVIMAProductID, @INVIMA, @Product);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMAProduct_UPD]
+    @INVIMAProductID uniqueidentifier,
+    @INVIMA uniqueidentifier,
+    @Product uniqueidentifier
+AS
+BEGIN
+    UPDATE [IFF].[INVIMAProduct] SET INVIMAID = @INVIMA, ProductID = @Product WHERE INVIMAProductID = @INVIMAProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMAProduct_DEL]
+    @INVIMAProductID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[INVIMAProduct] WHERE INVIMAProductID = @INVIMAProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMAProduct]
+    @INVIMAProductID uniqueidentifier
+AS
+BEGIN
+    SELECT INVIMAProductID, INVIMAID, ProductID FROM [IFF].[INVIMAProduct] WHERE INVIMAProductID = @INVIMAProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMAProductList]
+AS
+BEGIN
+    SELECT INVIMAProductID, INVIMAID, ProductID FROM [IFF].[INVIMAProduct];
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMAProductPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT INVIMAProductID, INVIMAID, ProductID, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[INVIMAProduct]
+    ORDER BY INVIMAProductID
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMASupplierProduct_ADD]
+    @INVIMASupplierProductID uniqueidentifier = NULL OUTPUT,
+    @INVIMA uniqueidentifier,
+    @SupplierProduct uniqueidentifier
+AS
+BEGIN
+    IF @INVIMASupplierProductID IS NULL OR @INVIMASupplierProductID = '00000000-0000-0000-0000-000000000000' SET @INVIMASupplierProductID = NEWID();
+    INSERT INTO [IFF].[INVIMASupplierProduct] (INVIMASupplierProductID, INVIMAID, SupplierProductID) VALUES (@INVIMASupplierProductID, @INVIMA, @SupplierProduct);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMASupplierProduct_UPD]
+    @INVIMASupplierProductID uniqueidentifier,
+    @INVIMA uniqueidentifier,
+    @SupplierProduct uniqueidentifier
+AS
+BEGIN
+    UPDATE [IFF].[INVIMASupplierProduct] SET INVIMAID = @INVIMA, SupplierProductID = @SupplierProduct WHERE INVIMASupplierProductID = @INVIMASupplierProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcINVIMASupplierProduct_DEL]
+    @INVIMASupplierProductID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [IFF].[INVIMASupplierProduct] WHERE INVIMASupplierProductID = @INVIMASupplierProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMASupplierProduct]
+    @INVIMASupplierProductID uniqueidentifier
+AS
+BEGIN
+    SELECT INVIMASupplierProductID, INVIMAID, SupplierProductID FROM [IFF].[INVIMASupplierProduct] WHERE INVIMASupplierProductID = @INVIMASupplierProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMASupplierProductList]
+AS
+BEGIN
+    SELECT INVIMASupplierProductID, INVIMAID, SupplierProductID FROM [IFF].[INVIMASupplierProduct];
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetINVIMASupplierProductPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT INVIMASupplierProductID, INVIMAID, SupplierProductID, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[INVIMASupplierProduct]
+    ORDER BY INVIMASupplierProductID
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcSupplierProduct_ADD]
+    @SupplierProductID uniqueidentifier = NULL OUTPUT,
+    @SupplierProductSKU nvarchar(100),
+    @SupplierProductName nvarchar(200),
+    @SupplierProductLookUp nvarchar(200),
+    @ProductTypeID uniqueidentifier,
+    @SupplierProductState bit,
+    @CategoryID uniqueidentifier
+AS
+BEGIN
+    IF @SupplierProductID IS NULL OR @SupplierProductID = '00000000-0000-0000-0000-000000000000' SET @SupplierProductID = NEWID();
+    INSERT INTO [Supplier].[SupplierProduct] (SupplierProductID, SupplierProductSKU, SupplierProductName, SupplierProductLookUp, ProductTypeID, SupplierProductState, CategoryID)
+    VALUES (@SupplierProductID, @SupplierProductSKU, @SupplierProductName, @SupplierProductLookUp, @ProductTypeID, @SupplierProductState, @CategoryID);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcSupplierProduct_DEL]
+    @SupplierProductID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [Supplier].[SupplierProduct] WHERE SupplierProductID = @SupplierProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSupplierProduct]
+    @SupplierProductID uniqueidentifier
+AS
+BEGIN
+    SELECT SupplierProductID, SupplierProductName, SupplierProductSKU, SupplierProductLookUp, ProductTypeID, SupplierProductState, CategoryID
+    FROM [Supplier].[SupplierProduct] WHERE SupplierProductID = @SupplierProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSupplierProductList]
+AS
+BEGIN
+    SELECT SupplierProductID, SupplierProductName, SupplierProductSKU, SupplierProductLookUp, ProductTypeID, SupplierProductState, CategoryID
+    FROM [Supplier].[SupplierProduct] ORDER BY SupplierProductName;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSupplierProductPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT SupplierProductID, SupplierProductName, SupplierProductSKU, SupplierProductLookUp, ProductTypeID, SupplierProductState, CategoryID, COUNT(*) OVER () AS [Rows]
+    FROM [Supplier].[SupplierProduct]
+    ORDER BY SupplierProductName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcSupplierProductVariable_ADD]
+    @SupplierProductVariableID uniqueidentifier = NULL OUTPUT,
+    @SupplierProductID uniqueidentifier,
+    @VariableID uniqueidentifier,
+    @Value nvarchar(max)
+AS
+BEGIN
+    IF @SupplierProductVariableID IS NULL OR @SupplierProductVariableID = '00000000-0000-0000-0000-000000000000' SET @SupplierProductVariableID = NEWID();
+    INSERT INTO [Supplier].[SupplierProductVariable] (SupplierProductVariableID, SupplierProductID, VariableID, VariableValue)
+    VALUES (@SupplierProductVariableID, @SupplierProductID, @VariableID, @Value);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcSupplierProductVariable_UPD]
+    @SupplierProductVariableID uniqueidentifier,
+    @SupplierProductID uniqueidentifier,
+    @VariableID uniqueidentifier,
+    @Value nvarchar(max)
+AS
+BEGIN
+    UPDATE [Supplier].[SupplierProductVariable] SET SupplierProductID = @SupplierProductID, VariableID = @VariableID, VariableValue = @Value
+    WHERE SupplierProductVariableID = @SupplierProductVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcSupplierProductVariable_DEL]
+    @SupplierProductVariableID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [Supplier].[SupplierProductVariable] WHERE SupplierProductVariableID = @SupplierProductVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSupplierProductVariable]
+    @SupplierProductVariableID uniqueidentifier
+AS
+BEGIN
+    SELECT SupplierProductVariableID, SupplierProductID, VariableID, VariableValue
+    FROM [Supplier].[SupplierProductVariable] WHERE SupplierProductVariableID = @SupplierProductVariableID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSupplierProductVariableList]
+AS
+BEGIN
+    SELECT SupplierProductVariableID, SupplierProductID, VariableID, VariableValue FROM [Supplier].[SupplierProductVariable];
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetSupplierProductVariablePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT SupplierProductVariableID, SupplierProductID, VariableID, VariableValue, COUNT(*) OVER () AS [Rows]
+    FROM [Supplier].[SupplierProductVariable]
+    ORDER BY SupplierProductVariableID
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+-- Product-supplier-product links belong to the company in the session context.
+CREATE PROCEDURE [IFF].[prcProductSupplierProduct_ADD]
+    @ProductSupplierProductID uniqueidentifier = NULL OUTPUT,
+    @ProductID uniqueidentifier,
+    @SupplierProductID uniqueidentifier,
+    @ProductQualityID uniqueidentifier,
+    @Price money
+AS
+BEGIN
+    IF @ProductSupplierProductID IS NULL OR @ProductSupplierProductID = '00000000-0000-0000-0000-000000000000' SET @ProductSupplierProductID = NEWID();
+    INSERT INTO [PRODUCT].[ProductSupplierProduct] (ProductSupplierProductID, CompanyID, ProductID, SupplierProductID, ProductQualityID, Price)
+    VALUES (@ProductSupplierProductID, SESSION_CONTEXT(N'CompanyID'), @ProductID, @SupplierProductID, @ProductQualityID, @Price);
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcProductSupplierProduct_DEL]
+    @ProductSupplierProductID uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [PRODUCT].[ProductSupplierProduct] WHERE ProductSupplierProductID = @ProductSupplierProductID;
+END
+GO
+
+CREATE PROCEDURE [IFF].[prcGetProductSupplierProduct]
+    @ProductSupplierProductID uniqueidentifier
+AS
+BEGIN
+    SELECT ProductSupplierProductID, ProductID, SupplierProductID, ProductQualityID, CAST(Price AS decimal(18,2)) AS Price
+    FROM [PRODUCT].[ProductSupplierProduct] WHERE ProductSupplierProductID = @ProductSupplierProductID;
+END
+GO

@@ -11,12 +11,13 @@
 //   Tables in a form SQLite accepts: nvarchar(max), IDENTITY(1,1) (made INTEGER, auto-numbered
 //   when it is the primary key), CLUSTERED, DEFAULT (NEWID()) and REFERENCES [S].[T] (not
 //   enforced) are fine; ON [PRIMARY], WITH (...) options, ALTER TABLE, CREATE INDEX are not.
-// - Every schema named in a CREATE TABLE/VIEW (`[IFF].X`, `IFF.X`; `dbo` for unqualified names) is
-//   an attached in-memory SQLite database, so `[IFF].[City]` and `IFF.City` work as written.
+// - SQLite attaches at most 10 databases, so schemas are not databases: `CREATE TABLE [S].[T]`
+//   (`S.T`; `dbo` for unqualified names) makes the table `[S.T]` (`[T]` for dbo) of the one
+//   database, and every later `S.T` / `[S].[T]` is rewritten to it, so `[IFF].[City]` and
+//   `IFF.City` work as written: always name a table of another schema than dbo with its schema.
 //   String and Guid columns get COLLATE NOCASE, like SQL Server's default collation.
-// - SQLite lets only TEMP views read other attached databases, so `CREATE VIEW [S].[V]` becomes the
-//   TEMP view `temp.[S.V]`, and every later `S.V` / `[S].[V]` is rewritten to it: always name a
-//   view with its schema, and define it after what it reads.
+// - `CREATE VIEW [S].[V]` becomes the TEMP view `temp.[S.V]`, and every later `S.V` / `[S].[V]` is
+//   rewritten to it: always name a view with its schema, and define it after what it reads.
 // Statements (procedure bodies, batches, sp_executesql) end at `;` or where the next statement
 // starts (DECLARE, SET, IF, ELSE, BEGIN, END, EXEC, RETURN, SELECT, INSERT, UPDATE, DELETE, ...;
 // put a `;` before a WITH):
@@ -40,8 +41,12 @@
 // T-SQL rewrites (TOP, OFFSET/FETCH, TRUNCATE, CONVERT, ISNULL, '...' + x, ...): see Rewrite().
 // Functions added to SQLite: NEWID(), GETDATE(), GETUTCDATE(), LEN(), SESSION_CONTEXT(key), whose
 // values sp_set_session_context @key, @value sets on the connection until it is reset.
+// XML: `@x.value('xpath', 'type')` on an xml variable becomes XML_VALUE(@x, 'xpath'): the text of
+// the first node the XPath 1.0 path selects (NULL if none); the type is the variable's it goes to.
 using System.Globalization;
 using System.Text.RegularExpressions;
+using System.Xml.Linq;
+using System.Xml.XPath;
 using Microsoft.Data.Sqlite;
 using SQLitePCL;
 
@@ -112,7 +117,7 @@ class Db
     readonly SqliteConnection conn = new("Data Source=:memory:");
     readonly sqlite3 h;
     readonly Dictionary<string, Proc> procs = new(StringComparer.OrdinalIgnoreCase);
-    readonly HashSet<string> schemas = new(StringComparer.OrdinalIgnoreCase) { "main", "temp" };
+    readonly HashSet<string> tables = new(StringComparer.OrdinalIgnoreCase);
     readonly HashSet<string> views = new(StringComparer.OrdinalIgnoreCase);
     // sp_set_session_context's keys and values, one set per connection (each has its own thread).
     [ThreadStatic] static Dictionary<string, object> session;
@@ -128,7 +133,7 @@ class Db
         conn.CreateFunction("GETUTCDATE", () => DateTime.UtcNow.ToString(DateFmt, Inv));
         conn.CreateFunction("SESSION_CONTEXT", (string k) => Session.TryGetValue(k, out var v) ? Store(v, null) : null);
         conn.CreateFunction("LEN", (object v) => v == null ? null : (long?)Text(v).TrimEnd(' ').Length);
-        Attach("dbo");
+        conn.CreateFunction("XML_VALUE", (string xml, string path) => XmlValue(xml, path));
         var top = Path.Combine(folder, "Tables.sql");
         var files = Directory.GetFiles(folder, "*.sql", SearchOption.AllDirectories).Where(f => f != top).Order(StringComparer.Ordinal);
         foreach (var f in File.Exists(top) ? files.Prepend(top) : files)
@@ -137,11 +142,6 @@ class Db
                 try { Load(Lex(batch)); }
                 catch (Exception e) { throw new Exception($"{f}: {e.Message}\nin batch: {batch.Trim()[..Math.Min(300, batch.Trim().Length)]}"); }
             }
-    }
-
-    void Attach(string schema)
-    {
-        if (schemas.Add(schema)) Exec($"ATTACH ':memory:' AS [{schema}]");
     }
 
     void Exec(string sql)
@@ -395,6 +395,21 @@ class Db
 
     // ---- values ----
 
+    static string XmlValue(string xml, string path)
+    {
+        if (xml == null || path == null) return null;
+        var r = XDocument.Parse(xml).XPathEvaluate(path);
+        var first = r is System.Collections.IEnumerable e and not string ? e.Cast<object>().FirstOrDefault() : r;
+        return first switch
+        {
+            null => null,
+            XAttribute a => a.Value,
+            XElement el => el.Value,
+            XText tx => tx.Value,
+            _ => Convert.ToString(first, Inv),
+        };
+    }
+
     public static string Text(object v) => v switch
     {
         string s => s,
@@ -462,6 +477,13 @@ class Db
             var x = t[i];
             if (x.Is("ISNULL")) t[i] = W("IFNULL");                      // ISNULL(a, b)
             else if (x.Is("COUNT_BIG")) t[i] = W("COUNT");
+            else if (x.Var && At(t, i + 2, "value") && t[i + 1].T == "." && t.ElementAtOrDefault(i + 3)?.T == "(") // @x.value('path', 'type')
+            {
+                int end = Close(t, i + 3);
+                var path = t[(i + 4)..Parser.Split(t, i + 4, end)[0].e];
+                t.RemoveRange(i, end - i + 1);
+                t.InsertRange(i, [W("XML_VALUE"), new('p', "("), x, new('p', ","), .. path, new('p', ")")]);
+            }
             else if (x.T == "+" && i > 0 && (t[i - 1].K == 's' || t.ElementAtOrDefault(i + 1)?.K == 's')) t[i] = new('p', "||"); // 'a' + @b
             else if (x.Is("@@ROWCOUNT")) t[i] = W("@__rowcount");
             else if (x.Is("@@IDENTITY") || x.Is("SCOPE_IDENTITY")) { t[i] = W("last_insert_rowid()"); if (t.ElementAtOrDefault(i + 1)?.T == "(") t.RemoveRange(i + 1, 2); }
@@ -471,6 +493,8 @@ class Db
             else if (x.K == 'n' && x.T.StartsWith("0x", StringComparison.OrdinalIgnoreCase)) t[i] = new('n', "X'" + x.T[2..] + "'");
             else if (x.Name && i + 2 < t.Count && t[i + 1].T == "." && (i == 0 || t[i - 1].T != ".") && views.Contains(x.Bare + "." + t[i + 2].Bare))
             { t[i + 2] = new('q', "[" + x.Bare + "." + t[i + 2].Bare + "]"); t[i] = W("temp"); }
+            else if (x.Name && i + 2 < t.Count && t[i + 1].T == "." && (i == 0 || t[i - 1].T != ".") && tables.Contains(x.Bare + "." + t[i + 2].Bare))
+            { t[i] = new('q', "[" + Flat(x.Bare, t[i + 2].Bare) + "]"); t.RemoveRange(i + 1, 2); }
             else if ((x.Is("CONVERT") || x.Is("CAST")) && i + 1 < t.Count && t[i + 1].T == "(")
             {
                 // CONVERT(type, expr [, style]) and CAST(expr AS type) -> CAST(expr AS sqlite-type)
@@ -529,14 +553,15 @@ class Db
         return t;
     }
 
-    // CREATE TABLE / CREATE VIEW: attach the schema, qualify with dbo, views as TEMP views, NOCASE strings.
+    static string Flat(string schema, string name) => schema.Equals("dbo", StringComparison.OrdinalIgnoreCase) ? name : schema + "." + name;
+
+    // CREATE TABLE / CREATE VIEW: tables as [S.T], views as TEMP views temp.[S.V], NOCASE strings.
     void Ddl(List<Tok> t)
     {
         if (t.Count < 3 || !t[0].Is("CREATE") || !(t[1].Is("TABLE") || t[1].Is("VIEW"))) return;
         bool view = t[1].Is("VIEW");
         bool q = t.Count > 4 && t[3].T == ".";
         string schema = q ? t[2].Bare : "dbo", name = q ? t[4].Bare : t[2].Bare;
-        Attach(schema);
         t.RemoveRange(2, q ? 3 : 1);
         if (view)
         {
@@ -545,8 +570,9 @@ class Db
             t.Insert(3, new('q', "[" + schema + "." + name + "]"));
             return;
         }
-        t.InsertRange(2, [new('q', "[" + schema + "]"), new('p', "."), new('q', "[" + name + "]")]);
-        for (int i = 6; i < t.Count; i++)
+        tables.Add(schema + "." + name);
+        t.Insert(2, new('q', "[" + Flat(schema, name) + "]"));
+        for (int i = 4; i < t.Count; i++)
         {
             if (t[i].Is("MAX") && t[i - 1].T == "(" && t.ElementAtOrDefault(i + 1)?.T == ")") t[i] = new('n', "-1"); // nvarchar(max) -> nvarchar(-1)
             if (t[i].Is("IDENTITY") && t[i - 1].Name) // int IDENTITY(1,1) -> INTEGER, SQLite's auto-numbered key when it is the primary key

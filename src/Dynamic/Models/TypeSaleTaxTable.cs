@@ -27,7 +27,7 @@ namespace Galsavel.Sinapsis.Data.SqlServer.Dynamic.Models
         [Column(Name = "TypeSaleTaxPercent")]
         public override decimal? TypeSaleTaxPercent { get; set; }
 
-        [Column(Name = "TypeSaleTaxName")]
+        [Column(Name = "TypeSaleTaxState")]
         public override bool TypeSaleTaxState { get; set; }
 
 

@@ -13,6 +13,6 @@ namespace Galsavel.Sinapsis.Core.Domain.Bidding
 
         public virtual BiddingProduct<T> BiddingProduct { get; set; }
 
-        public virtual BiddingSupplier<T> BiddingSupplier { get; set; }
+        public virtual BiddingSupplier<T> BiddingSupplier { get; set; } = new BiddingSupplier<T>();
     }
 }

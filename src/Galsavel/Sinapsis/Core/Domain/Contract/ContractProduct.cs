@@ -15,7 +15,7 @@ namespace Galsavel.Sinapsis.Core.Domain.Contract
 
         public virtual BiddinOfferSupplier<T> BiddingOfferSupplier { get; set; }
 
-        public virtual Contract<T> Contract { get; set; }
+        public virtual Contract<T> Contract { get; set; } = new Contract<T>();
 
         public virtual string ContractProductComment { get; set; }
 

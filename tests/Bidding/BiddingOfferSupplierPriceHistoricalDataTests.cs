@@ -1,0 +1,92 @@
+using Galsavel.Sinapsis.Core.Domain.Bidding;
+using Galsavel.Sinapsis.Core.Domain.Product;
+using Galsavel.Sinapsis.Core.Infrastructure;
+using Galsavel.Sinapsis.Data.SQLServer;
+using Galsavel.Sinapsis.Data.Tests.Product;
+using Galsavel.Sinapsis.Data.Tests.Supplier;
+using System;
+using System.Linq;
+using Xunit;
+
+namespace Galsavel.Sinapsis.Data.Tests.Bidding
+{
+    [Collection("Database")]
+    public class BiddingOfferSupplierPriceHistoricalDataTests
+    {
+        static BiddingOfferSupplierPriceHistoricalData<BiddingOfferSupplierPriceHistorical<Guid>> Data()
+            => new BiddingOfferSupplierPriceHistoricalData<BiddingOfferSupplierPriceHistorical<Guid>>(Guid.NewGuid());
+
+        /// <summary>A bidding made by the wizard with one product line, of the product returned.</summary>
+        internal static Guid AddBiddingWithProduct(out Product<Guid> product)
+        {
+            var user = Guid.NewGuid();
+            product = ProductDataTests.AddProduct(user.ToString());
+            new BiddingWorkDataData<BiddingWorkData<Guid>>(Guid.NewGuid()).InsertBiddingWorkDataIndividualProduct(new BiddingProduct<Guid>
+            { Identifier = user, Bidding = new Bidding<Guid>(), Product = product, BiddingProductQuantity = 2 });
+            return BiddingDataTests.AddBidding(user);
+        }
+
+        [Fact]
+        public void AddGetListsUpdateAndDelete()
+        {
+            var bidding = AddBiddingWithProduct(out var product);
+            var supplier = SupplierDataTests.AddSupplier();
+            var other = SupplierDataTests.AddSupplier();
+            var data = Data();
+            var input = new BiddingOfferSupplierPriceHistorical<Guid>
+            {
+                BiddingProduct = new BiddingProduct<Guid> { Bidding = new Bidding<Guid> { BiddingID = bidding }, Product = product },
+                BiddingSupplier = new BiddingSupplier<Guid> { Supplier = supplier },
+                BiddingOfferSupplierPriceHistoricalPrice = 10.5m,
+                BiddingOfferSupplierPriceHistoricalDate = new DateTime(2024, 3, 4, 5, 6, 7)
+            };
+            input.BiddingOfferSupplierPriceHistoricalID = data.Add(input).BiddingOfferSupplierPriceHistoricalID;
+
+            var read = data.Get(input.BiddingOfferSupplierPriceHistoricalID);
+            var all = data.GetList(null);
+            var page = data.GetList(new GridOptions { Page = 1, PageSize = 1 });
+            var ofBidding = data.GetListByIdOptionTwo(bidding);
+            var line = ofBidding.Data.Single().BiddingProduct.BiddingProductID;
+            var ofSupplier = data.GetListByOtherValues(supplier.SupplierID, line);
+            input.BiddingSupplier.Supplier = other;
+            data.Update(input);
+            var moved = data.GetListByOtherValues(other.SupplierID);
+            var left = data.GetListByOtherValues(supplier.SupplierID);
+            data.Delete(input);
+
+            // Get reads no column: it gives an empty object whether or not the row exists.
+            Assert.Equal(Guid.Empty, read.BiddingOfferSupplierPriceHistoricalID);
+            Assert.Equal(all.Data.Count(), page.Total);
+            Assert.Single(page.Data);
+            var listed = ofBidding.Data.Single();
+            Assert.Equal(supplier.SupplierName, listed.BiddingSupplier.Supplier.SupplierName);
+            Assert.Equal(product.ProductSKU, listed.BiddingProduct.Product.ProductSKU);
+            Assert.Equal(product.ProductName, listed.BiddingProduct.Product.ProductName);
+            Assert.Equal(10.5m, listed.BiddingOfferSupplierPriceHistoricalPrice);
+            Assert.Equal(new DateTime(2024, 3, 4, 5, 6, 7), listed.BiddingOfferSupplierPriceHistoricalDate);
+            var bySupplier = Assert.Single(ofSupplier.Data);
+            Assert.Equal(input.BiddingOfferSupplierPriceHistoricalID, bySupplier.BiddingOfferSupplierPriceHistoricalID);
+            Assert.Equal(bidding, bySupplier.BiddingProduct.Bidding.BiddingID);
+            Assert.Equal(supplier.SupplierID, bySupplier.BiddingSupplier.Supplier.SupplierID);
+            Assert.Equal(input.BiddingOfferSupplierPriceHistoricalID, Assert.Single(moved.Data).BiddingOfferSupplierPriceHistoricalID);
+            Assert.Empty(left.Data);
+            Assert.Empty(data.GetListByOtherValues(other.SupplierID).Data);
+        }
+
+        [Fact]
+        public void AddForABiddingWithoutTheProductAndUpdateOrDeleteOfAnUnknownIdThrow()
+        {
+            var unknown = new BiddingOfferSupplierPriceHistorical<Guid>
+            {
+                BiddingOfferSupplierPriceHistoricalID = Guid.NewGuid(),
+                BiddingProduct = new BiddingProduct<Guid> { Bidding = new Bidding<Guid> { BiddingID = BiddingDataTests.AddBidding(Guid.NewGuid()) }, Product = new Product<Guid> { ProductSKU = "none" } },
+                BiddingSupplier = new BiddingSupplier<Guid> { Supplier = new Core.Domain.Supplier.Supplier<Guid>() },
+                BiddingOfferSupplierPriceHistoricalDate = DateTime.Today
+            };
+
+            Assert.Throws<ApplicationException>(() => Data().Add(unknown));
+            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
+            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
+        }
+    }
+}
