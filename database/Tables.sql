@@ -673,7 +673,7 @@ CREATE TABLE [Supplier].[SupplierProduct] (
     [SupplierProductSKU] nvarchar(100) NOT NULL,
     [SupplierProductName] nvarchar(200) NOT NULL,
     [SupplierProductLookUp] nvarchar(200) NOT NULL,
-    [ProductTypeID] uniqueidentifier NOT NULL REFERENCES [IFF].[ProductType],
+    [ProductTypeID] uniqueidentifier NULL REFERENCES [IFF].[ProductType],
     [SupplierProductState] bit NOT NULL,
     [CategoryID] uniqueidentifier NOT NULL REFERENCES [IFF].[Category]
 );
@@ -732,7 +732,8 @@ CREATE TABLE [PRODUCT].[ProductSupplierProduct] (
     [CompanyID] uniqueidentifier NULL REFERENCES [COMPANY].[Company],
     [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
     [SupplierProductID] uniqueidentifier NOT NULL REFERENCES [Supplier].[SupplierProduct],
-    [ProductQualityID] uniqueidentifier NOT NULL REFERENCES [IFF].[ProductQuality],
+    [ProductQualityID] uniqueidentifier NULL REFERENCES [IFF].[ProductQuality],
+    [TypeSaleTaxID] uniqueidentifier NULL REFERENCES [IFF].[TypeSaleTax],
     [Price] money NOT NULL
 );
 
@@ -795,18 +796,37 @@ CREATE TABLE [Contract].[JoinContract] (
     [Contract_JoinID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract]
 );
 
--- Purchase orders, only as far as the contract lists read them (QuantityPOP: the quantity of a
--- contract's product already ordered); the purchase-order area adds its other columns.
+-- Purchase orders and their product lines (issue 12; the contract lists read QuantityPOP, the
+-- quantity of a contract's product already ordered). An order is placed on a contract, with the
+-- contract's supplier, for the company of the session; TokenID is the token the customer's
+-- receiving system (VIE) reads and confirms the order's shipments with. A line that is rejected
+-- leaves the active ones (StatusProduct 0).
 CREATE TABLE [PurchaseOrder].[PurchaseOrder] (
     [PurchaseOrderID] uniqueidentifier NOT NULL PRIMARY KEY,
-    [ContractID] uniqueidentifier NULL REFERENCES [Contract].[Contract]
+    [ContractID] uniqueidentifier NULL REFERENCES [Contract].[Contract],
+    [PurchaseOrderCode] nvarchar(50) NULL,
+    [PurchaseOrderName] nvarchar(250) NULL,
+    [PurchaseOrderDate] datetime NULL,
+    [CompanyID] uniqueidentifier NULL REFERENCES [COMPANY].[Company],
+    [CustomerAddressID] uniqueidentifier NULL REFERENCES [CUSTOMER].[CustomerAddress],
+    [PurchaseOrderStatusID] uniqueidentifier NULL REFERENCES [IFF].[PurchaseOrderStatus],
+    [PurchaseOrderStatusReason] nvarchar(max) NULL,
+    [PurchaseOrderReasonID] uniqueidentifier NULL REFERENCES [IFF].[PurchaseOrderReason],
+    [PurchaseOrderReasonComment] nvarchar(max) NULL,
+    [IsAward] bit NOT NULL DEFAULT 0,
+    [TokenID] uniqueidentifier NULL
 );
 
 CREATE TABLE [PurchaseOrder].[PurchaseOrderProduct] (
     [PurchaseOrderProductID] uniqueidentifier NOT NULL PRIMARY KEY,
     [PurchaseOrderID] uniqueidentifier NOT NULL REFERENCES [PurchaseOrder].[PurchaseOrder],
     [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
-    [PurchaseOrderProductQuantity] int NOT NULL
+    [PurchaseOrderProductQuantity] int NOT NULL,
+    [PurchaseOrderProductQuantityPurpose] int NOT NULL DEFAULT 0,
+    [PurchaseOrderProductComment] nvarchar(max) NULL,
+    [StatusProduct] bit NOT NULL DEFAULT 1,
+    [RejectionJustification] nvarchar(max) NULL,
+    [RejectionDate] datetime NULL
 );
 
 -- PowerBI: the reporting views that PowerBIData reads by the names of PowerBIViews' members.
@@ -814,3 +834,53 @@ CREATE VIEW [PowerBI].[View_Bidding] AS
 SELECT b.BiddingID, b.BiddingCode, b.BiddingName, b.BiddingStartDate, b.BiddingEndDate, s.BiddingStatusName
 FROM [BIDDING].[Bidding] b
 LEFT JOIN [IFF].[BiddingStatus] s ON s.BiddingStatusID = b.BiddingStatusID;
+
+-- A supplier's offer on a bidding product (BiddinOfferSupplierData). ProductSupplierProductID is
+-- the supplier product and price offered; OfferDate is stamped when MakeOffer writes it;
+-- SimulatedExpiration is set on offers of a simulated rehabilitation, which are deleted once it
+-- has passed.
+CREATE TABLE [BIDDING].[BiddinOfferSupplier] (
+    [BiddinOfferSupplierID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingSupplierID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[BiddingSupplier],
+    [BiddingProductID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[BiddingProduct],
+    [ProductSupplierProductID] uniqueidentifier NULL REFERENCES [PRODUCT].[ProductSupplierProduct],
+    [Quantity] int NULL,
+    [MinimumQuantity] int NOT NULL DEFAULT 0,
+    [Discount] decimal(18,2) NULL,
+    [Comment] nvarchar(max) NULL,
+    [DeliveryDays] int NULL,
+    [OfferDate] datetime NULL,
+    [AwardedOptionID] uniqueidentifier NULL REFERENCES [IFF].[AwardedOption],
+    [Rehabilitate] bit NOT NULL DEFAULT 0,
+    [RehabilitateDate] datetime NULL,
+    [RehabilitateReasonID] uniqueidentifier NULL REFERENCES [IFF].[RehabilitateReason],
+    [AwardChangeComment] nvarchar(max) NULL,
+    [AwardChangeReasonID] uniqueidentifier NULL REFERENCES [IFF].[AwardChangeReason],
+    [HasContract] bit NOT NULL DEFAULT 0,
+    [SimulatedExpiration] datetime NULL
+);
+
+-- The values of a supplier product's variables given with one offer (MakeOffer).
+CREATE TABLE [Supplier].[SupplierProductVariableBiddingOfferSupplier] (
+    [SupplierProductVariableBiddingOfferSupplierID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SupplierProductVariableID] uniqueidentifier NOT NULL REFERENCES [Supplier].[SupplierProductVariable],
+    [BiddinOfferSupplierID] uniqueidentifier NOT NULL,
+    [VariableValue] nvarchar(max) NOT NULL
+);
+
+-- The rows of an offer upload (CargueArchivo, UpdateProductQualityMassive), kept under the
+-- uploader's token until DeleteTemporary removes them.
+CREATE TABLE [Temporary].[BiddingOfferSupplier] (
+    [TemporaryID] uniqueidentifier NOT NULL PRIMARY KEY DEFAULT (NEWID()),
+    [Token] uniqueidentifier NOT NULL,
+    [BiddingID] uniqueidentifier NULL,
+    [ProductID] uniqueidentifier NULL,
+    [SupplierID] uniqueidentifier NULL,
+    [BiddinOfferSupplierID] uniqueidentifier NULL,
+    [Position] int NULL,
+    [Quantity] int NULL,
+    [Price] money NULL,
+    [ProductQualityID] uniqueidentifier NULL,
+    [Reason] nvarchar(max) NULL,
+    [AwardChangeReasonName] nvarchar(100) NULL
+);

@@ -14,7 +14,7 @@ using System.Xml.Linq;
 namespace Galsavel.Sinapsis.Data.SQLServer
 {
     public partial class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : Core.Data.BaseData<T, Guid> 
-        where T : BiddinOfferSupplier<Guid>
+        where T : BiddinOfferSupplier<Guid>, new()
         where B : Bidding<Guid>
         where BS : BiddingStatus<Guid>
         where C : Currency<Guid>
@@ -24,9 +24,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where PU : PackageUnit<Guid>
         where TST : TypeSaleTax<Guid>
         where M : Manufacturer<Guid>
-        where Cat : Category<Guid>
+        where Cat : Category<Guid>, new()
         where AO : AwardedOption<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
 
         /// <summary>
@@ -63,7 +63,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                     storedprocedure = gridOptions != null ? "Bidding.prcBiddingOfferSupplier_INSXML_BOSPaginado" : "Bidding.prcBiddingOfferSupplier_INSXML_BOS";
                     parameters = new SqlParameter[] {
                                 new SqlParameter("@xmlElements", xml),
-                                new SqlParameter("@Token", xmlElements.FirstOrDefault().Element("BiddinOfferBiddingSupplier").Attribute("SupplierID"))
+                                new SqlParameter("@Token", xmlElements.FirstOrDefault().Element("BiddinOfferBiddingSupplier").Attribute("SupplierID").Value)
                     };
                     // Input is already the default direction for a SqlParameter. The bulk branch
                     // leaves it unset and behaves the same.
@@ -77,9 +77,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                                 new SqlParameter("@Token", identifer)
                     };
                 }
-                // Always Encrypted is enabled for parameters and results, so encrypted columns
-                // read back as plain values.
-                var command = new SqlCommand(storedprocedure, _conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                var command = new SqlCommand(storedprocedure, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -263,7 +261,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                                 new SqlParameter("@xmlElements", xml),
                                 new SqlParameter("@Token", identifer)
                 };
-                var command = new SqlCommand(storedprocedure, _conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                var command = new SqlCommand(storedprocedure, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -318,7 +316,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         /// <returns></returns>
         public GridResult<T> GenerateExcelUpdate(Guid Id, Guid User, string param, string email, bool Rehabilitate)
         {
-            return GetListByOtherValues(Id, User, param);
+            return GetContractsExtraforCreate(Id, User, param);
         }
 
         /// <summary>
@@ -351,9 +349,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 }
                 var storedprocedure = string.Empty;
                 storedprocedure = "Bidding.prcGetBiddinOfferSupplierByBidding";
-                // ResultSetOnly decrypts result columns but sends parameters unencrypted, unlike
-                // the load methods, which use Enabled.
-                var command = new SqlCommand(storedprocedure, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly);
+                var command = new SqlCommand(storedprocedure, _conn, null);
                 command.CommandType = CommandType.StoredProcedure;
                 command.Parameters.AddRange(parameters);
                 // The timeout is in seconds, so 6000 allows up to 100 minutes for the procedure to

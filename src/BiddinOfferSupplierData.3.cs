@@ -21,7 +21,7 @@ using System.Data.Common;
 namespace Galsavel.Sinapsis.Data.SQLServer
 {
     public partial class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : BaseData<T, Guid>, ISpecializedData<T, Guid, Guid>
-        where T : BiddinOfferSupplier<Guid>
+        where T : BiddinOfferSupplier<Guid>, new()
         where B : Bidding<Guid>
         where BS : BiddingStatus<Guid>
         where C : Currency<Guid>
@@ -31,9 +31,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where PU : PackageUnit<Guid>
         where TST : TypeSaleTax<Guid>
         where M : Manufacturer<Guid>
-        where Cat : Category<Guid>
+        where Cat : Category<Guid>, new()
         where AO : AwardedOption<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
         /// <summary>
         /// Iterator method: no SQL runs until the caller enumerates, and the shared connection is
@@ -58,9 +58,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 String prc = String.Empty;
                 prc = "Bidding.prcGetBiddinOfferSupplierByBiddingProduct";
 
-                // ResultSetOnly lets the driver decrypt Always Encrypted columns in the returned
-                // rows without encrypting the parameters.
-                var command = new SqlCommand(prc, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly);
+                var command = new SqlCommand(prc, _conn, null);
                 command.CommandType = CommandType.StoredProcedure;
                 // CommandTimeout is in seconds, so 6000 allows a long-running procedure about 100
                 // minutes.
@@ -377,9 +375,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                     new SqlParameter("@xmlElements",xmlElements.FirstOrDefault().ToString()),
                     new SqlParameter("@Token",identifer)};
 
-                // Enabled encrypts parameters bound to encrypted columns and decrypts encrypted
-                // result columns, unlike the ResultSetOnly reads above.
-                var command = new SqlCommand(prc, _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                var command = new SqlCommand(prc, _conn, null);
                 command.CommandType = CommandType.StoredProcedure;
                 command.Parameters.AddRange(parameters);
                 // 600 seconds, a tenth of the timeout used by the award methods.
@@ -450,7 +446,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                     new SqlParameter("@Token",identifer),
                     new SqlParameter("@BiddingID",BiddingID)};
 
-                var command = new SqlCommand(prc, _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                var command = new SqlCommand(prc, _conn, null);
                 command.CommandType = CommandType.StoredProcedure;
                 command.Parameters.AddRange(parameters);
                 command.CommandTimeout = 600;

@@ -29,7 +29,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     /// <typeparam name="Cat">Generic parameter for Category.</typeparam>
     /// <typeparam name="AO">Generic parameter for AwardedOption.</typeparam>
     public partial class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : Core.Data.BaseData<T, Guid>, ISpecializedData<T, Guid, Guid>
-         where T : BiddinOfferSupplier<Guid>
+         where T : BiddinOfferSupplier<Guid>, new()
          where B : Bidding<Guid>
          where BS : BiddingStatus<Guid>
          where C : Currency<Guid>
@@ -39,9 +39,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
          where PU : PackageUnit<Guid>
          where TST : TypeSaleTax<Guid>
          where M : Manufacturer<Guid>
-         where Cat : Category<Guid>
+         where Cat : Category<Guid>, new()
          where AO : AwardedOption<Guid>
-         where PuM : PurchaseMethod<Guid>
+         where PuM : PurchaseMethod<Guid>, new()
     {
         /// <summary>
         /// Gets a list of BiddinOfferSupplier whith possibilityes. 
@@ -77,9 +77,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 }
 
                 // The command is built while SP is still empty, so CommandText must be assigned
-                // after the procedure is chosen. ResultSetOnly decrypts encrypted result columns,
-                // but parameters are sent without client-side encryption.
-                SqlCommand cmd = new SqlCommand(SP, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly);
+                // after the procedure is chosen.
+                SqlCommand cmd = new SqlCommand(SP, _conn, null);
 
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddRange(parameters);
@@ -338,8 +337,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 SqlParameter[] parameters = {
                 new SqlParameter("@BiddingID", BiddingID)};
 
-                // Enabled applies column encryption to parameters as well as to results.
-                SqlCommand cmd = new SqlCommand(query, _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                SqlCommand cmd = new SqlCommand(query, _conn, null);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddRange(parameters);
                 // CommandTimeout is in seconds, so this allows 600 s (10 minutes).
@@ -413,7 +411,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 new SqlParameter("@xmlElements", xmlElements.FirstOrDefault().ToString()),
                 new SqlParameter("@BiddingID", BiddingID)};
 
-                SqlCommand cmd = new SqlCommand(query, _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                SqlCommand cmd = new SqlCommand(query, _conn, null);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.AddRange(parameters);
                 // CommandTimeout is in seconds, so this allows 600 s (10 minutes).

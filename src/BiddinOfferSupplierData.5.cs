@@ -25,7 +25,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
          Cat,
         AO,
         PuM> : BaseData<T, Guid>
-        where T : BiddinOfferSupplier<Guid>
+        where T : BiddinOfferSupplier<Guid>, new()
         where B : Bidding<Guid>
         where BS : BiddingStatus<Guid>
         where C : Currency<Guid>
@@ -35,9 +35,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where PU : PackageUnit<Guid>
         where TST : TypeSaleTax<Guid>
         where M : Manufacturer<Guid>
-        where Cat : Category<Guid>
+        where Cat : Category<Guid>, new()
         where AO : AwardedOption<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
         /// <summary>
         /// Runs the stored procedure that removes expired simulated offers. Any rows it returns are
@@ -58,9 +58,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                
                 _query = "Bidding.prcBiddingOfferSupplier_DeleteSimulatedOffersExpired";
 
-                // This command is built with column encryption enabled, unlike the read in
-                // GetProductsToOffer2.
-                SqlCommand _command = new SqlCommand(_query, _conn, null, SqlCommandColumnEncryptionSetting.Enabled);
+                SqlCommand _command = new SqlCommand(_query, _conn, null);
 
                 _command.CommandType = CommandType.StoredProcedure;
                 // The timeout is in seconds: 1200 gives the deletion up to 20 minutes.

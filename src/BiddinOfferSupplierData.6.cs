@@ -14,7 +14,7 @@ using System.Data.SqlClient;
 namespace Galsavel.Sinapsis.Data.SQLServer
 {
     public partial class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : BaseData<T, Guid>
-        where T : BiddinOfferSupplier<Guid>
+        where T : BiddinOfferSupplier<Guid>, new()
         where B : Bidding<Guid>
         where BS : BiddingStatus<Guid>
         where C : Currency<Guid>
@@ -24,9 +24,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where PU : PackageUnit<Guid>
         where TST : TypeSaleTax<Guid>
         where M : Manufacturer<Guid>
-        where Cat : Category<Guid>
+        where Cat : Category<Guid>, new()
         where AO : AwardedOption<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
         /// <summary>
         /// Builds one offer item per bidding product for the given bidding supplier. With

@@ -18,7 +18,7 @@ using System.Runtime.InteropServices;
 namespace Galsavel.Sinapsis.Data.SQLServer
 {
     public partial class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : BaseData<T, Guid>
-            where T : BiddinOfferSupplier<Guid>
+            where T : BiddinOfferSupplier<Guid>, new()
             where B : Bidding<Guid>
             where BS : BiddingStatus<Guid>
             where C : Currency<Guid>
@@ -28,9 +28,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             where PU : PackageUnit<Guid>
             where TST : TypeSaleTax<Guid>
             where M : Manufacturer<Guid>
-            where Cat : Category<Guid>
+            where Cat : Category<Guid>, new()
             where AO : AwardedOption<Guid>
-            where PuM : PurchaseMethod<Guid>
+            where PuM : PurchaseMethod<Guid>, new()
 
     {
         /// <summary>
@@ -75,7 +75,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             // The first step runs against the supplier database. Its output
                             // SupplierProductID has to be known before the main database rows that
                             // reference it are written.
-                            var spSupplierProductADD = new SqlCommand("Supplier.prcSupplierProduct_ADDOffer", conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                            var spSupplierProductADD = new SqlCommand("Supplier.prcSupplierProduct_ADDOffer", conn, null)
                             {
                                 CommandType = CommandType.StoredProcedure
                             };
@@ -139,7 +139,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             // This sets the company session context on the main database
                             // connection before any product or bidding proc runs on it.
                             SetCompanySessionVariable(conn);
-                            var spProductSupplierProductADD = new SqlCommand("Product.prcProductSupplierProduct_ADDOffer", conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                            var spProductSupplierProductADD = new SqlCommand("Product.prcProductSupplierProduct_ADDOffer", conn, null)
                             {
                                 CommandType = CommandType.StoredProcedure
                             };
@@ -177,7 +177,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             rowsAffected = 0;
 
 
-                            var spBiddenOfferSupplierADD = new SqlCommand("Bidding.prcBiddingOfferSupplier_ADDOffer", conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                            var spBiddenOfferSupplierADD = new SqlCommand("Bidding.prcBiddingOfferSupplier_ADDOffer", conn, null)
                             {
                                 CommandType = CommandType.StoredProcedure
                             };
@@ -202,7 +202,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             item.BiddinOfferSupplier.BiddinOfferSupplierID = Guid.Parse(spBiddenOfferSupplierADD.Parameters[0].Value.ToString());
                             rowsAffected = 0;
 
-                            var spBiddinOfferSupplierPriceHistorical = new SqlCommand("Bidding.prcBiddingOfferSupplierPriceHistorical_ADDOffer", conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                            var spBiddinOfferSupplierPriceHistorical = new SqlCommand("Bidding.prcBiddingOfferSupplierPriceHistorical_ADDOffer", conn, null)
                             {
                                 CommandType = CommandType.StoredProcedure
                             };
@@ -226,7 +226,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             if (item.SupplierProductVariables != null && item.SupplierProductVariables.Count > 0)
                             {
 
-                                var spSupplierProductVariableValidateIfUpdateADD = new SqlCommand("[SUPPLIER].[prcSupplierProductVariable_ValidateOffer]", conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                                var spSupplierProductVariableValidateIfUpdateADD = new SqlCommand("[SUPPLIER].[prcSupplierProductVariable_ValidateOffer]", conn, null)
                                 {
                                     CommandType = CommandType.StoredProcedure
                                 };
@@ -291,7 +291,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             using (SqlConnection conn = new SqlConnection(SupplierBossConnection))
                             {
                                 conn.Open();
-                                var spSupplierProductVariableADD = new SqlCommand("Supplier.prcSupplierProductVariable_ADDOffer", conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                                var spSupplierProductVariableADD = new SqlCommand("Supplier.prcSupplierProductVariable_ADDOffer", conn, null)
                                 {
                                     CommandType = CommandType.StoredProcedure
                                 };
@@ -399,7 +399,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             {
                 Open();
                 SqlDataReader result = null;
-                SqlCommand command = new SqlCommand(commandText, _conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                SqlCommand command = new SqlCommand(commandText, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -500,7 +500,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             {
                 Open();
                 SqlDataReader result = null;
-                SqlCommand command = new SqlCommand(commandText, _conn, null, SqlCommandColumnEncryptionSetting.Enabled)
+                SqlCommand command = new SqlCommand(commandText, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };

@@ -12,7 +12,7 @@ using System.Data.SqlClient;
 
 namespace Galsavel.Sinapsis.Data.SQLServer
 {
-    public partial class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : BaseData<T, Guid> where T : BiddinOfferSupplier<Guid>, new() where B : Core.Domain.Bidding.Bidding<Guid> where BS : BiddingStatus<Guid> where C : Currency<Guid> where PM : PaymentMethod<Guid> where P : Core.Domain.Product.Product<Guid> where PT : ProductType<Guid> where PU : PackageUnit<Guid> where TST : TypeSaleTax<Guid> where M : Manufacturer<Guid> where Cat : Category<Guid> where AO : AwardedOption<Guid> where PuM : PurchaseMethod<Guid>
+    public partial class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : BaseData<T, Guid> where T : BiddinOfferSupplier<Guid>, new() where B : Core.Domain.Bidding.Bidding<Guid> where BS : BiddingStatus<Guid> where C : Currency<Guid> where PM : PaymentMethod<Guid> where P : Core.Domain.Product.Product<Guid> where PT : ProductType<Guid> where PU : PackageUnit<Guid> where TST : TypeSaleTax<Guid> where M : Manufacturer<Guid> where Cat : Category<Guid>, new() where AO : AwardedOption<Guid> where PuM : PurchaseMethod<Guid>, new()
     {
 
         /// <summary>
@@ -42,7 +42,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
                 Open();
 
-                SqlCommand command = new SqlCommand(query, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly) { CommandType = CommandType.StoredProcedure };
+                SqlCommand command = new SqlCommand(query, _conn, null) { CommandType = CommandType.StoredProcedure };
 
                 if (gridOptions != null)
                 {
@@ -178,9 +178,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             {
                 SupplierConnection.Open();
 
-                // Always Encrypted is enabled for both parameters and results on the supplier
-                // database.
-                SqlCommand SupplierCommand = new SqlCommand("[SUPPLIER].[prcDeleteSupplierData]", SupplierConnection, null, SqlCommandColumnEncryptionSetting.Enabled) { CommandType = CommandType.StoredProcedure };
+                SqlCommand SupplierCommand = new SqlCommand("[SUPPLIER].[prcDeleteSupplierData]", SupplierConnection, null) { CommandType = CommandType.StoredProcedure };
 
                 var xParam = new SqlParameter[]{
                  new SqlParameter("@SupplierProductID", SupplierProductID),
@@ -222,7 +220,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
                 SqlDataReader reader = null;
 
-                SqlCommand command = new SqlCommand(xquery, _conn, null, SqlCommandColumnEncryptionSetting.Enabled) { CommandType = CommandType.StoredProcedure };
+                SqlCommand command = new SqlCommand(xquery, _conn, null) { CommandType = CommandType.StoredProcedure };
 
                 command.Parameters.AddRange(xParam);
 

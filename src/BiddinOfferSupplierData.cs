@@ -16,8 +16,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
     /// parameters only fix the types of the helper data objects below. Rows are always materialized
     /// as the base Guid domain types, so T must have a parameterless constructor for Activator.
     /// </summary>
-    public class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : BaseData<T, Guid>
-        where T : BiddinOfferSupplier<Guid>
+    public partial class BiddinOfferSupplierData<T, B, BS, C, PM, P, PT, PU, TST, M, Cat, AO, PuM> : BaseData<T, Guid>
+        where T : BiddinOfferSupplier<Guid>, new()
         where B : Bidding<Guid>
         where BS : BiddingStatus<Guid>
         where C : Currency<Guid>
@@ -27,9 +27,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         where PU : PackageUnit<Guid>
         where TST : TypeSaleTax<Guid>
         where M : Manufacturer<Guid>
-        where Cat : Category<Guid>
+        where Cat : Category<Guid>, new()
         where AO : AwardedOption<Guid>
-        where PuM : PurchaseMethod<Guid>
+        where PuM : PurchaseMethod<Guid>, new()
     {
         private BiddingData<B, BS, C, PM, PuM> _Bidding;
         private ProductData<P, PT, PU, TST, M, Cat> _Product;
@@ -51,6 +51,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             // Get, Update and GetBOStoOffRehabilitate recreate it when they find it closed.
             using (_conn)
             {
+                Open();
                 var parameters = new[] {
                     new SqlParameter("@BiddinOfferSupplierID", data.BiddinOfferSupplierID),
                     new SqlParameter("@BiddingSupplierID", data.BiddingSupplier.BiddingSupplierID),
@@ -92,6 +93,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         {
             using (_conn)
             {
+                Open();
                 var parameters = new[] {
                     new SqlParameter("@BiddinOfferSupplierID", data.BiddinOfferSupplierID)
                 };
@@ -161,9 +163,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 {
                     this.Open();
                 }
-                // ResultSetOnly lets Always Encrypted columns in the result be decrypted, while
-                // the parameters are sent unencrypted.
-                var cmd = new SqlCommand("Bidding.prcGetbiddinoffersupplier", _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly);
+                var cmd = new SqlCommand("Bidding.prcGetbiddinoffersupplier", _conn, null);
                 cmd.CommandType = CommandType.StoredProcedure;
                 cmd.Parameters.Add(parameter);
 
@@ -347,12 +347,12 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             // Supplier
                             var s = new Supplier<Guid>
                             {
-                                SupplierID = dr.GetSqlGuid("BiddingSupplierID"),
+                                SupplierID = dr.GetSqlGuid("SupplierID"),
                                 SupplierName = dr.GetSqlString("SupplierName")
                             };
                             var bs = new BiddingSupplier<Guid>
                             {
-                                BiddingSupplierID = dr.GetSqlGuid("ProductID"),
+                                BiddingSupplierID = dr.GetSqlGuid("BiddingSupplierID"),
                                 Supplier = s,
                                 Bidding = bd
                             };

@@ -850,3 +850,787 @@ BEGIN
     OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
 END
 GO
+
+-- ---- Supplier offers (BiddinOfferSupplierData) ----
+-- XML uploads are read with the xml type's nodes() and value(); any root element name is taken.
+
+CREATE PROCEDURE [Bidding].[prcBiddinOfferSupplier_ADD]
+    @BiddinOfferSupplierID uniqueidentifier = NULL OUTPUT,
+    @BiddingSupplierID uniqueidentifier,
+    @ProductID uniqueidentifier,
+    @Quantity int = NULL,
+    @Discount decimal(18,2) = NULL,
+    @Comment nvarchar(max) = NULL,
+    @MinimumQuantity int = 0
+AS
+BEGIN
+    -- The offer goes on the bidding product of @ProductID in the bidding supplier's bidding.
+    IF @BiddinOfferSupplierID IS NULL OR @BiddinOfferSupplierID = '00000000-0000-0000-0000-000000000000' SET @BiddinOfferSupplierID = NEWID();
+    INSERT INTO [BIDDING].[BiddinOfferSupplier] (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, Quantity, Discount, Comment, MinimumQuantity)
+    SELECT @BiddinOfferSupplierID, bs.BiddingSupplierID, bp.BiddingProductID, @Quantity, @Discount, @Comment, ISNULL(@MinimumQuantity, 0)
+    FROM [BIDDING].[BiddingSupplier] bs
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = bs.BiddingID
+    WHERE bs.BiddingSupplierID = @BiddingSupplierID AND bp.ProductID = @ProductID;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcBiddinOfferSupplier_UPD]
+    @BiddinOfferSupplierID uniqueidentifier,
+    @BiddingSupplierID uniqueidentifier,
+    @BiddingProductID uniqueidentifier,
+    @AwardedOptionName nvarchar(100) = NULL,
+    @RehabilitateDate datetime = NULL,
+    @Rehabilitate bit = 0,
+    @RehabilitateReasonID uniqueidentifier = NULL,
+    @AwardChangeComment nvarchar(max) = NULL,
+    @AwardChangeReasonID uniqueidentifier = NULL
+AS
+BEGIN
+    -- The awarded option is found by its name; an empty reason id leaves the reason unset.
+    UPDATE [BIDDING].[BiddinOfferSupplier]
+    SET BiddingSupplierID = @BiddingSupplierID,
+        BiddingProductID = @BiddingProductID,
+        AwardedOptionID = (SELECT AwardedOptionID FROM [IFF].[AwardedOption] WHERE AwardedOptionName = @AwardedOptionName),
+        RehabilitateDate = @RehabilitateDate,
+        Rehabilitate = ISNULL(@Rehabilitate, 0),
+        RehabilitateReasonID = NULLIF(@RehabilitateReasonID, '00000000-0000-0000-0000-000000000000'),
+        AwardChangeComment = @AwardChangeComment,
+        AwardChangeReasonID = NULLIF(@AwardChangeReasonID, '00000000-0000-0000-0000-000000000000')
+    WHERE BiddinOfferSupplierID = @BiddinOfferSupplierID;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcBiddinOfferSupplier_DEL]
+    @BiddinOfferSupplierID uniqueidentifier OUTPUT
+AS
+BEGIN
+    DELETE FROM [BIDDING].[BiddinOfferSupplier] WHERE BiddinOfferSupplierID = @BiddinOfferSupplierID;
+END
+GO
+
+-- Get reads RehabilitateDate, RehabilitateReasonID and DeliveryDays by position (18, 20, 22).
+CREATE PROCEDURE [Bidding].[prcGetbiddinoffersupplier]
+    @biddinoffersupplierID uniqueidentifier
+AS
+BEGIN
+    SELECT b.BiddingName, b.BiddingID, s.SupplierName, s.SupplierID, bs.BiddingSupplierID,
+        p.ProductID, p.ProductName, o.BiddinOfferSupplierID, psp.Price, psp.ProductQualityID,
+        o.Quantity, o.Discount, o.AwardedOptionID, o.Comment, o.MinimumQuantity,
+        p.TypeSaleTaxID, o.BiddingProductID, o.Rehabilitate, o.RehabilitateDate, o.HasContract,
+        o.RehabilitateReasonID, rr.RehabilitateReasonName, o.DeliveryDays, o.AwardChangeComment,
+        o.AwardChangeReasonID, acr.AwardChangeReasonName
+    FROM [BIDDING].[BiddinOfferSupplier] o
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+        JOIN [BIDDING].[Bidding] b ON b.BiddingID = bs.BiddingID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+        LEFT JOIN [IFF].[RehabilitateReason] rr ON rr.RehabilitateReasonID = o.RehabilitateReasonID
+        LEFT JOIN [IFF].[AwardChangeReason] acr ON acr.AwardChangeReasonID = o.AwardChangeReasonID
+    WHERE o.BiddinOfferSupplierID = @biddinoffersupplierID;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcGetbiddinoffersupplierPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT b.BiddingName, bs.BiddingSupplierID, s.SupplierID, s.SupplierName, p.ProductID, p.ProductName,
+        o.BiddinOfferSupplierID, psp.Price, o.Quantity, o.Discount, o.AwardedOptionID, COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddinOfferSupplier] o
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+        JOIN [BIDDING].[Bidding] b ON b.BiddingID = bs.BiddingID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+    ORDER BY b.BiddingName, p.ProductName, s.SupplierName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcGetBiddinOfferSupplierList]
+AS
+BEGIN
+    EXEC [Bidding].[prcGetbiddinoffersupplierPaginado] @Page = 1, @PageSize = 2147483647;
+END
+GO
+
+-- Offers to take out of rehabilitation: rehabilitated offers whose rehabilitation date has passed.
+CREATE PROCEDURE [Bidding].[GetBOStoOffRehabilitate]
+AS
+BEGIN
+    SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier]
+    WHERE Rehabilitate = 1 AND RehabilitateDate < GETDATE();
+END
+GO
+
+-- The products of a bidding.
+CREATE PROCEDURE [Bidding].[prcGetBiddingProductParentPaginado]
+    @BiddingID uniqueidentifier,
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT p.ProductID, p.ProductName, COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddingProduct] bp
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+    WHERE bp.BiddingID = @BiddingID
+    ORDER BY p.ProductName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcGetBiddingProductParent]
+    @BiddingID uniqueidentifier
+AS
+BEGIN
+    EXEC [Bidding].[prcGetBiddingProductParentPaginado] @BiddingID = @BiddingID, @Page = 1, @PageSize = 2147483647;
+END
+GO
+
+-- The offers of one bidding product, with what the automatic award scores (price, quality and
+-- the supplier's sales experience and acknowledgment weights).
+CREATE PROCEDURE [Bidding].[prcGetBiddinOfferSupplierByBiddingProduct]
+    @BiddingProductID uniqueidentifier
+AS
+BEGIN
+    SELECT o.BiddinOfferSupplierID, s.SupplierID, s.SupplierName, bp.BiddingProductID, p.ProductID, p.ProductSKU,
+        psp.Price, pq.ProductQualityValue, s.SupplierTIN, s.SupplierFundationDate, se.SalesExperienceID,
+        se.SalesExperienceVolume, a.AcknowledgmentID, a.AcknowledgmentName, s.SupplierEmployeesNumber,
+        s.SupplierNegotiableRates, s.SupplierDeadlinesFlexibility, s.SupplierChangeQuantityFlexibility,
+        se.SalesExperienceWeight AS SEW, a.AcknowledgmentWeight AS AW
+    FROM [BIDDING].[BiddinOfferSupplier] o
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+        LEFT JOIN [IFF].[ProductQuality] pq ON pq.ProductQualityID = psp.ProductQualityID
+        LEFT JOIN [IFF].[SalesExperience] se ON se.SalesExperienceID = s.SalesExperienceID
+        LEFT JOIN [IFF].[Acknowledgment] a ON a.AcknowledgmentID = s.AcknowledgmentID
+    WHERE o.BiddingProductID = @BiddingProductID
+    ORDER BY s.SupplierName;
+END
+GO
+
+-- The offers of a bidding, as above; with @Rehabilitate = 1 only the rehabilitated ones.
+CREATE PROCEDURE [Bidding].[prcGetBiddinOfferSupplierByBidding]
+    @BiddingID uniqueidentifier,
+    @Rehabilitate bit = 0
+AS
+BEGIN
+    SELECT o.BiddinOfferSupplierID, s.SupplierID, s.SupplierName, bp.BiddingProductID, p.ProductID, p.ProductSKU,
+        p.ProductName, psp.Price, pq.ProductQualityValue, s.SupplierTIN, s.SupplierFundationDate,
+        se.SalesExperienceID, se.SalesExperienceVolume, a.AcknowledgmentID, a.AcknowledgmentName,
+        s.SupplierEmployeesNumber, s.SupplierNegotiableRates, s.SupplierDeadlinesFlexibility,
+        s.SupplierChangeQuantityFlexibility, se.SalesExperienceWeight AS SEW, a.AcknowledgmentWeight AS AW,
+        bs.BiddingSupplierID, o.HasContract
+    FROM [BIDDING].[BiddinOfferSupplier] o
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+        LEFT JOIN [IFF].[ProductQuality] pq ON pq.ProductQualityID = psp.ProductQualityID
+        LEFT JOIN [IFF].[SalesExperience] se ON se.SalesExperienceID = s.SalesExperienceID
+        LEFT JOIN [IFF].[Acknowledgment] a ON a.AcknowledgmentID = s.AcknowledgmentID
+    WHERE bs.BiddingID = @BiddingID AND (@Rehabilitate = 0 OR o.Rehabilitate = 1)
+    ORDER BY p.ProductSKU, s.SupplierName;
+END
+GO
+
+-- Scores the offers of the bidding products in @xElements
+-- (<Root><BiddingProduct BiddingProductID=""/></Root>): PriceScore = price weight * lowest price
+-- of the product / the offer's price; ProductQualityScore = quality weight * quality value /
+-- highest quality value of the product; SupplierScore = supplier weight * (sales experience weight
+-- + acknowledgment weight) / 2; ScoreTotal their sum. Best first within each product, ties broken
+-- by the first and second criteria ('Price', 'ScoreSupplier', 'ProductQuality').
+CREATE PROCEDURE [Bidding].[prcMakeAwardCalculation_Bk]
+    @xElements xml,
+    @Price_Criteria decimal(18,2) = 0,
+    @ScoreSupplier_Criteria decimal(18,2) = 0,
+    @ProductQuality_Criteria decimal(18,2) = 0,
+    @First_Criteria nvarchar(50) = '',
+    @Second_Criteria nvarchar(50) = ''
+AS
+BEGIN
+    ;WITH scores AS (
+        SELECT o.BiddinOfferSupplierID, s.SupplierID, s.SupplierName, bp.BiddingProductID, p.ProductID, p.ProductSKU,
+            ISNULL(@Price_Criteria * (SELECT MIN(xp.Price) FROM [BIDDING].[BiddinOfferSupplier] xo
+                JOIN [PRODUCT].[ProductSupplierProduct] xp ON xp.ProductSupplierProductID = xo.ProductSupplierProductID
+                WHERE xo.BiddingProductID = bp.BiddingProductID) / psp.Price, 0) AS PriceScore,
+            ISNULL(@ProductQuality_Criteria * pq.ProductQualityValue / (SELECT MAX(xq.ProductQualityValue) FROM [BIDDING].[BiddinOfferSupplier] xo
+                JOIN [PRODUCT].[ProductSupplierProduct] xp ON xp.ProductSupplierProductID = xo.ProductSupplierProductID
+                JOIN [IFF].[ProductQuality] xq ON xq.ProductQualityID = xp.ProductQualityID
+                WHERE xo.BiddingProductID = bp.BiddingProductID), 0) AS ProductQualityScore,
+            ISNULL(@ScoreSupplier_Criteria * (ISNULL(se.SalesExperienceWeight, 0) + ISNULL(a.AcknowledgmentWeight, 0)) / 2, 0) AS SupplierScore
+        FROM @xElements.nodes('/*/BiddingProduct') AS X(c)
+            JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = X.c.value('@BiddingProductID', 'uniqueidentifier')
+            JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+            JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID
+            JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+            JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+            LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+            LEFT JOIN [IFF].[ProductQuality] pq ON pq.ProductQualityID = psp.ProductQualityID
+            LEFT JOIN [IFF].[SalesExperience] se ON se.SalesExperienceID = s.SalesExperienceID
+            LEFT JOIN [IFF].[Acknowledgment] a ON a.AcknowledgmentID = s.AcknowledgmentID
+    )
+    SELECT BiddinOfferSupplierID, SupplierID, SupplierName, BiddingProductID, ProductID, ProductSKU,
+        CAST(PriceScore + ProductQualityScore + SupplierScore AS decimal(18,2)) AS ScoreTotal,
+        CAST(ProductQualityScore AS decimal(18,2)) AS ProductQualityScore,
+        CAST(PriceScore AS decimal(18,2)) AS PriceScore,
+        CAST(SupplierScore AS decimal(18,2)) AS SupplierScore
+    FROM scores
+    ORDER BY BiddingProductID, PriceScore + ProductQualityScore + SupplierScore DESC,
+        CASE @First_Criteria WHEN 'Price' THEN PriceScore WHEN 'ScoreSupplier' THEN SupplierScore WHEN 'ProductQuality' THEN ProductQualityScore ELSE 0 END DESC,
+        CASE @Second_Criteria WHEN 'Price' THEN PriceScore WHEN 'ScoreSupplier' THEN SupplierScore WHEN 'ProductQuality' THEN ProductQualityScore ELSE 0 END DESC;
+END
+GO
+
+-- Awards the offers in @xElements (<Root><Offer BiddinOfferSupplierID="" AwardedOptionID=""/></Root>).
+CREATE PROCEDURE [Bidding].[prcMakeAwardAutomatic]
+    @xElements xml
+AS
+BEGIN
+    UPDATE [BIDDING].[BiddinOfferSupplier]
+    SET AwardedOptionID = (SELECT X.c.value('@AwardedOptionID', 'uniqueidentifier') FROM @xElements.nodes('/*/Offer') AS X(c)
+        WHERE X.c.value('@BiddinOfferSupplierID', 'uniqueidentifier') = [BIDDING].[BiddinOfferSupplier].BiddinOfferSupplierID)
+    WHERE BiddinOfferSupplierID IN (SELECT X.c.value('@BiddinOfferSupplierID', 'uniqueidentifier') FROM @xElements.nodes('/*/Offer') AS X(c));
+END
+GO
+
+-- Per-supplier offer upload (CargueArchivo): @xmlElements is
+-- <Root><BiddinOfferBiddingSupplier SupplierID=""/><Offer BiddingID="" ProductID="" Quantity="" Price=""/>...</Root>;
+-- its offers replace the token's earlier rows in Temporary.BiddingOfferSupplier, and the biddings
+-- of the upload that the supplier takes part in come back.
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_INSXML_BOSPaginado]
+    @xmlElements xml,
+    @Token uniqueidentifier,
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    DELETE FROM [Temporary].[BiddingOfferSupplier] WHERE Token = @Token;
+    INSERT INTO [Temporary].[BiddingOfferSupplier] (TemporaryID, Token, BiddingID, ProductID, SupplierID, Quantity, Price)
+    SELECT NEWID(), @Token, X.c.value('@BiddingID', 'uniqueidentifier'), X.c.value('@ProductID', 'uniqueidentifier'),
+        @xmlElements.value('(/*/BiddinOfferBiddingSupplier/@SupplierID)[1]', 'uniqueidentifier'),
+        X.c.value('@Quantity', 'int'), X.c.value('@Price', 'money')
+    FROM @xmlElements.nodes('/*/Offer') AS X(c);
+    SELECT b.BiddingID, b.BiddingName, s.SupplierID, s.SupplierName, COUNT(*) OVER () AS [Rows]
+    FROM (SELECT DISTINCT BiddingID, SupplierID FROM [Temporary].[BiddingOfferSupplier] WHERE Token = @Token) t
+        JOIN [BIDDING].[Bidding] b ON b.BiddingID = t.BiddingID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = t.SupplierID
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = t.BiddingID AND bs.SupplierID = t.SupplierID
+    ORDER BY b.BiddingName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_INSXML_BOS]
+    @xmlElements xml,
+    @Token uniqueidentifier
+AS
+BEGIN
+    EXEC [Bidding].[prcBiddingOfferSupplier_INSXML_BOSPaginado] @xmlElements = @xmlElements, @Token = @Token, @Page = 1, @PageSize = 2147483647;
+END
+GO
+
+-- Massive award upload (CargueArchivo with a token): @xmlElements is
+-- <Root><Award BiddingID="" ProductID="" SupplierID="" Position="1..3" AwardChangeComment="" AwardChangeReasonName=""/>...</Root>;
+-- its rows replace the token's earlier ones in Temporary.BiddingOfferSupplier. One row per
+-- product of the upload: OLD1-3 the suppliers now awarded in positions 1-3, NUEVO1-3 those the
+-- upload puts there, ACTUAL1-3 the result (the new one where given, else the old); IsOld, IsExcel
+-- and POSICION say where each of the nine slots comes from. totalact counts the upload rows whose
+-- supplier has an offer on the product, totalconflictos those without, totalconflictoscantidaproductos
+-- those whose offer's minimum quantity exceeds the quantity asked; IsDuplicate, a position given twice.
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_INSXML_MasivoPaginado]
+    @xmlElements xml,
+    @Token uniqueidentifier,
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    DELETE FROM [Temporary].[BiddingOfferSupplier] WHERE Token = @Token;
+    INSERT INTO [Temporary].[BiddingOfferSupplier] (TemporaryID, Token, BiddingID, ProductID, SupplierID, Position, Reason, AwardChangeReasonName)
+    SELECT NEWID(), @Token, X.c.value('@BiddingID', 'uniqueidentifier'), X.c.value('@ProductID', 'uniqueidentifier'),
+        X.c.value('@SupplierID', 'uniqueidentifier'), X.c.value('@Position', 'int'),
+        X.c.value('@AwardChangeComment', 'nvarchar(max)'), X.c.value('@AwardChangeReasonName', 'nvarchar(100)')
+    FROM @xmlElements.nodes('/*/Award') AS X(c);
+    ;WITH g AS (
+        SELECT t.BiddingID, t.ProductID, bp.BiddingProductID,
+            SUM(CASE WHEN o.BiddinOfferSupplierID IS NOT NULL THEN 1 ELSE 0 END) AS Ok,
+            SUM(CASE WHEN o.BiddinOfferSupplierID IS NULL THEN 1 ELSE 0 END) AS Fail,
+            SUM(CASE WHEN o.MinimumQuantity > bp.BiddingProductQuantity THEN 1 ELSE 0 END) AS FailQuantity,
+            CASE WHEN COUNT(*) > COUNT(DISTINCT t.Position) THEN 1 ELSE 0 END AS Duplicate,
+            MAX(t.Reason) AS AwardChangeComment, MAX(t.AwardChangeReasonName) AS AwardChangeReasonName
+        FROM [Temporary].[BiddingOfferSupplier] t
+            LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = t.BiddingID AND bp.ProductID = t.ProductID
+            LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = t.BiddingID AND bs.SupplierID = t.SupplierID
+            LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID
+        WHERE t.Token = @Token
+        GROUP BY t.BiddingID, t.ProductID, bp.BiddingProductID
+    ), n AS (
+        SELECT g.*,
+            (SELECT s.SupplierName FROM [BIDDING].[BiddinOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+                JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
+                WHERE o.BiddingProductID = g.BiddingProductID AND ao.AwardedOptionPosition = 1) AS OLD1,
+            (SELECT s.SupplierName FROM [BIDDING].[BiddinOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+                JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
+                WHERE o.BiddingProductID = g.BiddingProductID AND ao.AwardedOptionPosition = 2) AS OLD2,
+            (SELECT s.SupplierName FROM [BIDDING].[BiddinOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+                JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
+                WHERE o.BiddingProductID = g.BiddingProductID AND ao.AwardedOptionPosition = 3) AS OLD3,
+            (SELECT s.SupplierName FROM [Temporary].[BiddingOfferSupplier] t JOIN [Supplier].[Supplier] s ON s.SupplierID = t.SupplierID
+                WHERE t.Token = @Token AND t.BiddingID = g.BiddingID AND t.ProductID = g.ProductID AND t.Position = 1) AS NUEVO1,
+            (SELECT s.SupplierName FROM [Temporary].[BiddingOfferSupplier] t JOIN [Supplier].[Supplier] s ON s.SupplierID = t.SupplierID
+                WHERE t.Token = @Token AND t.BiddingID = g.BiddingID AND t.ProductID = g.ProductID AND t.Position = 2) AS NUEVO2,
+            (SELECT s.SupplierName FROM [Temporary].[BiddingOfferSupplier] t JOIN [Supplier].[Supplier] s ON s.SupplierID = t.SupplierID
+                WHERE t.Token = @Token AND t.BiddingID = g.BiddingID AND t.ProductID = g.ProductID AND t.Position = 3) AS NUEVO3
+        FROM g
+    )
+    SELECT BiddingID, ProductID, OLD1, OLD2, OLD3, NUEVO1, NUEVO2, NUEVO3,
+        ISNULL(NUEVO1, OLD1) AS ACTUAL1, ISNULL(NUEVO2, OLD2) AS ACTUAL2, ISNULL(NUEVO3, OLD3) AS ACTUAL3,
+        CAST(1 AS bit) AS IsOld1, CAST(1 AS bit) AS IsOld2, CAST(1 AS bit) AS IsOld3,
+        CAST(0 AS bit) AS IsOld4, CAST(0 AS bit) AS IsOld5, CAST(0 AS bit) AS IsOld6,
+        CAST(CASE WHEN NUEVO1 IS NULL THEN 1 ELSE 0 END AS bit) AS IsOld7,
+        CAST(CASE WHEN NUEVO2 IS NULL THEN 1 ELSE 0 END AS bit) AS IsOld8,
+        CAST(CASE WHEN NUEVO3 IS NULL THEN 1 ELSE 0 END AS bit) AS IsOld9,
+        CAST(0 AS bit) AS IsExcel1, CAST(0 AS bit) AS IsExcel2, CAST(0 AS bit) AS IsExcel3,
+        CAST(1 AS bit) AS IsExcel4, CAST(1 AS bit) AS IsExcel5, CAST(1 AS bit) AS IsExcel6,
+        CAST(CASE WHEN NUEVO1 IS NULL THEN 0 ELSE 1 END AS bit) AS IsExcel7,
+        CAST(CASE WHEN NUEVO2 IS NULL THEN 0 ELSE 1 END AS bit) AS IsExcel8,
+        CAST(CASE WHEN NUEVO3 IS NULL THEN 0 ELSE 1 END AS bit) AS IsExcel9,
+        1 AS POSICION1, 2 AS POSICION2, 3 AS POSICION3, 1 AS POSICION4, 2 AS POSICION5, 3 AS POSICION6,
+        1 AS POSICION7, 2 AS POSICION8, 3 AS POSICION9,
+        Ok AS totalact, Fail AS totalconflictos, FailQuantity AS totalconflictoscantidaproductos,
+        CAST(Duplicate AS bit) AS IsDuplicate, AwardChangeComment, AwardChangeReasonName, COUNT(*) OVER () AS [Rows]
+    FROM n
+    ORDER BY BiddingID, ProductID
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_INSXML_Masivo]
+    @xmlElements xml,
+    @Token uniqueidentifier
+AS
+BEGIN
+    EXEC [Bidding].[prcBiddingOfferSupplier_INSXML_MasivoPaginado] @xmlElements = @xmlElements, @Token = @Token, @Page = 1, @PageSize = 2147483647;
+END
+GO
+
+-- A change of quantities (@xmlElements: <Root><BiddingProduct BiddingProductID="" Quantity=""/></Root>):
+-- the offers it conflicts with, those whose minimum quantity exceeds the new quantity.
+CREATE PROCEDURE [Bidding].[GetInfoChangeQuantityProductBidding]
+    @xmlElements xml,
+    @Token uniqueidentifier = NULL
+AS
+BEGIN
+    SELECT p.ProductSKU, p.ProductName, X.c.value('@Quantity', 'int') AS RequestQuantity, o.MinimumQuantity AS MiniumQuantity,
+        s.SupplierID, s.SupplierName, bp.BiddingProductID
+    FROM @xmlElements.nodes('/*/BiddingProduct') AS X(c)
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = X.c.value('@BiddingProductID', 'uniqueidentifier')
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+    WHERE o.MinimumQuantity > X.c.value('@Quantity', 'int')
+    ORDER BY p.ProductSKU, s.SupplierName;
+END
+GO
+
+-- Quality upload (@xmlElements: <Root><Offer BiddinOfferSupplierID="" ProductQualityValue="" Reason=""/></Root>):
+-- the rows replace the token's earlier ones in Temporary.BiddingOfferSupplier; each offer whose
+-- quality value exists gets that quality on its supplier product link. One row per product:
+-- TotalOk the rows applied, TotalFail those whose quality value is unknown.
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_UpdateProductQualityMassive]
+    @xmlElements xml,
+    @Token uniqueidentifier
+AS
+BEGIN
+    DELETE FROM [Temporary].[BiddingOfferSupplier] WHERE Token = @Token;
+    INSERT INTO [Temporary].[BiddingOfferSupplier] (TemporaryID, Token, BiddinOfferSupplierID, BiddingID, ProductID, ProductQualityID, Reason)
+    SELECT NEWID(), @Token, o.BiddinOfferSupplierID, bp.BiddingID, bp.ProductID,
+        (SELECT pq.ProductQualityID FROM [IFF].[ProductQuality] pq WHERE pq.ProductQualityValue = X.c.value('@ProductQualityValue', 'int')),
+        X.c.value('@Reason', 'nvarchar(max)')
+    FROM @xmlElements.nodes('/*/Offer') AS X(c)
+        JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddinOfferSupplierID = X.c.value('@BiddinOfferSupplierID', 'uniqueidentifier')
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID;
+    UPDATE [PRODUCT].[ProductSupplierProduct]
+    SET ProductQualityID = (SELECT MAX(t.ProductQualityID) FROM [Temporary].[BiddingOfferSupplier] t
+        JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddinOfferSupplierID = t.BiddinOfferSupplierID
+        WHERE t.Token = @Token AND o.ProductSupplierProductID = [PRODUCT].[ProductSupplierProduct].ProductSupplierProductID)
+    WHERE ProductSupplierProductID IN (SELECT o.ProductSupplierProductID FROM [Temporary].[BiddingOfferSupplier] t
+        JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddinOfferSupplierID = t.BiddinOfferSupplierID
+        WHERE t.Token = @Token AND t.ProductQualityID IS NOT NULL);
+    SELECT t.BiddingID, p.ProductID, p.ProductName, p.ProductSKU, MAX(t.Reason) AS Reason,
+        SUM(CASE WHEN t.ProductQualityID IS NOT NULL THEN 1 ELSE 0 END) AS TotalOk,
+        SUM(CASE WHEN t.ProductQualityID IS NULL THEN 1 ELSE 0 END) AS TotalFail
+    FROM [Temporary].[BiddingOfferSupplier] t
+        JOIN [PRODUCT].[Product] p ON p.ProductID = t.ProductID
+    WHERE t.Token = @Token
+    GROUP BY t.BiddingID, p.ProductID, p.ProductName, p.ProductSKU
+    ORDER BY p.ProductSKU;
+END
+GO
+
+-- Rehabilitation upload (@xmlElements: <Root><Supplier SupplierID="" RehabilitateReasonID="" RehabilitateDate=""/></Root>):
+-- the offers of the listed suppliers in @BiddingID are rehabilitated until that date, and those
+-- suppliers come back with the address of their principal contact. @Token is not used.
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_UpdateRehabilitateMassive]
+    @xmlElements xml,
+    @Token uniqueidentifier = NULL,
+    @BiddingID uniqueidentifier
+AS
+BEGIN
+    UPDATE [BIDDING].[BiddinOfferSupplier]
+    SET Rehabilitate = 1,
+        RehabilitateDate = (SELECT X.c.value('@RehabilitateDate', 'datetime') FROM @xmlElements.nodes('/*/Supplier') AS X(c)
+            JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
+            WHERE bs.BiddingSupplierID = [BIDDING].[BiddinOfferSupplier].BiddingSupplierID),
+        RehabilitateReasonID = (SELECT X.c.value('@RehabilitateReasonID', 'uniqueidentifier') FROM @xmlElements.nodes('/*/Supplier') AS X(c)
+            JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
+            WHERE bs.BiddingSupplierID = [BIDDING].[BiddinOfferSupplier].BiddingSupplierID)
+    WHERE BiddingSupplierID IN (SELECT bs.BiddingSupplierID FROM @xmlElements.nodes('/*/Supplier') AS X(c)
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
+        WHERE bs.BiddingID = @BiddingID);
+    SELECT s.SupplierName,
+        (SELECT TOP 1 sc.SupplierContactAdress FROM [Supplier].[SupplierContact] sc WHERE sc.SupplierID = s.SupplierID
+            ORDER BY sc.SupplierContactPrincipal DESC) AS SupplierContactAdress
+    FROM @xmlElements.nodes('/*/Supplier') AS X(c)
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier') AND bs.BiddingID = @BiddingID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID;
+END
+GO
+
+-- Simulated rehabilitation (@xmlElements: <Root><Supplier SupplierID="" ExpirationDate=""/></Root>):
+-- the offers of the listed suppliers in @BiddingID are rehabilitated as a simulation that expires
+-- at that date (prcBiddingOfferSupplier_DeleteSimulatedOffersExpired then deletes them). One row
+-- per listed supplier, with an ErrorMessage when it takes no part in the bidding.
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_SimulatedRehabilitate]
+    @xmlElements xml,
+    @BiddingID uniqueidentifier
+AS
+BEGIN
+    UPDATE [BIDDING].[BiddinOfferSupplier]
+    SET Rehabilitate = 1,
+        SimulatedExpiration = (SELECT X.c.value('@ExpirationDate', 'datetime') FROM @xmlElements.nodes('/*/Supplier') AS X(c)
+            JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
+            WHERE bs.BiddingSupplierID = [BIDDING].[BiddinOfferSupplier].BiddingSupplierID)
+    WHERE BiddingSupplierID IN (SELECT bs.BiddingSupplierID FROM @xmlElements.nodes('/*/Supplier') AS X(c)
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
+        WHERE bs.BiddingID = @BiddingID);
+    SELECT CASE WHEN bs.BiddingSupplierID IS NULL
+            THEN 'The supplier ' + ISNULL(s.SupplierName, X.c.value('@SupplierID', 'nvarchar(36)')) + ' takes no part in the bidding.' END AS ErrorMessage,
+        s.SupplierName,
+        (SELECT TOP 1 sc.SupplierContactAdress FROM [Supplier].[SupplierContact] sc WHERE sc.SupplierID = s.SupplierID
+            ORDER BY sc.SupplierContactPrincipal DESC) AS SupplierContactAdress
+    FROM @xmlElements.nodes('/*/Supplier') AS X(c)
+        LEFT JOIN [Supplier].[Supplier] s ON s.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
+        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = s.SupplierID AND bs.BiddingID = @BiddingID;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_DeleteSimulatedOffersExpired]
+AS
+BEGIN
+    SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier] WHERE SimulatedExpiration < GETDATE();
+    DELETE FROM [BIDDING].[BiddinOfferSupplier] WHERE SimulatedExpiration < GETDATE();
+END
+GO
+
+-- Every offer of a bidding (@ProductID: of one product), one row per offer and variable value.
+-- ControlKey is the bidding product's id and ControlKeyProductQuality the supplier product link's;
+-- the awarded options have no icon in this database.
+CREATE PROCEDURE [Bidding].[prcGetBiddingProductParent_Massive_Indv]
+    @BiddingID uniqueidentifier,
+    @ProductID uniqueidentifier = NULL
+AS
+BEGIN
+    SELECT o.BiddinOfferSupplierID, vb.SupplierProductVariableBiddingOfferSupplierID, spv.SupplierProductVariableID,
+        v.VariableID, v.VariableFormat, v.VariableToSupplier, v.VariableIsRequired, v.VariableName, v.VariableDescription,
+        vt.VariableTypeID, vt.VariableTypeName, v.VariableValues, v.VariableAlias, vb.VariableValue,
+        bp.BiddingProductID AS BiddingProductIDByBidding, bp.BiddingProductID, bp.BiddingProductQuantity,
+        bp.BiddingProductComment, bp.BiddingProductDeliveryDate,
+        CAST(CASE WHEN o.AwardedOptionID IS NULL THEN 0 ELSE 1 END AS bit) AS Adjudicado, bp.BiddingProductID AS ControlKey,
+        p.ProductID, p.ProductSKU, p.ProductName, p.ProductLookUp, p.LastPrice, p.LastQuantity, p.LastSupplier,
+        pt.ProductTypeName, pu.PackageUnitName, p.ProductPriceControl, m.ManufacturerName, p.ProductState,
+        c.CategoryID, c.CategoryName, sp.SupplierProductID, sp.SupplierProductSKU, sp.SupplierProductName,
+        sp.SupplierProductLookUp, sp.SupplierProductState, psp.ProductSupplierProductID, t.TypeSaleTaxID, t.TypeSaleTaxName,
+        psp.Price, pq.ProductQualityID, pq.ProductQualityValue, psp.ProductSupplierProductID AS ControlKeyProductQuality,
+        o.Quantity, o.Discount, o.Comment, o.MinimumQuantity, o.DeliveryDays,
+        s.SupplierID, s.SupplierName, s.SupplierTIN, bs.BiddingSupplierID,
+        b.BiddingID, b.BiddingCode, b.BiddingName, b.BiddingIsPrivate, b.BiddingHasEndPrice, b.BiddingComment,
+        b.BiddingStartDate, b.BiddingEndDate, cu.CurrencyID, cu.CurrencyCode, cu.CurrencyName,
+        pm.PaymentMethodID, pm.PaymentMethodName, st.BiddingStatusName, pum.PurchaseMethodName,
+        ao.AwardedOptionID, ao.AwardedOptionName, NULL AS AwardedOptionIcon, ao.AwardedOptionPosition
+    FROM [BIDDING].[BiddinOfferSupplier] o
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
+        JOIN [BIDDING].[Bidding] b ON b.BiddingID = bp.BiddingID
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        LEFT JOIN [IFF].[ProductType] pt ON pt.ProductTypeID = p.ProductTypeID
+        LEFT JOIN [IFF].[PackageUnit] pu ON pu.PackageUnitID = p.PackageUnitID
+        LEFT JOIN [IFF].[Manufacturer] m ON m.ManufacturerID = p.ManufacturerID
+        LEFT JOIN [IFF].[Category] c ON c.CategoryID = p.CategoryID
+        LEFT JOIN [IFF].[Currency] cu ON cu.CurrencyID = b.CurrencyID
+        LEFT JOIN [IFF].[PaymentMethod] pm ON pm.PaymentMethodID = b.PaymentMethodID
+        LEFT JOIN [IFF].[BiddingStatus] st ON st.BiddingStatusID = b.BiddingStatusID
+        LEFT JOIN [IFF].[PurchaseMethod] pum ON pum.PurchaseMethodID = b.PurchaseMethodID
+        LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+        LEFT JOIN [Supplier].[SupplierProduct] sp ON sp.SupplierProductID = psp.SupplierProductID
+        LEFT JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = psp.TypeSaleTaxID
+        LEFT JOIN [IFF].[ProductQuality] pq ON pq.ProductQualityID = psp.ProductQualityID
+        LEFT JOIN [Supplier].[SupplierProductVariableBiddingOfferSupplier] vb ON vb.BiddinOfferSupplierID = o.BiddinOfferSupplierID
+        LEFT JOIN [Supplier].[SupplierProductVariable] spv ON spv.SupplierProductVariableID = vb.SupplierProductVariableID
+        LEFT JOIN [IFF].[Variable] v ON v.VariableID = spv.VariableID
+        LEFT JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    WHERE bp.BiddingID = @BiddingID AND (@ProductID IS NULL OR bp.ProductID = @ProductID)
+    ORDER BY p.ProductSKU, s.SupplierName, v.VariableName;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prcGetBiddingProductParent_Massive]
+    @BiddingID uniqueidentifier
+AS
+BEGIN
+    EXEC [Bidding].[prcGetBiddingProductParent_Massive_Indv] @BiddingID = @BiddingID, @ProductID = NULL;
+END
+GO
+
+-- The bidding products each supplier of a bidding has not offered on.
+CREATE PROCEDURE [Bidding].[prcGetOffersNotMaded]
+    @BiddingID uniqueidentifier
+AS
+BEGIN
+    SELECT s.SupplierID, s.SupplierName, bp.BiddingProductID, p.ProductSKU, p.ProductName, bs.BiddingSupplierID,
+        CAST(CASE WHEN EXISTS (SELECT 1 FROM [BIDDING].[BiddinOfferSupplier] x
+            WHERE x.BiddingProductID = bp.BiddingProductID AND x.HasContract = 1) THEN 1 ELSE 0 END AS bit) AS HasContract
+    FROM [BIDDING].[BiddingSupplier] bs
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = bs.BiddingID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+    WHERE bs.BiddingID = @BiddingID
+        AND NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddinOfferSupplier] o
+            WHERE o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID)
+    ORDER BY s.SupplierName, p.ProductSKU;
+END
+GO
+
+-- The products of a bidding supplier's bidding, each with the supplier's offer on it if any and
+-- one row per value of that offer's variables (SupplierProductVariableBiddingOfferSupplierID NULL
+-- when it has none); with @Rehabilitate = 1 only the products of rehabilitated offers.
+-- BOSConcatFeatureOffer is the offered supplier product's SKU and name.
+CREATE PROCEDURE [Bidding].[prc_GetProductsToOfferPaginado]
+    @BiddingSupplierID uniqueidentifier,
+    @Rehabilitate bit = 0,
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT bp.BiddingProductID, vb.SupplierProductVariableBiddingOfferSupplierID, bp.BiddingProductID AS BiddingProductIDByBidding,
+        sp.SupplierProductSKU + ' - ' + sp.SupplierProductName AS BOSConcatFeatureOffer,
+        bp.BiddingProductQuantity AS BiddingProductQuantityByBidding, bp.BiddingProductComment AS BiddingProductCommentByBidding,
+        bp.BiddingProductDeliveryDate AS BiddingProductDeliveryDateByBidding, bp.ManufacturerID, bp.ManufacturerRequired,
+        b.BiddingName AS BiddingNameByBidding, p.ProductID, p.ProductSKU, p.ProductName, p.ProductLookUp,
+        pt.ProductTypeName, pu.PackageUnitName, p.ProductPriceControl, m.ManufacturerName, p.ProductState,
+        c.CategoryID, c.CategoryName, spv.SupplierProductVariableID, v.VariableID, v.VariableFormat, v.VariableToSupplier,
+        v.VariableIsRequired, v.VariableName, v.VariableDescription, vt.VariableTypeID, vt.VariableTypeName,
+        v.VariableValues, v.VariableAlias, vb.VariableValue, sp.SupplierProductID, sp.SupplierProductSKU,
+        sp.SupplierProductName, sp.SupplierProductLookUp, sp.SupplierProductState, psp.ProductSupplierProductID,
+        psp.Price, pq.ProductQualityID, pq.ProductQualityValue, t.TypeSaleTaxName, o.BiddinOfferSupplierID,
+        o.Quantity, o.Discount, o.Comment, o.MinimumQuantity, o.DeliveryDays, bs.BiddingSupplierID,
+        COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddingSupplier] bs
+        JOIN [BIDDING].[Bidding] b ON b.BiddingID = bs.BiddingID
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = bs.BiddingID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        LEFT JOIN [IFF].[ProductType] pt ON pt.ProductTypeID = p.ProductTypeID
+        LEFT JOIN [IFF].[PackageUnit] pu ON pu.PackageUnitID = p.PackageUnitID
+        LEFT JOIN [IFF].[Manufacturer] m ON m.ManufacturerID = p.ManufacturerID
+        LEFT JOIN [IFF].[Category] c ON c.CategoryID = p.CategoryID
+        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+        LEFT JOIN [Supplier].[SupplierProduct] sp ON sp.SupplierProductID = psp.SupplierProductID
+        LEFT JOIN [IFF].[ProductQuality] pq ON pq.ProductQualityID = psp.ProductQualityID
+        LEFT JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = psp.TypeSaleTaxID
+        LEFT JOIN [Supplier].[SupplierProductVariableBiddingOfferSupplier] vb ON vb.BiddinOfferSupplierID = o.BiddinOfferSupplierID
+        LEFT JOIN [Supplier].[SupplierProductVariable] spv ON spv.SupplierProductVariableID = vb.SupplierProductVariableID
+        LEFT JOIN [IFF].[Variable] v ON v.VariableID = spv.VariableID
+        LEFT JOIN [IFF].[VariableType] vt ON vt.VariableTypeID = v.VariableTypeID
+    WHERE bs.BiddingSupplierID = @BiddingSupplierID AND (@Rehabilitate = 0 OR o.Rehabilitate = 1)
+    ORDER BY p.ProductSKU, v.VariableName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prc_GetProductsToOffer]
+    @BiddingSupplierID uniqueidentifier,
+    @Rehabilitate bit = 0
+AS
+BEGIN
+    EXEC [Bidding].[prc_GetProductsToOfferPaginado] @BiddingSupplierID = @BiddingSupplierID, @Rehabilitate = @Rehabilitate, @Page = 1, @PageSize = 2147483647;
+END
+GO
+
+-- The offers of a bidding supplier. VariableValue is the lowest of the offer's variable values.
+CREATE PROCEDURE [Bidding].[prc_GetProductsOfferPaginado]
+    @BiddingSupplierID uniqueidentifier,
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT p.ProductID, p.ProductSKU, p.ProductName, p.ProductLookUp,
+        (SELECT MIN(vb.VariableValue) FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier] vb
+            WHERE vb.BiddinOfferSupplierID = o.BiddinOfferSupplierID) AS VariableValue,
+        o.BiddinOfferSupplierID, o.Quantity, o.Discount, o.Comment, o.MinimumQuantity, o.DeliveryDays,
+        o.BiddingSupplierID, psp.Price, COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddinOfferSupplier] o
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+    WHERE o.BiddingSupplierID = @BiddingSupplierID
+    ORDER BY p.ProductSKU
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prc_GetProductsOffer]
+    @BiddingSupplierID uniqueidentifier
+AS
+BEGIN
+    EXEC [Bidding].[prc_GetProductsOfferPaginado] @BiddingSupplierID = @BiddingSupplierID, @Page = 1, @PageSize = 2147483647;
+END
+GO
+
+-- The products of a bidding supplier's bidding that it has not offered on.
+CREATE PROCEDURE [Bidding].[prc_GetProductsNotOfferPaginado]
+    @BiddingSupplierID uniqueidentifier,
+    @Page int = 1,
+    @PageSize int = 10,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT p.ProductID, p.ProductSKU, p.ProductName, p.ProductLookUp, bp.BiddingProductQuantity, COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddingSupplier] bs
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = bs.BiddingID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+    WHERE bs.BiddingSupplierID = @BiddingSupplierID
+        AND NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddinOfferSupplier] o
+            WHERE o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID)
+    ORDER BY p.ProductSKU
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+CREATE PROCEDURE [Bidding].[prc_GetProductsNotOffer]
+    @BiddingSupplierID uniqueidentifier
+AS
+BEGIN
+    EXEC [Bidding].[prc_GetProductsNotOfferPaginado] @BiddingSupplierID = @BiddingSupplierID, @Page = 1, @PageSize = 2147483647;
+END
+GO
+
+-- The suppliers of a bidding product: the awarded offer of each (none: ProductSupplierProductID NULL).
+CREATE PROCEDURE [Bidding].[prcGetPodiumByBiddingProduct]
+    @BiddingProductID uniqueidentifier
+AS
+BEGIN
+    SELECT s.SupplierID, s.SupplierName, o.ProductSupplierProductID, ao.AwardedOptionID, ao.AwardedOptionName,
+        ao.AwardedOptionPosition, o.BiddinOfferSupplierID
+    FROM [BIDDING].[BiddingProduct] bp
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = bp.BiddingID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingSupplierID = bs.BiddingSupplierID
+            AND o.BiddingProductID = bp.BiddingProductID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
+    WHERE bp.BiddingProductID = @BiddingProductID
+    ORDER BY ao.AwardedOptionPosition, s.SupplierName;
+END
+GO
+
+-- MakeOffer's offer: the bidding supplier's offer on the bidding product is written (a new one
+-- with @BiddingOfferSupplierID, or a new id when it is empty), stamped with today's date.
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_ADDOffer]
+    @BiddingOfferSupplierID uniqueidentifier = NULL OUTPUT,
+    @Quantity int = NULL,
+    @MinimumQuantity int = 0,
+    @Discount decimal(18,2) = NULL,
+    @Comment nvarchar(max) = NULL,
+    @DeliveryDays int = NULL,
+    @BiddingSupplierID uniqueidentifier,
+    @BiddingProductID uniqueidentifier,
+    @ProductSupplierProductID uniqueidentifier
+AS
+BEGIN
+    DECLARE @ExistingID uniqueidentifier;
+    SELECT @ExistingID = BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier]
+    WHERE BiddingSupplierID = @BiddingSupplierID AND BiddingProductID = @BiddingProductID;
+    IF @ExistingID IS NOT NULL
+    BEGIN
+        SET @BiddingOfferSupplierID = @ExistingID;
+        UPDATE [BIDDING].[BiddinOfferSupplier]
+        SET ProductSupplierProductID = @ProductSupplierProductID, Quantity = @Quantity, MinimumQuantity = ISNULL(@MinimumQuantity, 0),
+            Discount = @Discount, Comment = @Comment, DeliveryDays = @DeliveryDays, OfferDate = GETDATE()
+        WHERE BiddinOfferSupplierID = @ExistingID;
+    END
+    ELSE
+    BEGIN
+        IF @BiddingOfferSupplierID IS NULL OR @BiddingOfferSupplierID = '00000000-0000-0000-0000-000000000000' SET @BiddingOfferSupplierID = NEWID();
+        INSERT INTO [BIDDING].[BiddinOfferSupplier] (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID,
+            Quantity, MinimumQuantity, Discount, Comment, DeliveryDays, OfferDate)
+        VALUES (@BiddingOfferSupplierID, @BiddingSupplierID, @BiddingProductID, @ProductSupplierProductID,
+            @Quantity, ISNULL(@MinimumQuantity, 0), @Discount, @Comment, @DeliveryDays, GETDATE());
+    END
+END
+GO
+
+-- MakeOffer's price history row; the supplier is the bidding supplier's.
+CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplierPriceHistorical_ADDOffer]
+    @BiddingOfferSupplierPriceHistoricalID uniqueidentifier = NULL,
+    @BiddingOfferSupplierPriceHistoricalDate datetime = NULL,
+    @BiddingOfferSupplierPriceHistoricalPrice money,
+    @BiddingProductID uniqueidentifier,
+    @BiddingSupplierID uniqueidentifier
+AS
+BEGIN
+    IF @BiddingOfferSupplierPriceHistoricalID IS NULL OR @BiddingOfferSupplierPriceHistoricalID = '00000000-0000-0000-0000-000000000000' SET @BiddingOfferSupplierPriceHistoricalID = NEWID();
+    INSERT INTO [BIDDING].[BiddingOfferSupplierPriceHistorical] (BiddingOfferSupplierPriceHistoricalID, BiddingProductID, SupplierID,
+        BiddingOfferSupplierPriceHistoricalPrice, BiddingOfferSupplierPriceHistoricalDate)
+    SELECT @BiddingOfferSupplierPriceHistoricalID, @BiddingProductID, SupplierID, @BiddingOfferSupplierPriceHistoricalPrice,
+        ISNULL(@BiddingOfferSupplierPriceHistoricalDate, GETDATE())
+    FROM [BIDDING].[BiddingSupplier] WHERE BiddingSupplierID = @BiddingSupplierID;
+END
+GO
+
+-- DeleteOfferSupplier's first step: the offer's supplier product and date come back, and the
+-- offer is deleted.
+CREATE PROCEDURE [Bidding].[prcDeleteSupplierOffer]
+    @BiddinOfferSupplierID uniqueidentifier
+AS
+BEGIN
+    SELECT psp.SupplierProductID, o.OfferDate
+    FROM [BIDDING].[BiddinOfferSupplier] o
+        JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+    WHERE o.BiddinOfferSupplierID = @BiddinOfferSupplierID;
+    DELETE FROM [BIDDING].[BiddinOfferSupplier] WHERE BiddinOfferSupplierID = @BiddinOfferSupplierID;
+END
+GO

@@ -1108,7 +1108,7 @@ GO
 
 -- A supplier's contract products (only those of @ContractID when it is sent) with the awarded
 -- offer they come from (the supplier's offer with an AwardedOptionID on the bidding product),
--- its price, and [QuantityPOP]: the quantity of the product already in purchase orders of the
+-- its price, and [QuantityPOP]: the quantity of the product in active purchase-order lines of the
 -- contract.
 CREATE PROCEDURE [Contract].[prcGetProductsContractsBySupplier]
     @SupplierID uniqueidentifier,
@@ -1121,7 +1121,7 @@ BEGIN
         CAST(ISNULL(o.Discount, 0) AS decimal(18,2)) AS Discount, psp.Price,
         (SELECT ISNULL(SUM(pop.PurchaseOrderProductQuantity), 0) FROM [PurchaseOrder].[PurchaseOrderProduct] pop
             JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
-            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID) AS QuantityPOP,
+            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID AND pop.StatusProduct = 1) AS QuantityPOP,
         cp.ContractProductLock, cp.ContractProductLockReasonID, lr.ContractProductLockReasonName
     FROM [Contract].[ContractProduct] cp
         JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
@@ -1155,7 +1155,7 @@ BEGIN
         CAST(ISNULL(o.Discount, 0) AS decimal(18,2)) AS Discount, psp.Price,
         (SELECT ISNULL(SUM(pop.PurchaseOrderProductQuantity), 0) FROM [PurchaseOrder].[PurchaseOrderProduct] pop
             JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
-            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID) AS QuantityPOP,
+            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID AND pop.StatusProduct = 1) AS QuantityPOP,
         cp.ContractProductLock, cp.ContractProductLockReasonID, lr.ContractProductLockReasonName, COUNT(*) OVER () AS [Rows]
     FROM [Contract].[ContractProduct] cp
         JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
@@ -1188,7 +1188,7 @@ BEGIN
         CAST(ISNULL(o.Discount, 0) AS decimal(18,2)) AS Discount, psp.Price,
         (SELECT ISNULL(SUM(pop.PurchaseOrderProductQuantity), 0) FROM [PurchaseOrder].[PurchaseOrderProduct] pop
             JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
-            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID) AS QuantityPOP,
+            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID AND pop.StatusProduct = 1) AS QuantityPOP,
         cp.ContractProductLock, cp.ContractProductLockReasonID, lr.ContractProductLockReasonName
     FROM [Contract].[ContractProduct] cp
         JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
@@ -1224,7 +1224,7 @@ BEGIN
         CAST(ISNULL(o.Discount, 0) AS decimal(18,2)) AS Discount, psp.Price,
         (SELECT ISNULL(SUM(pop.PurchaseOrderProductQuantity), 0) FROM [PurchaseOrder].[PurchaseOrderProduct] pop
             JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
-            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID) AS QuantityPOP,
+            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID AND pop.StatusProduct = 1) AS QuantityPOP,
         cp.ContractProductLock, cp.ContractProductLockReasonID, lr.ContractProductLockReasonName, COUNT(*) OVER () AS [Rows]
     FROM [Contract].[ContractProduct] cp
         JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
@@ -1242,5 +1242,34 @@ BEGIN
         AND cp.ProductID = @ProductID
     ORDER BY c.ContractName, p.ProductName
     OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
+-- The supplier and product pairs of a bidding's offers, for extra contracts (BiddinOfferSupplierData.
+-- GetContractsExtraforCreate, also behind GenerateExcelUpdate): narrowed to @ProductID when it names
+-- one of the bidding's products, else all of them. @TipoConsulta is not needed. Paged when @Page and
+-- @PageSize come (BaseData.AddFilter), else every row.
+CREATE PROCEDURE [Contract].[prcGetContractsExtraforCreate]
+    @BiddingID uniqueidentifier,
+    @ProductID uniqueidentifier = NULL,
+    @TipoConsulta nvarchar(100) = NULL,
+    @Page int = NULL,
+    @PageSize int = NULL,
+    @SortField nvarchar(100) = NULL,
+    @SortDirection nvarchar(4) = NULL
+AS
+BEGIN
+    SELECT s.SupplierID, s.SupplierName, s.SupplierTIN, s.SupplierFundationDate, p.ProductID, p.ProductSKU,
+        p.ProductName, p.ProductLookUp, bp.BiddingProductID, COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddinOfferSupplier] o
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+        JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
+    WHERE bp.BiddingID = @BiddingID
+        AND (bp.ProductID = @ProductID OR NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddingProduct] x
+            WHERE x.BiddingID = @BiddingID AND x.ProductID = @ProductID))
+    ORDER BY p.ProductSKU, s.SupplierName
+    OFFSET (ISNULL(@Page, 1) - 1) * ISNULL(@PageSize, 0) ROWS FETCH NEXT ISNULL(@PageSize, 2147483647) ROWS ONLY;
 END
 GO

@@ -332,3 +332,36 @@ BEGIN
     OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
 END
 GO
+
+-- MakeOffer's link of a product to a supplier product: the existing link of the two (its price and
+-- sale tax updated) or a new one with @ProductSupplierProductID (a new id when it is empty), for
+-- the company of the session. @BiddingOfferSupplierID and @BiddingSupplierID are not needed.
+CREATE PROCEDURE [Product].[prcProductSupplierProduct_ADDOffer]
+    @ProductSupplierProductID uniqueidentifier = NULL OUTPUT,
+    @ProductID uniqueidentifier,
+    @SupplierProductID uniqueidentifier,
+    @TypeSaleTaxName nvarchar(100) = NULL,
+    @Price money,
+    @BiddingOfferSupplierID uniqueidentifier = NULL,
+    @BiddingSupplierID uniqueidentifier = NULL
+AS
+BEGIN
+    DECLARE @ExistingID uniqueidentifier;
+    DECLARE @TypeSaleTaxID uniqueidentifier;
+    SELECT @TypeSaleTaxID = TypeSaleTaxID FROM [IFF].[TypeSaleTax] WHERE TypeSaleTaxName = @TypeSaleTaxName;
+    SELECT @ExistingID = ProductSupplierProductID FROM [PRODUCT].[ProductSupplierProduct]
+    WHERE ProductID = @ProductID AND SupplierProductID = @SupplierProductID;
+    IF @ExistingID IS NOT NULL
+    BEGIN
+        SET @ProductSupplierProductID = @ExistingID;
+        UPDATE [PRODUCT].[ProductSupplierProduct] SET Price = @Price, TypeSaleTaxID = @TypeSaleTaxID
+        WHERE ProductSupplierProductID = @ExistingID;
+    END
+    ELSE
+    BEGIN
+        IF @ProductSupplierProductID IS NULL OR @ProductSupplierProductID = '00000000-0000-0000-0000-000000000000' SET @ProductSupplierProductID = NEWID();
+        INSERT INTO [PRODUCT].[ProductSupplierProduct] (ProductSupplierProductID, CompanyID, ProductID, SupplierProductID, TypeSaleTaxID, Price)
+        VALUES (@ProductSupplierProductID, SESSION_CONTEXT(N'CompanyID'), @ProductID, @SupplierProductID, @TypeSaleTaxID, @Price);
+    END
+END
+GO

@@ -14,7 +14,7 @@ BEGIN
         CAST(ISNULL(o.Discount, 0) AS decimal(18,2)) AS Discount, psp.Price,
         (SELECT ISNULL(SUM(pop.PurchaseOrderProductQuantity), 0) FROM [PurchaseOrder].[PurchaseOrderProduct] pop
             JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
-            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID) AS QuantityPOP,
+            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID AND pop.StatusProduct = 1) AS QuantityPOP,
         cp.ContractProductLock, cp.ContractProductLockReasonID, lr.ContractProductLockReasonName
     FROM [Contract].[ContractProduct] cp
         JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
@@ -50,7 +50,7 @@ BEGIN
         CAST(ISNULL(o.Discount, 0) AS decimal(18,2)) AS Discount, psp.Price,
         (SELECT ISNULL(SUM(pop.PurchaseOrderProductQuantity), 0) FROM [PurchaseOrder].[PurchaseOrderProduct] pop
             JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
-            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID) AS QuantityPOP,
+            WHERE po.ContractID = cp.ContractID AND pop.ProductID = cp.ProductID AND pop.StatusProduct = 1) AS QuantityPOP,
         cp.ContractProductLock, cp.ContractProductLockReasonID, lr.ContractProductLockReasonName, COUNT(*) OVER () AS [Rows]
     FROM [Contract].[ContractProduct] cp
         JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID

@@ -723,3 +723,111 @@ BEGIN
     SELECT ParameterName, ObjectName, ObjectParameter FROM [Supplier].[EvaluationParameter] ORDER BY ParameterName;
 END
 GO
+
+-- ---- Supplier offers (BiddinOfferSupplierData.MakeOffer, DeleteOfferSupplier) ----
+
+-- MakeOffer's supplier product: the supplier's product with this SKU (a supplier's products are
+-- those in the categories it holds, see GetSupplierProductBySupplier), its name, look-up and
+-- category updated; else a new one with @SupplierProductID (a new id when it is empty).
+CREATE PROCEDURE [Supplier].[prcSupplierProduct_ADDOffer]
+    @SupplierProductID uniqueidentifier = NULL OUTPUT,
+    @SupplierProductSKU nvarchar(100) = NULL,
+    @SupplierProductName nvarchar(200) = NULL,
+    @SupplierProductLookUp nvarchar(200) = NULL,
+    @CategoryID uniqueidentifier = NULL,
+    @SupplierID uniqueidentifier
+AS
+BEGIN
+    DECLARE @ExistingID uniqueidentifier;
+    SELECT @ExistingID = p.SupplierProductID FROM [Supplier].[SupplierProduct] p
+    WHERE p.SupplierProductSKU = @SupplierProductSKU
+        AND EXISTS (SELECT 1 FROM [Supplier].[SupplierCategory] sc WHERE sc.SupplierID = @SupplierID AND sc.CategoryID = p.CategoryID);
+    IF @ExistingID IS NOT NULL
+    BEGIN
+        SET @SupplierProductID = @ExistingID;
+        UPDATE [Supplier].[SupplierProduct]
+        SET SupplierProductName = @SupplierProductName, SupplierProductLookUp = ISNULL(@SupplierProductLookUp, @SupplierProductName),
+            CategoryID = @CategoryID
+        WHERE SupplierProductID = @ExistingID;
+    END
+    ELSE
+    BEGIN
+        IF @SupplierProductID IS NULL OR @SupplierProductID = '00000000-0000-0000-0000-000000000000' SET @SupplierProductID = NEWID();
+        INSERT INTO [Supplier].[SupplierProduct] (SupplierProductID, SupplierProductSKU, SupplierProductName,
+            SupplierProductLookUp, SupplierProductState, CategoryID)
+        VALUES (@SupplierProductID, @SupplierProductSKU, @SupplierProductName,
+            ISNULL(@SupplierProductLookUp, @SupplierProductName), 1, @CategoryID);
+    END
+END
+GO
+
+-- MakeOffer's check of an offer's variables. @VariableValue is the JSON list of the offer's
+-- SupplierProductVariable objects (SupplierProductVariableID, Variable.VariableID, VariableValue).
+-- One row per variable: the supplier product's own variable of that kind if it has one (else the
+-- id sent), IsUpdate when the supplier product lacks that value, IsUpdateSPVBos when the offer
+-- lacks it; @Result is the number of variables.
+CREATE PROCEDURE [Supplier].[prcSupplierProductVariable_ValidateOffer]
+    @VariableValue nvarchar(max),
+    @ProductSupplierProductID uniqueidentifier,
+    @Result int = 0 OUTPUT,
+    @BiddingOfferSupplierID uniqueidentifier
+AS
+BEGIN
+    SELECT CAST(UPPER(ISNULL(spv.SupplierProductVariableID, JSON_VALUE(j.[value], '$.SupplierProductVariableID'))) AS uniqueidentifier) AS SupplierProductVariableID,
+        CAST(CASE WHEN spv.VariableValue IS NULL OR spv.VariableValue <> JSON_VALUE(j.[value], '$.VariableValue') THEN 1 ELSE 0 END AS bit) AS IsUpdate,
+        JSON_VALUE(j.[value], '$.VariableValue') AS VariableValue,
+        CAST(CASE WHEN EXISTS (SELECT 1 FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier] vb
+            WHERE vb.BiddinOfferSupplierID = @BiddingOfferSupplierID AND vb.SupplierProductVariableID = spv.SupplierProductVariableID
+                AND vb.VariableValue = JSON_VALUE(j.[value], '$.VariableValue')) THEN 0 ELSE 1 END AS bit) AS IsUpdateSPVBos,
+        CAST(UPPER(JSON_VALUE(j.[value], '$.Variable.VariableID')) AS uniqueidentifier) AS VariableID
+    FROM OPENJSON(@VariableValue) AS j
+        LEFT JOIN [Supplier].[SupplierProductVariable] spv ON spv.VariableID = JSON_VALUE(j.[value], '$.Variable.VariableID')
+            AND spv.SupplierProductID = (SELECT SupplierProductID FROM [PRODUCT].[ProductSupplierProduct] WHERE ProductSupplierProductID = @ProductSupplierProductID);
+    SET @Result = @@ROWCOUNT;
+END
+GO
+
+-- MakeOffer's variables (@VariableValue: the JSON list the check above gave): the supplier
+-- product's values flagged IsUpdateSPV are written, and the offer's values flagged IsUpdateSPVBos.
+CREATE PROCEDURE [Supplier].[prcSupplierProductVariable_ADDOffer]
+    @VariableValue nvarchar(max),
+    @SupplierProductID uniqueidentifier,
+    @BiddingOfferSupplierID uniqueidentifier
+AS
+BEGIN
+    UPDATE [Supplier].[SupplierProductVariable]
+    SET VariableValue = (SELECT JSON_VALUE(j.[value], '$.VariableValue') FROM OPENJSON(@VariableValue) AS j
+        WHERE JSON_VALUE(j.[value], '$.SupplierProductVariableID') = [Supplier].[SupplierProductVariable].SupplierProductVariableID)
+    WHERE SupplierProductVariableID IN (SELECT JSON_VALUE(j.[value], '$.SupplierProductVariableID') FROM OPENJSON(@VariableValue) AS j
+        WHERE JSON_VALUE(j.[value], '$.IsUpdateSPV') = 1);
+    INSERT INTO [Supplier].[SupplierProductVariable] (SupplierProductVariableID, SupplierProductID, VariableID, VariableValue)
+    SELECT UPPER(JSON_VALUE(j.[value], '$.SupplierProductVariableID')), @SupplierProductID,
+        UPPER(JSON_VALUE(j.[value], '$.Variable.VariableID')), JSON_VALUE(j.[value], '$.VariableValue')
+    FROM OPENJSON(@VariableValue) AS j
+    WHERE JSON_VALUE(j.[value], '$.IsUpdateSPV') = 1
+        AND NOT EXISTS (SELECT 1 FROM [Supplier].[SupplierProductVariable] x
+            WHERE x.SupplierProductVariableID = JSON_VALUE(j.[value], '$.SupplierProductVariableID'));
+    DELETE FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier]
+    WHERE BiddinOfferSupplierID = @BiddingOfferSupplierID
+        AND SupplierProductVariableID IN (SELECT JSON_VALUE(j.[value], '$.SupplierProductVariableID') FROM OPENJSON(@VariableValue) AS j
+            WHERE JSON_VALUE(j.[value], '$.IsUpdateSPVBos') = 1);
+    INSERT INTO [Supplier].[SupplierProductVariableBiddingOfferSupplier] (SupplierProductVariableBiddingOfferSupplierID,
+        SupplierProductVariableID, BiddinOfferSupplierID, VariableValue)
+    SELECT NEWID(), UPPER(JSON_VALUE(j.[value], '$.SupplierProductVariableID')), @BiddingOfferSupplierID, JSON_VALUE(j.[value], '$.VariableValue')
+    FROM OPENJSON(@VariableValue) AS j
+    WHERE JSON_VALUE(j.[value], '$.IsUpdateSPVBos') = 1;
+END
+GO
+
+-- DeleteOfferSupplier's second step: the variable values the supplier product keeps for offers
+-- that no longer exist are deleted. @OfferDate is not needed for that.
+CREATE PROCEDURE [Supplier].[prcDeleteSupplierData]
+    @SupplierProductID uniqueidentifier,
+    @OfferDate datetime = NULL
+AS
+BEGIN
+    DELETE FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier]
+    WHERE SupplierProductVariableID IN (SELECT SupplierProductVariableID FROM [Supplier].[SupplierProductVariable] WHERE SupplierProductID = @SupplierProductID)
+        AND BiddinOfferSupplierID NOT IN (SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier]);
+END
+GO

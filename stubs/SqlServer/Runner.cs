@@ -43,6 +43,10 @@
 // values sp_set_session_context @key, @value sets on the connection until it is reset.
 // XML: `@x.value('xpath', 'type')` on an xml variable becomes XML_VALUE(@x, 'xpath'): the text of
 // the first node the XPath 1.0 path selects (NULL if none); the type is the variable's it goes to.
+// `X.nodes('xpath') [AS] A(c)` in a FROM (X an xml variable or such an A.c) reads the elements the
+// path selects as rows of json_each(XML_NODES(X, 'xpath')), and `A.c.value('xpath', 'type')` becomes
+// XML_VALUE(A.value, 'xpath', 'type'): the value the path selects from that element, of that type.
+// JSON: OPENJSON(@j) without WITH (rows [key], [value], [type]) and JSON_VALUE(x, '$.path').
 using System.Globalization;
 using System.Text.RegularExpressions;
 using System.Xml.Linq;
@@ -134,6 +138,10 @@ class Db
         conn.CreateFunction("SESSION_CONTEXT", (string k) => Session.TryGetValue(k, out var v) ? Store(v, null) : null);
         conn.CreateFunction("LEN", (object v) => v == null ? null : (long?)Text(v).TrimEnd(' ').Length);
         conn.CreateFunction("XML_VALUE", (string xml, string path) => XmlValue(xml, path));
+        conn.CreateFunction("XML_VALUE", (string xml, string path, string type) =>
+            XmlValue(xml, path, true) is var v && SqlType.Parse(type) is var t && (v != "" || t?.N == "nvarchar") ? Store(v, t) : null);
+        conn.CreateFunction("XML_NODES", (string xml, string path) => System.Text.Json.JsonSerializer.Serialize(xml == null ? []
+            : XDocument.Parse(xml).Root.XPathSelectElements(path).Select(e => e.ToString(SaveOptions.DisableFormatting)).ToList()));
         var top = Path.Combine(folder, "Tables.sql");
         var files = Directory.GetFiles(folder, "*.sql", SearchOption.AllDirectories).Where(f => f != top).Order(StringComparer.Ordinal);
         foreach (var f in File.Exists(top) ? files.Prepend(top) : files)
@@ -395,10 +403,11 @@ class Db
 
     // ---- values ----
 
-    static string XmlValue(string xml, string path)
+    static string XmlValue(string xml, string path, bool fromRoot = false)
     {
         if (xml == null || path == null) return null;
-        var r = XDocument.Parse(xml).XPathEvaluate(path);
+        var doc = XDocument.Parse(xml);
+        var r = fromRoot ? doc.Root.XPathEvaluate(path) : doc.XPathEvaluate(path);
         var first = r is System.Collections.IEnumerable e and not string ? e.Cast<object>().FirstOrDefault() : r;
         return first switch
         {
@@ -472,11 +481,14 @@ class Db
     {
         var t = new List<Tok>(src);
         Ddl(t);
+        XmlNodes(t);
         for (int i = 0; i < t.Count; i++)
         {
             var x = t[i];
             if (x.Is("ISNULL")) t[i] = W("IFNULL");                      // ISNULL(a, b)
             else if (x.Is("COUNT_BIG")) t[i] = W("COUNT");
+            else if (x.Is("OPENJSON")) t[i] = W("json_each");                 // OPENJSON(@j) AS j: j.[key], j.[value], j.[type]
+            else if (x.Is("JSON_VALUE")) t[i] = W("json_extract");
             else if (x.Var && At(t, i + 2, "value") && t[i + 1].T == "." && t.ElementAtOrDefault(i + 3)?.T == "(") // @x.value('path', 'type')
             {
                 int end = Close(t, i + 3);
@@ -551,6 +563,37 @@ class Db
             t.InsertRange(i, [W("LIMIT"), new('p', "("), .. y, new('p', ")"), W("OFFSET"), new('p', "("), .. x0, new('p', ")")]);
         }
         return t;
+    }
+
+    // X.nodes('p') [AS] A(c) -> json_each(XML_NODES(X, 'p')) AS A, whose rows' [value] is each
+    // element's text, then A.c.value('p', 'type') -> XML_VALUE(A.value, 'p', 'type') and
+    // A.c.nodes('p') likewise (X an xml variable or such an A.c).
+    static void XmlNodes(List<Tok> t)
+    {
+        var nodes = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+        foreach (var m in new[] { "nodes", "value" })
+            for (int i = 2; i + 3 < t.Count; i++)
+            {
+                if (!t[i].Is(m) || t[i - 1].T != "." || t[i + 1].T != "(" || t[i + 2].K != 's') continue;
+                int s = i - 2, end = Close(t, i + 1);
+                List<Tok> src = [t[s]];
+                if (s >= 2 && t[s - 1].T == "." && t[s - 2].Name && nodes.Contains(t[s - 2].Bare + "." + t[s].Bare))
+                    src = [t[s -= 2], new('p', "."), new('q', "[value]")];
+                else if (m == "value" || !t[s].Var) continue;
+                if (m == "value")
+                {
+                    var args = t[(i + 2)..end];
+                    t.RemoveRange(s, end - s + 1);
+                    t.InsertRange(s, [W("XML_VALUE"), new('p', "("), .. src, new('p', ","), .. args, new('p', ")")]);
+                    continue;
+                }
+                int a = end + 1 + (At(t, end + 1, "AS") ? 1 : 0);
+                if (a + 3 >= t.Count || t[a + 1].T != "(" || t[a + 3].T != ")") continue;
+                nodes.Add(t[a].Bare + "." + t[a + 2].Bare);
+                var (alias, path) = (t[a], t[i + 2]);
+                t.RemoveRange(s, a + 4 - s);
+                t.InsertRange(s, [W("json_each"), new('p', "("), W("XML_NODES"), new('p', "("), .. src, new('p', ","), path, new('p', ")"), new('p', ")"), W("AS"), alias]);
+            }
     }
 
     static string Flat(string schema, string name) => schema.Equals("dbo", StringComparison.OrdinalIgnoreCase) ? name : schema + "." + name;

@@ -50,15 +50,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(1, ofBiddingLoaded.Total);
             Assert.Equal(other.CategoryID, changed.Category.CategoryID);
             Assert.Equal(Guid.Empty, data.Get(input.BiddingCategoryID).BiddingCategoryID);
-        }
-
-        [Fact]
-        public void UpdateOrDeleteOfAnUnknownIdThrows()
-        {
-            var unknown = new BiddingCategory<Guid> { BiddingCategoryID = Guid.NewGuid(), Bidding = new Bidding<Guid>(), Category = new Category<Guid>() };
-
-            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
+            // The row is gone, so updating or deleting it again changes no row.
+            Assert.Throws<ApplicationException>(() => data.Update(input));
+            Assert.Throws<ApplicationException>(() => data.Delete(input));
         }
     }
 }

@@ -52,15 +52,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(input.BiddingCustomerID, Assert.Single(ofBoth.Data).BiddingCustomerID);
             Assert.Equal(other.CustomerID, changed.Customer.CustomerID);
             Assert.Equal(Guid.Empty, data.Get(input.BiddingCustomerID).BiddingCustomerID);
-        }
-
-        [Fact]
-        public void UpdateOrDeleteOfAnUnknownIdThrows()
-        {
-            var unknown = new BiddingCustomer<Guid> { BiddingCustomerID = Guid.NewGuid(), Bidding = new Bidding<Guid>(), Customer = new Core.Domain.Customer.Customer<Guid>() };
-
-            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
+            // The row is gone, so updating or deleting it again changes no row.
+            Assert.Throws<ApplicationException>(() => data.Update(input));
+            Assert.Throws<ApplicationException>(() => data.Delete(input));
         }
     }
 }

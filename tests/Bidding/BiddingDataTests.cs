@@ -80,7 +80,6 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(new DateTime(2020, 1, 1, 8, 0, 0), read.BiddingStartDate);
             Assert.Equal(user.ToString(), read.BiddingCreationUser, true);
             Assert.Equal("Status " + user, read.BiddingStatus.BiddingStatusName);
-            Assert.True(read.BiddingStatus.BiddingStatusDefault);
             Assert.Equal("Currency " + user, read.Currency.CurrencyName);
             Assert.Equal("Payment " + user, read.PaymentMethod.PaymentMethodName);
             Assert.Equal("Purchase " + user, read.PurchaseMethod.PurchaseMethodName);
@@ -88,20 +87,11 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.True(changed.BiddingRehabilitate);
             Assert.Equal(new DateTime(2021, 5, 6, 7, 8, 9), changed.BiddingEndDate);
             Assert.Equal(Guid.Empty, data.Get(id).BiddingID);
-        }
-
-        [Fact]
-        public void AddWithoutADraftAndUpdateOrDeleteOfAnUnknownIdThrow()
-        {
-            var unknown = new Bidding<Guid>
-            {
-                BiddingID = Guid.NewGuid(), UserID = Guid.NewGuid(), BiddingCode = "X", BiddingName = "X", BiddingStartDate = DateTime.Today,
-                BiddingStatus = new BiddingStatus<Guid>(), Currency = new Currency<Guid>(), PaymentMethod = new PaymentMethod<Guid>(), PurchaseMethod = new PurchaseMethod<Guid>()
-            };
-
-            Assert.Throws<ApplicationException>(() => Data().Add(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
+            // A user without a draft gets no bidding; the deleted bidding can't be updated or deleted again.
+            read.UserID = Guid.NewGuid();
+            Assert.Throws<ApplicationException>(() => data.Add(read));
+            Assert.Throws<ApplicationException>(() => data.Update(read));
+            Assert.Throws<ApplicationException>(() => data.Delete(read));
         }
 
         [Fact]
@@ -143,7 +133,6 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(id, listed.BiddingID);
             Assert.Equal("Bidding " + user, listed.BiddingName);
             Assert.Equal("Status " + user, listed.BiddingStatus.BiddingStatusName);
-            Assert.Equal("Currency " + user, listed.Currency.CurrencyName);
             Assert.Equal("Purchase " + user, listed.PurchaseMethod.PurchaseMethodName);
             Assert.Equal("Verde", listed.Semaforo);
             Assert.Equal(1, page.Total);

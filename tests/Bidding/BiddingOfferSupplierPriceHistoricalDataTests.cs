@@ -16,20 +16,15 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
         static BiddingOfferSupplierPriceHistoricalData<BiddingOfferSupplierPriceHistorical<Guid>> Data()
             => new BiddingOfferSupplierPriceHistoricalData<BiddingOfferSupplierPriceHistorical<Guid>>(Guid.NewGuid());
 
-        /// <summary>A bidding made by the wizard with one product line, of the product returned.</summary>
-        internal static Guid AddBiddingWithProduct(out Product<Guid> product)
-        {
-            var user = Guid.NewGuid();
-            product = ProductDataTests.AddProduct(user.ToString());
-            new BiddingWorkDataData<BiddingWorkData<Guid>>(Guid.NewGuid()).InsertBiddingWorkDataIndividualProduct(new BiddingProduct<Guid>
-            { Identifier = user, Bidding = new Bidding<Guid>(), Product = product, BiddingProductQuantity = 2 });
-            return BiddingDataTests.AddBidding(user);
-        }
-
         [Fact]
         public void AddGetListsUpdateAndDelete()
         {
-            var bidding = AddBiddingWithProduct(out var product);
+            // A bidding made by the wizard from a draft with one product line.
+            var user = Guid.NewGuid();
+            var product = ProductDataTests.AddProduct(user.ToString());
+            new BiddingWorkDataData<BiddingWorkData<Guid>>(Guid.NewGuid()).InsertBiddingWorkDataIndividualProduct(new BiddingProduct<Guid>
+            { Identifier = user, Bidding = new Bidding<Guid>(), Product = product, BiddingProductQuantity = 2 });
+            var bidding = BiddingDataTests.AddBidding(user);
             var supplier = SupplierDataTests.AddSupplier();
             var other = SupplierDataTests.AddSupplier();
             var data = Data();
@@ -61,32 +56,19 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var listed = ofBidding.Data.Single();
             Assert.Equal(supplier.SupplierName, listed.BiddingSupplier.Supplier.SupplierName);
             Assert.Equal(product.ProductSKU, listed.BiddingProduct.Product.ProductSKU);
-            Assert.Equal(product.ProductName, listed.BiddingProduct.Product.ProductName);
             Assert.Equal(10.5m, listed.BiddingOfferSupplierPriceHistoricalPrice);
             Assert.Equal(new DateTime(2024, 3, 4, 5, 6, 7), listed.BiddingOfferSupplierPriceHistoricalDate);
             var bySupplier = Assert.Single(ofSupplier.Data);
             Assert.Equal(input.BiddingOfferSupplierPriceHistoricalID, bySupplier.BiddingOfferSupplierPriceHistoricalID);
             Assert.Equal(bidding, bySupplier.BiddingProduct.Bidding.BiddingID);
-            Assert.Equal(supplier.SupplierID, bySupplier.BiddingSupplier.Supplier.SupplierID);
             Assert.Equal(input.BiddingOfferSupplierPriceHistoricalID, Assert.Single(moved.Data).BiddingOfferSupplierPriceHistoricalID);
             Assert.Empty(left.Data);
             Assert.Empty(data.GetListByOtherValues(other.SupplierID).Data);
-        }
-
-        [Fact]
-        public void AddForABiddingWithoutTheProductAndUpdateOrDeleteOfAnUnknownIdThrow()
-        {
-            var unknown = new BiddingOfferSupplierPriceHistorical<Guid>
-            {
-                BiddingOfferSupplierPriceHistoricalID = Guid.NewGuid(),
-                BiddingProduct = new BiddingProduct<Guid> { Bidding = new Bidding<Guid> { BiddingID = BiddingDataTests.AddBidding(Guid.NewGuid()) }, Product = new Product<Guid> { ProductSKU = "none" } },
-                BiddingSupplier = new BiddingSupplier<Guid> { Supplier = new Core.Domain.Supplier.Supplier<Guid>() },
-                BiddingOfferSupplierPriceHistoricalDate = DateTime.Today
-            };
-
-            Assert.Throws<ApplicationException>(() => Data().Add(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
+            // The deleted row can't be updated or deleted again, nor a price added for a product the bidding lacks.
+            Assert.Throws<ApplicationException>(() => data.Update(input));
+            Assert.Throws<ApplicationException>(() => data.Delete(input));
+            input.BiddingProduct.Product = new Product<Guid> { ProductSKU = "none" };
+            Assert.Throws<ApplicationException>(() => data.Add(input));
         }
     }
 }

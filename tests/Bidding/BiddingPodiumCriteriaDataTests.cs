@@ -60,15 +60,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.True(changed.BiddingPodiumCriteriaSecondUnequal);
             Assert.Equal(35.5m, changed.BiddingPodiumCriteriaWeight);
             Assert.Equal(Guid.Empty, data.Get(input.BiddingPodiumCriteriaID).BiddingPodiumCriteriaID);
-        }
-
-        [Fact]
-        public void UpdateOrDeleteOfAnUnknownIdThrows()
-        {
-            var unknown = new BiddingPodiumCriteria<Guid> { BiddingPodiumCriteriaID = Guid.NewGuid(), Bidding = new Bidding<Guid>(), PodiumCriteria = new PodiumCriteria<Guid>() };
-
-            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
+            // The row is gone, so updating or deleting it again changes no row.
+            Assert.Throws<ApplicationException>(() => data.Update(input));
+            Assert.Throws<ApplicationException>(() => data.Delete(input));
         }
     }
 }

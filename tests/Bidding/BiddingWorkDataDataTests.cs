@@ -41,6 +41,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal("CategoryID", Assert.Single(one.Data).BiddingWorkDataEntity);
             Assert.Equal("Second", changed.BiddingWorkDataValue);
             Assert.Equal(Guid.Empty, data.Get(input.BiddingWorkDataID).BiddingWorkDataID);
+            // The row is gone, so updating or deleting it again changes no row.
+            Assert.Throws<ApplicationException>(() => data.Update(input));
+            Assert.Throws<ApplicationException>(() => data.Delete(input));
         }
 
         [Fact]
@@ -57,27 +60,19 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             line.ManufacturerID = product.Manufacturer.ManufacturerID;
             line.ManufacturerRequired = true;
             data.UpdateBiddingWorkDataIndividualProduct(line);
-            var changed = products.GetListByOtherValues(user).Data.Single();
+            var changed = products.GetListByOtherValues(user, Guid.Empty, null, new GridOptions { Page = 1, PageSize = 10 });
             data.DeleteBiddingWorkDataIndividualProduct(line);
 
             // The draft's products are listed by ProductData.GetListByOtherValues with the line's manufacturer.
             Assert.Equal(product.ProductID, added.ProductID);
             Assert.Equal(Guid.Empty, added.Manufacturer.ManufacturerID);
-            Assert.Equal(product.Manufacturer.ManufacturerID, changed.Manufacturer.ManufacturerID);
+            Assert.Equal(product.Manufacturer.ManufacturerID, Assert.Single(changed.Data).Manufacturer.ManufacturerID);
+            Assert.Equal(1, changed.Total);
             Assert.Empty(products.GetListByOtherValues(user).Data);
             Assert.Throws<ApplicationException>(() => data.UpdateBiddingWorkDataIndividualProduct(line));
             Assert.Throws<ApplicationException>(() => data.DeleteBiddingWorkDataIndividualProduct(line));
             line.Product = new Product<Guid> { ProductSKU = "SKU-" + Guid.NewGuid() };
             Assert.Throws<ApplicationException>(() => data.InsertBiddingWorkDataIndividualProduct(line));
-        }
-
-        [Fact]
-        public void UpdateOrDeleteOfAnUnknownIdThrows()
-        {
-            var unknown = new BiddingWorkData<Guid> { BiddingWorkDataID = Guid.NewGuid(), BiddingWorkDataUserID = Guid.NewGuid(), BiddingWorkDataEntity = "x", BiddingWorkDataValue = "x" };
-
-            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
         }
     }
 }

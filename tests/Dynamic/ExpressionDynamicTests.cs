@@ -3,7 +3,9 @@ using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Data.SQLServer;
 using Galsavel.Sinapsis.Data.SqlServer.Dynamic;
 using Galsavel.Sinapsis.Data.SqlServer.Dynamic.Models;
+using Galsavel.Sinapsis.Data.Tests.Bidding;
 using Galsavel.Sinapsis.Data.Tests.IFF;
+using Galsavel.Sinapsis.Data.Tests.Product;
 using System;
 using System.Configuration;
 using System.Data.SqlClient;
@@ -53,6 +55,44 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
                 // Without a definition: every row counted, the first page of 5 returned.
                 Assert.Equal(context.City.Count(), none.Total);
                 Assert.Equal(5, none.Data.Count);
+            }
+        }
+
+        [Fact]
+        public void BoolAndDateFiltersMatchTheGridViewsValuesExactly()
+        {
+            var user = Guid.NewGuid();
+            var id = BiddingDataTests.AddBidding(user);
+
+            using (var context = new BiddingBiddingContext(Connection()))
+            {
+                QueryReturns<View_BiddingGrid> Run(string field, string value) => new ExpressionDynamic().ExecuteQuery(
+                    new QueryDefinition { QueryData = { Value("BiddingName", user.ToString()), Value(field, value, QueryOptions.And) } }, context.View_BiddingGrid);
+
+                // The draft made the bidding private, ending 2099-12-31 18:00.
+                Assert.Equal(id, Run("BiddingIsPrivate", "True").Data.Single().BiddingID);
+                Assert.Equal(0, Run("BiddingIsPrivate", "false").Total);
+                Assert.Equal(id, Run("BiddingEndDate", "2099-12-31 18:00:00").Data.Single().BiddingID);
+                // A date matches only with the same time of day.
+                Assert.Equal(0, Run("BiddingEndDate", "2099-12-31").Total);
+            }
+        }
+
+        [Fact]
+        public void ANestedFieldFiltersAndSortsOnTheViewsFlatColumn()
+        {
+            var tag = Guid.NewGuid().ToString("N");
+            var second = ProductDataTests.AddProduct(Guid.NewGuid().ToString(), CategoryDataTests.AddCategory(tag + " B", 1));
+            var first = ProductDataTests.AddProduct(Guid.NewGuid().ToString(), CategoryDataTests.AddCategory(tag + " A", 1));
+
+            using (var context = new ProductProductContext(Connection()))
+            {
+                // Only the text after the dot is used: the view's own CategoryName column.
+                var result = new ExpressionDynamic().ExecuteQuery(new QueryDefinition {
+                    QueryData = { Value("Category.CategoryName", tag) }, SortData = { Value("Category.CategoryName", null, QueryOptions.Asc) } }, context.View_ProductGrid);
+
+                Assert.Equal(2, result.Total);
+                Assert.Equal(new[] { first.ProductID, second.ProductID }, result.Data.Select(p => p.ProductID));
             }
         }
 

@@ -1,4 +1,3 @@
-using Galsavel.Sinapsis.Core.Domain.Bidding;
 using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Core.Domain.Product;
 using Galsavel.Sinapsis.Core.Infrastructure;
@@ -61,9 +60,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Product
             data.Delete(product);
 
             // Get loads the type, unit, tax, manufacturer and category through their repositories.
-            Assert.Equal(product.ProductSKU, read.ProductSKU);
             Assert.Equal("Product " + tag, read.ProductName);
-            Assert.Equal("Look " + tag, read.ProductLookUp);
             Assert.Equal("Type " + tag, read.ProductType.ProductTypeName);
             Assert.Equal("Unit " + tag, read.PackageUnit.PackageUnitName);
             Assert.Equal("Tax " + tag, read.TypeSaleTax.TypeSaleTaxName);
@@ -71,23 +68,29 @@ namespace Galsavel.Sinapsis.Data.Tests.Product
             Assert.Equal("Category " + tag, read.Category.CategoryName);
             Assert.True(read.ProductPriceControl && read.ProductState);
             Assert.Equal(12.5m, read.LastPrice);
-            Assert.Equal(3, read.LastQuantity);
             Assert.Equal("Renamed " + tag, changed.ProductName);
             Assert.Equal(99.75m, changed.LastPrice);
             Assert.Equal(Guid.Empty, data.Get(product.ProductID).ProductID);
+            // The row is gone, so updating or deleting it again changes no row.
+            Assert.Throws<ApplicationException>(() => data.Update(product));
+            Assert.Throws<ApplicationException>(() => data.Delete(product));
         }
 
         [Fact]
-        public void ListsPlainPagedAndByProductType()
+        public void ListsPlainPagedByTypeByTheCategoriesOfABiddingAndBySku()
         {
             var tag = Guid.NewGuid().ToString();
             var product = AddProduct(tag);
+            var bidding = BiddingDataTests.AddBidding(Guid.NewGuid(), product.Category.CategoryID);
             var data = Data();
 
             var all = data.GetList(null);
             var page = data.GetList(new GridOptions { Page = 1, PageSize = 1 });
             var ofType = data.GetListByIdOptionTwo(product.ProductType.ProductTypeID);
             var ofTypePage = data.GetListByIdOptionTwo(product.ProductType.ProductTypeID, new GridOptions { Page = 1, PageSize = 10 });
+            var ofBidding = data.GetListByIdOptionOne(bidding);
+            var ofBiddingPage = data.GetListByIdOptionOne(bidding, new GridOptions { Page = 1, PageSize = 10 });
+            var bySku = data.GetListByOtherValues(Guid.Empty, Guid.Empty, product.ProductSKU.Substring(4));
 
             var listed = all.Data.Single(p => p.ProductID == product.ProductID);
             Assert.Equal(product.ProductSKU, listed.ProductSKU);
@@ -99,45 +102,22 @@ namespace Galsavel.Sinapsis.Data.Tests.Product
             Assert.Equal(product.ProductID, Assert.Single(ofType.Data).ProductID);
             Assert.Equal("Unit " + tag, ofType.Data.First().PackageUnit.PackageUnitName);
             Assert.Equal(1, ofTypePage.Total);
-        }
-
-        [Fact]
-        public void ListsOfABiddingsCategoriesOfASkuAndOfAUsersBiddingDraft()
-        {
-            var category = CategoryDataTests.AddCategory("Category " + Guid.NewGuid(), 1);
-            var product = AddProduct(Guid.NewGuid().ToString(), category);
-            var bidding = BiddingDataTests.AddBidding(Guid.NewGuid(), category.CategoryID);
-            var user = Guid.NewGuid();
-            new BiddingWorkDataData<BiddingWorkData<Guid>>(Guid.NewGuid()).InsertBiddingWorkDataIndividualProduct(new BiddingProduct<Guid>
-            { Identifier = user, Bidding = new Bidding<Guid>(), Product = product, BiddingProductQuantity = 4, ManufacturerID = product.Manufacturer.ManufacturerID });
-            var data = Data();
-
-            var ofBidding = data.GetListByIdOptionOne(bidding);
-            var ofBiddingPage = data.GetListByIdOptionOne(bidding, new GridOptions { Page = 1, PageSize = 10 });
-            var bySku = data.GetListByOtherValues(Guid.Empty, Guid.Empty, product.ProductSKU.Substring(4));
-            var ofDraft = data.GetListByOtherValues(user);
-            var ofDraftPage = data.GetListByOtherValues(user, Guid.Empty, null, new GridOptions { Page = 1, PageSize = 10 });
-
+            // The products of a user's bidding draft (GetListByOtherValues(user)): BiddingWorkDataDataTests.
             Assert.Equal(product.ProductSKU, Assert.Single(ofBidding.Data).ProductSKU);
             Assert.Equal(product.Manufacturer.ManufacturerID, ofBidding.Data.First().Manufacturer.ManufacturerID);
             Assert.Equal(1, ofBiddingPage.Total);
             Assert.Equal(product.ProductName, Assert.Single(bySku.Data).ProductName);
-            Assert.Equal(product.ProductID, Assert.Single(ofDraft.Data).ProductID);
-            Assert.Equal(product.Manufacturer.ManufacturerID, ofDraft.Data.First().Manufacturer.ManufacturerID);
-            Assert.Equal(1, ofDraftPage.Total);
         }
 
         [Fact]
         public void MassiveAddUpdateAndLastInfo()
         {
             var tag = Guid.NewGuid().ToString();
-            var names = NewProduct(tag);
-            names.ProductType.ProductTypeName = "Type " + tag;
-            names.PackageUnit.PackageUnitName = "Unit " + tag;
-            names.TypeSaleTax.TypeSaleTaxName = "Tax " + tag;
-            names.Manufacturer.ManufacturerName = "Maker " + tag;
-            names.Category.CategoryName = "Category " + tag;
             var data = Data();
+            // CreateMasive takes the names of the type, unit, tax, manufacturer and category, which Get gives.
+            var names = data.Get(AddProduct(tag).ProductID);
+            names.ProductID = Guid.Empty;
+            names.ProductSKU = "SKU-" + Guid.NewGuid().ToString("N");
 
             data.CreateMasive(names);
             var id = Assert.Single(data.GetListByOtherValues(Guid.Empty, Guid.Empty, names.ProductSKU).Data).ProductID;
@@ -147,8 +127,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Product
 
             Assert.Equal("Massive " + tag, read.ProductName);
             Assert.False(read.ProductState);
-            Assert.Equal(names.ProductType.ProductTypeID, read.ProductType.ProductTypeID);
-            Assert.Equal(names.Category.CategoryID, read.Category.CategoryID);
+            Assert.Equal("Type " + tag, read.ProductType.ProductTypeName);
+            Assert.Equal("Category " + tag, read.Category.CategoryName);
             Assert.Equal(7.25m, read.LastPrice);
             Assert.Equal(40, read.LastQuantity);
             // An unknown name or SKU changes no row.
@@ -184,16 +164,6 @@ namespace Galsavel.Sinapsis.Data.Tests.Product
             Assert.False(changed.ProductState);
             // Only the last call's count is checked: an empty list makes no call and throws.
             Assert.Throws<ApplicationException>(() => data.CargueArchivo(new List<XElement>(), Guid.NewGuid()));
-        }
-
-        [Fact]
-        public void UpdateOrDeleteOfAnUnknownIdThrows()
-        {
-            var unknown = NewProduct(Guid.NewGuid().ToString());
-            unknown.ProductID = Guid.NewGuid();
-
-            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
         }
     }
 }

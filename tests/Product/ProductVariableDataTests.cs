@@ -49,15 +49,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Product
             Assert.Equal(product.Category.CategoryID, listed.Product.Category.CategoryID);
             Assert.Equal("High", changed.VariableValue);
             Assert.Equal(Guid.Empty, data.Get(input.ProductVariableID).ProductVariableID);
-        }
-
-        [Fact]
-        public void UpdateOrDeleteOfAnUnknownIdThrows()
-        {
-            var unknown = new ProductVariable<Guid> { ProductVariableID = Guid.NewGuid(), Product = new Product<Guid>(), Variable = new Variable<Guid>(), VariableValue = "x" };
-
-            Assert.Throws<ApplicationException>(() => Data().Update(unknown));
-            Assert.Throws<ApplicationException>(() => Data().Delete(unknown));
+            // The row is gone, so updating or deleting it again changes no row.
+            Assert.Throws<ApplicationException>(() => data.Update(input));
+            Assert.Throws<ApplicationException>(() => data.Delete(input));
         }
     }
 }
