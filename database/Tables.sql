@@ -884,3 +884,92 @@ CREATE TABLE [Temporary].[BiddingOfferSupplier] (
     [Reason] nvarchar(max) NULL,
     [AwardChangeReasonName] nvarchar(100) NULL
 );
+
+-- The shipments of a purchase order's lines (issue 12).
+CREATE TABLE [PurchaseOrder].[PurchaseOrderProductDetail] (
+    [PurchaseOrderProductDetailID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurchaseOrderProductID] uniqueidentifier NOT NULL REFERENCES [PurchaseOrder].[PurchaseOrderProduct],
+    [LogisticCompanyID] uniqueidentifier NOT NULL REFERENCES [IFF].[LogisticCompany],
+    [PurchaseOrderProductDeliveryGuide] nvarchar(100) NOT NULL,
+    [PurchaseOrderProductDeliveryDate] datetime NOT NULL,
+    [PurchaseOrderProductDeliveryQuantity] int NOT NULL,
+    [PurchaseOrderProductDeliveryComment] nvarchar(max) NULL,
+    [PurchaseOrderProductReceivedDate] datetime NULL,
+    [PurchaseOrderProductReceivedQuantity] int NULL,
+    [PurchaseOrderProductReceivedComment] nvarchar(max) NULL,
+    [IsReceived] bit NOT NULL DEFAULT 0,
+    [UserSendID] uniqueidentifier NULL,
+    [UserReceivedID] uniqueidentifier NULL
+);
+
+-- Purchase plannings and the products planned in each (issue 12).
+CREATE TABLE [PurchasePlanning].[PurchasePlanning] (
+    [PurchasePlanningID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurchasePlanningCode] nvarchar(50) NOT NULL,
+    [PurchasePlanningDescription] nvarchar(500) NOT NULL,
+    [PurchasePlanningInitDate] datetime NOT NULL,
+    [PurchasePlanningEndDate] datetime NOT NULL,
+    [PlanningTime] int NOT NULL,
+    [AverageType] int NOT NULL,
+    [AlertType] int NOT NULL
+);
+
+CREATE TABLE [PurchasePlanning].[PurchasePlanningProduct] (
+    [PurchasePlanningProductID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [PurchasePlanningID] uniqueidentifier NOT NULL REFERENCES [PurchasePlanning].[PurchasePlanning],
+    [ProductID] uniqueidentifier NOT NULL REFERENCES [PRODUCT].[Product],
+    [PurchasePlanningProductConsumption] decimal(18,2) NOT NULL,
+    [PurchasePlanningProductQuantityToBuy] decimal(18,2) NOT NULL,
+    [PurchasePlanningProductQuantityAvailable] decimal(18,2) NOT NULL,
+    [AlertType] int NOT NULL
+);
+
+-- Historical consumption: the source rows (dbo.HistoricalConsumptionSource, read through
+-- CrystalCnx by dbo.SP_loadHistoricalConsumption) and the copy the planning works on.
+CREATE TABLE [dbo].[HistoricalConsumptionSource] (
+    [HistoricalConsumptionID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BirthDate] nvarchar(50) NOT NULL,
+    [Genre] nvarchar(20) NOT NULL,
+    [City] nvarchar(100) NOT NULL,
+    [Department] nvarchar(100) NOT NULL,
+    [EntityCode] nvarchar(50) NOT NULL,
+    [EntityName] nvarchar(250) NOT NULL,
+    [EntryNum] int NOT NULL,
+    [EntryDate] nvarchar(50) NOT NULL,
+    [Day] int NOT NULL,
+    [Month] int NOT NULL,
+    [Year] int NOT NULL,
+    [DiagnosisCode] nvarchar(50) NOT NULL,
+    [DiagnosisName] nvarchar(250) NOT NULL,
+    [ProductSKU] nvarchar(50) NOT NULL,
+    [ProductName] nvarchar(250) NOT NULL,
+    [ProductSKUHomologation] nvarchar(50) NOT NULL,
+    [FunctionalUnitCode] nvarchar(50) NOT NULL,
+    [FunctionalUnitName] nvarchar(250) NOT NULL,
+    [Quantity] decimal(18,2) NOT NULL,
+    [MeasureUnit] nvarchar(50) NOT NULL
+);
+
+CREATE TABLE [PurchasePlanning].[HistoricalConsumption] (
+    [HistoricalConsumptionID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BirthDate] nvarchar(50) NOT NULL,
+    [Genre] nvarchar(20) NOT NULL,
+    [City] nvarchar(100) NOT NULL,
+    [Department] nvarchar(100) NOT NULL,
+    [EntityCode] nvarchar(50) NOT NULL,
+    [EntityName] nvarchar(250) NOT NULL,
+    [EntryNum] int NOT NULL,
+    [EntryDate] nvarchar(50) NOT NULL,
+    [Day] int NOT NULL,
+    [Month] int NOT NULL,
+    [Year] int NOT NULL,
+    [DiagnosisCode] nvarchar(50) NOT NULL,
+    [DiagnosisName] nvarchar(250) NOT NULL,
+    [ProductSKU] nvarchar(50) NOT NULL,
+    [ProductName] nvarchar(250) NOT NULL,
+    [ProductSKUHomologation] nvarchar(50) NOT NULL,
+    [FunctionalUnitCode] nvarchar(50) NOT NULL,
+    [FunctionalUnitName] nvarchar(250) NOT NULL,
+    [Quantity] decimal(18,2) NOT NULL,
+    [MeasureUnit] nvarchar(50) NOT NULL
+);

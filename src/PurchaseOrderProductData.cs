@@ -220,9 +220,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             {
                 Open();
 
-                // ResultSetOnly decrypts Always Encrypted columns in the result set. Parameters
-                // are sent as they are.
-                SqlCommand command = new SqlCommand("PurchaseOrder.prcGetPurchaseOrderProduct", _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly)
+                SqlCommand command = new SqlCommand("PurchaseOrder.prcGetPurchaseOrderProduct", _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -343,7 +341,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 // no filter parameters.
                 string sproc = gridOptions != null ? "PurchaseOrder.prcGetPurchaseOrderProductByPurchaseOrderPaginado" : "PurchaseOrder.prcGetPurchaseOrderProductByPurchaseOrder";
 
-                SqlCommand command = new SqlCommand(sproc, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly)
+                SqlCommand command = new SqlCommand(sproc, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -476,7 +474,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 // for the contract come back.
                 string sproc = gridOptions != null ? "PurchaseOrder.prcGetPurchaseOrderProductByContractPaginado" : "PurchaseOrder.prcGetPurchaseOrderProductByContract";
 
-                SqlCommand command = new SqlCommand(sproc, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly)
+                SqlCommand command = new SqlCommand(sproc, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -609,7 +607,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 }
 
 
-                SqlCommand command = new SqlCommand(sproc, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly)
+                SqlCommand command = new SqlCommand(sproc, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };
@@ -760,7 +758,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 // 744.
                 sproc = "PurchaseOrder.prcGetProductsPurchaseOrdersforUpdate";
 
-                SqlCommand command = new SqlCommand(sproc, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly)
+                SqlCommand command = new SqlCommand(sproc, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };

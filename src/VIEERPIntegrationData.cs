@@ -65,9 +65,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 Open();
 
                 const string StoreProcedure = "PurchaseOrder.prcprcGetPurchaseOrderProductforVIEERP";
-                // ResultSetOnly lets the driver decrypt encrypted result columns; parameters are
-                // sent unencrypted.
-                var myCommand = new SqlCommand(StoreProcedure, _conn, null, SqlCommandColumnEncryptionSetting.ResultSetOnly)
+                var myCommand = new SqlCommand(StoreProcedure, _conn, null)
                 {
                     CommandType = CommandType.StoredProcedure
                 };

@@ -15,6 +15,7 @@
 //   (`S.T`; `dbo` for unqualified names) makes the table `[S.T]` (`[T]` for dbo) of the one
 //   database, and every later `S.T` / `[S].[T]` is rewritten to it, so `[IFF].[City]` and
 //   `IFF.City` work as written: always name a table of another schema than dbo with its schema.
+//   After FROM/JOIN such a table without an alias is aliased by its name (`[S.T] AS [T]`).
 //   String and Guid columns get COLLATE NOCASE, like SQL Server's default collation.
 // - `CREATE VIEW [S].[V]` becomes the TEMP view `temp.[S.V]`, and every later `S.V` / `[S].[V]` is
 //   rewritten to it: always name a view with its schema, and define it after what it reads.
@@ -25,6 +26,7 @@
 //   SELECT / INSERT / UPDATE / DELETE / WITH ... run on SQLite with the @variables bound;
 //   IF cond stmt [ELSE stmt] (cond may use [NOT] EXISTS (...)); BEGIN ... END;
 //   EXEC [@r =] [Schema.]Proc [@a =] expr [OUTPUT], ...;  RETURN [n];  @@ROWCOUNT;
+//   EXEC sp_executesql @sql [, N'@a type, ...', values] runs @sql as a batch (dynamic SQL);
 //   SET NOCOUNT/XACT_ABORT/..., BEGIN TRAN, COMMIT, ROLLBACK, PRINT are ignored.
 //   Not supported: WHILE, TRY/CATCH, RAISERROR, #temp tables, table variables, cursors, table
 //   hints like WITH (NOLOCK), DATEADD/DATEDIFF and other T-SQL-only functions.
@@ -262,6 +264,24 @@ class Db
                 if (Long(Eval([new('w', "CASE"), new('w', "WHEN"), .. f.Cond, new('w', "THEN"), new('n', "1"), new('w', "ELSE"), new('n', "0"), new('w', "END")], sc)) == 1) Run(f.Then, sc, o);
                 else if (f.Else != null) Run(f.Else, sc, o);
                 break;
+            case ExecSt e when Regex.IsMatch(e.Proc, @"^((\[?sys\]?|\[?dbo\]?)\.)?\[?sp_executesql\]?$", RegexOptions.IgnoreCase):
+                {
+                    // EXEC sp_executesql @text [, N'@a type, ...' [, [@a =] value, ...]]: the text runs
+                    // as a batch with the declared parameters (OUTPUT values are not copied back).
+                    var decl = e.Args.Count > 1 && Eval(e.Args[1].E, sc) is { } dt ? Lex(Text(dt)) : [];
+                    var ds = Parser.Split(decl, 0, decl.Count);
+                    var inner = new Scope();
+                    for (int i = 0; i < ds.Count; i++)
+                    {
+                        var d = decl[ds[i].s..ds[i].e].Where(z => !z.Is("OUTPUT") && !z.Is("OUT")).ToList();
+                        var arg = e.Args.Skip(2).Select((a, k) => (a, k)).FirstOrDefault(z => z.a.Name == null ? z.k == i : z.a.Name.Equals(d[0].T, StringComparison.OrdinalIgnoreCase)).a;
+                        var type = SqlType.Parse(string.Join("", d.Skip(d.Count > 1 && d[1].Is("AS") ? 2 : 1).Select(z => z.T)));
+                        inner.V[d[0].T] = new Var { T = type, V = arg.E == null ? null : Store(Eval(arg.E, sc), type) };
+                    }
+                    Batch(Eval(e.Args[0].E, sc) is { } text ? Lex(Text(text)) : [], inner, o);
+                    sc.Rc = inner.Rc;
+                    break;
+                }
             case ExecSt e:
                 {
                     var args = e.Args.Select(a => (a.Name, Eval(a.E, sc))).ToList();
@@ -506,7 +526,16 @@ class Db
             else if (x.Name && i + 2 < t.Count && t[i + 1].T == "." && (i == 0 || t[i - 1].T != ".") && views.Contains(x.Bare + "." + t[i + 2].Bare))
             { t[i + 2] = new('q', "[" + x.Bare + "." + t[i + 2].Bare + "]"); t[i] = W("temp"); }
             else if (x.Name && i + 2 < t.Count && t[i + 1].T == "." && (i == 0 || t[i - 1].T != ".") && tables.Contains(x.Bare + "." + t[i + 2].Bare))
-            { t[i] = new('q', "[" + Flat(x.Bare, t[i + 2].Bare) + "]"); t.RemoveRange(i + 1, 2); }
+            {
+                string bare = t[i + 2].Bare, flat = Flat(x.Bare, bare);
+                t[i] = new('q', "[" + flat + "]");
+                t.RemoveRange(i + 1, 2);
+                // FROM/JOIN [S].[T] without an alias: [S.T] AS [T], so T.Col still names its columns.
+                var next = t.ElementAtOrDefault(i + 1);
+                if (flat != bare && i > 0 && (t[i - 1].Is("JOIN") || t[i - 1].Is("FROM") && !(i > 1 && t[i - 2].Is("DELETE")))
+                    && (next == null || next.K == 'p' || next.K == 'w' && NoAlias.Contains(next.T)))
+                    t.InsertRange(i + 1, [W("AS"), new('q', "[" + bare + "]")]);
+            }
             else if ((x.Is("CONVERT") || x.Is("CAST")) && i + 1 < t.Count && t[i + 1].T == "(")
             {
                 // CONVERT(type, expr [, style]) and CAST(expr AS type) -> CAST(expr AS sqlite-type)
@@ -595,6 +624,11 @@ class Db
                 t.InsertRange(s, [W("json_each"), new('p', "("), W("XML_NODES"), new('p', "("), .. src, new('p', ","), path, new('p', ")"), new('p', ")"), W("AS"), alias]);
             }
     }
+
+    // Words that can follow a table in a FROM clause and are not its alias.
+    static readonly HashSet<string> NoAlias = new(StringComparer.OrdinalIgnoreCase)
+    { "WHERE", "JOIN", "INNER", "LEFT", "RIGHT", "FULL", "CROSS", "OUTER", "ON", "ORDER", "GROUP", "HAVING", "UNION", "EXCEPT",
+      "INTERSECT", "LIMIT", "OFFSET", "WINDOW", "SET", "VALUES", "SELECT", "INSERT", "UPDATE", "DELETE", "END", "ELSE", "IF", "RETURN", "DECLARE", "EXEC" };
 
     static string Flat(string schema, string name) => schema.Equals("dbo", StringComparison.OrdinalIgnoreCase) ? name : schema + "." + name;
 

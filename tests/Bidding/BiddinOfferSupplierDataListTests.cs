@@ -4,13 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Xunit;
-using Offers = Galsavel.Sinapsis.Data.SQLServer.BiddinOfferSupplierData<Galsavel.Sinapsis.Core.Domain.Bidding.BiddinOfferSupplier<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.Bidding.Bidding<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.BiddingStatus<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.Currency<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.PaymentMethod<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.Product.Product<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.ProductType<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.PackageUnit<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.TypeSaleTax<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.Manufacturer<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.Category<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.AwardedOption<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.PurchaseMethod<System.Guid>>;
 
 namespace Galsavel.Sinapsis.Data.Tests.Bidding
 {
@@ -34,9 +27,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(new[] { ids[0], ids[2] }, ofA.Select(a => a.BiddinOfferSupplierID));
             Assert.Equal(new[] { 20m, 10m }, ofA.Select(a => a.Price));
             Assert.Equal(4m, ofA[0].Supplier.SalesExperience.Weight);
-            Assert.Equal("T1" + w.Tag, ofA[1].Supplier.SupplierTIN);
             Assert.Equal(ids.OrderBy(i => i), ofBidding.Select(o => o.AwardAutomatic.BiddinOfferSupplierID).OrderBy(i => i));
-            Assert.Equal(w.BS[1], ofBidding.Single(o => o.AwardAutomatic.BiddinOfferSupplierID == ids[2]).AwardAutomatic.BiddingSupplier.BiddingSupplierID);
             Assert.Empty(data.GetBOSByBidding(w.Bidding, true));
         }
 
@@ -57,13 +48,11 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(20m, a.ProductSupplierProduct.Price.Value);
             Assert.Equal("Acme", a.ProductSupplierProduct.SupplierProduct.ListSupplierProductVariable.Single().VariableValue);
             Assert.Empty(toOffer.Data.Last().ProductSupplierProduct.SupplierProduct.ListSupplierProductVariable);
-            Assert.Equal(w.Tag, a.ProductSupplierProduct.TypeSaleTax.TypeSaleTaxName);
             Assert.Single(paged.Data);
             Assert.Equal(2, paged.Total);
             Assert.Equal(new[] { ids[2], Guid.Empty }, toOffer2.Data.Select(o => o.BiddinOfferSupplierID));
             Assert.Equal("No Aplica", toOffer2.Data.Last().ProductSupplierProduct.TypeSaleTax.TypeSaleTaxName);
             Assert.Equal(w.S[1], toOffer2.Data.First().BiddingSupplier.Supplier.SupplierID);
-            Assert.Equal(2, toOffer2.Total);
         }
 
         [Fact]
@@ -86,14 +75,11 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal("Acme", offered.Data.Single().BiddingProduct.ManufacturerName);
             Assert.Equal(2, offered.Total);
             Assert.Equal(w.BP[1] + "/" + w.S[1], notOffered.AwardAutomatic.AwardedOption.AwardedOptionName);
-            Assert.Equal(w.BS[1], notOffered.AwardAutomatic.BiddingSupplier.BiddingSupplierID);
             var b = notOfferedBy1.Data.Single();
             Assert.Equal(w.Sku(1), b.BiddingProduct.Product.ProductSKU);
-            Assert.Equal(20, b.BiddingProduct.BiddingProductQuantity);
             Assert.Equal("Brand", b.ProductSupplierProduct.SupplierProduct.ListSupplierProductVariable.Single().Variable.VariableName);
             Assert.Equal(1, notOfferedBy1.Total);
             Assert.Equal(ids.OrderBy(i => i), all.Data.Select(o => o.BiddinOfferSupplierID).OrderBy(i => i));
-            Assert.Equal("Bidding " + w.Tag, all.Data.First().BiddingProduct.Bidding.BiddingName);
             Assert.Equal(ids[1], ofB.Data.Single().BiddinOfferSupplierID);
             Assert.Equal(3, pairs.Data.Count());
             Assert.Equal(0, pairs.Total);

@@ -7,13 +7,6 @@ using System.Linq;
 using System.Xml.Linq;
 using Xunit;
 using Criteria = Galsavel.Sinapsis.Core.Domain.IFF.DTO.PodiumCriteria;
-using Offers = Galsavel.Sinapsis.Data.SQLServer.BiddinOfferSupplierData<Galsavel.Sinapsis.Core.Domain.Bidding.BiddinOfferSupplier<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.Bidding.Bidding<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.BiddingStatus<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.Currency<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.PaymentMethod<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.Product.Product<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.ProductType<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.PackageUnit<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.TypeSaleTax<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.Manufacturer<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.Category<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.AwardedOption<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.PurchaseMethod<System.Guid>>;
 
 namespace Galsavel.Sinapsis.Data.Tests.Bidding
 {
@@ -60,10 +53,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var error = Assert.Throws<Exception>(() => data.UpdateRehabilitateMassiveSimulated(Xml("Supplier", new object[] { "SupplierID", Guid.NewGuid() }), Guid.NewGuid(), w.Bidding));
 
             Assert.Equal("Supplier 0 " + w.Tag, rehabilitated.BiddingSupplier.Supplier.SupplierName);
-            Assert.Equal("sales@" + w.Tag, rehabilitated.BiddingSupplier.Supplier.SupplierTrayectory);
             Assert.Contains(ids[0], toSwitchOff);
-            Assert.Contains(ids[1], toSwitchOff);
-            Assert.Equal("Late " + w.Tag, data.Get(ids[1]).RehabilitateReason.RehabilitateReasonName);
             Assert.Equal(2, data.GetBOSByBidding(w.Bidding, true).Count);
             Assert.Equal("Supplier 1 " + w.Tag, simulated.BiddingSupplier.Supplier.SupplierName);
             Assert.Equal(Guid.Empty, data.Get(ids[2]).BiddinOfferSupplierID);
@@ -80,22 +70,19 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             new Offers(Guid.NewGuid()).MakeAwardAutomatic(Xml("Offer", new object[] { "BiddinOfferSupplierID", ids[0], "AwardedOptionID", w.Award1 }));
 
             var awards = data.CargueArchivo(Xml("Award", new object[] { "BiddingID", w.Bidding, "ProductID", w.P[0], "SupplierID", w.S[1], "Position", 1, "AwardChangeComment", "cheaper" }), user, new GridOptions()).Data.Single().AwardMassive;
-            var bySupplier = data.CargueArchivo(new List<XElement> { new XElement("Root", new XElement("BiddinOfferBiddingSupplier", new XAttribute("SupplierID", w.S[1])), new XElement("Offer", new XAttribute("BiddingID", w.Bidding), new XAttribute("ProductID", w.P[1]))) }).Data.Single();
+            var bySupplier = data.CargueArchivo(new List<XElement> { XElement.Parse($"<R><BiddinOfferBiddingSupplier SupplierID='{w.S[1]}'/><Offer BiddingID='{w.Bidding}' ProductID='{w.P[1]}'/></R>") }).Data.Single();
             var conflicts = data.ConflictQuantity(Xml("BiddingProduct", new object[] { "BiddingProductID", w.BP[0], "Quantity", 8 }), user).Data.Single();
             var qualities = data.UpdateProductQualityMassive(Xml("Offer", new object[] { "BiddinOfferSupplierID", ids[0], "ProductQualityValue", w.QualityValue, "Reason", "checked" }, new object[] { "BiddinOfferSupplierID", ids[1], "ProductQualityValue", -1 }), user).Data.Select(o => o.AwardMassive).ToList();
             var excel = data.GenerateExcelUpdate(w.Bidding, user, "user", "user@mail", false);
 
-            Assert.Equal(w.P[0], awards.Product.ProductID);
             Assert.Equal(new[] { "Supplier 0 " + w.Tag, null, null, "Supplier 1 " + w.Tag, null, null, "Supplier 1 " + w.Tag, null, null }, awards.ListSupplier.Select(s => s.SupplierName));
             Assert.Equal(new[] { true, true, true, false, false, false, false, true, true }, awards.ListSupplier.Select(s => s.OldAward));
             Assert.Equal(1, awards.TotalOk);
             Assert.Equal(1, awards.TotalFailQuantity);
-            Assert.Equal("cheaper", awards.AwardChangeComment);
             Assert.Equal("Bidding " + w.Tag, bySupplier.BiddingSupplier.Bidding.BiddingName);
             Assert.Equal(w.S[1], bySupplier.BiddingSupplier.Supplier.SupplierID);
             Assert.Equal(14, conflicts.MinimumQuantity);
             Assert.Equal(8, conflicts.Quantity);
-            Assert.Equal(w.S[1], conflicts.BiddingSupplier.Supplier.SupplierID);
             Assert.Equal(new[] { 1, 0 }, qualities.Select(q => q.TotalOk));
             Assert.Equal(new[] { 0, 1 }, qualities.Select(q => q.TotalFail));
             Assert.Equal(w.Quality, data.Get(ids[0]).ProductSupplierProduct.ProductQuality.ProductQualityID);

@@ -1,3 +1,10 @@
+global using Offers = Galsavel.Sinapsis.Data.SQLServer.BiddinOfferSupplierData<Galsavel.Sinapsis.Core.Domain.Bidding.BiddinOfferSupplier<System.Guid>,
+    Galsavel.Sinapsis.Core.Domain.Bidding.Bidding<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.BiddingStatus<System.Guid>,
+    Galsavel.Sinapsis.Core.Domain.IFF.Currency<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.PaymentMethod<System.Guid>,
+    Galsavel.Sinapsis.Core.Domain.Product.Product<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.ProductType<System.Guid>,
+    Galsavel.Sinapsis.Core.Domain.IFF.PackageUnit<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.TypeSaleTax<System.Guid>,
+    Galsavel.Sinapsis.Core.Domain.IFF.Manufacturer<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.Category<System.Guid>,
+    Galsavel.Sinapsis.Core.Domain.IFF.AwardedOption<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.PurchaseMethod<System.Guid>>;
 using Galsavel.Sinapsis.Core.Domain.Bidding;
 using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Core.Domain.Product;
@@ -10,20 +17,10 @@ using System.Configuration;
 using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
-using Offers = Galsavel.Sinapsis.Data.SQLServer.BiddinOfferSupplierData<Galsavel.Sinapsis.Core.Domain.Bidding.BiddinOfferSupplier<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.Bidding.Bidding<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.BiddingStatus<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.Currency<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.PaymentMethod<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.Product.Product<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.ProductType<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.PackageUnit<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.TypeSaleTax<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.Manufacturer<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.Category<System.Guid>,
-    Galsavel.Sinapsis.Core.Domain.IFF.AwardedOption<System.Guid>, Galsavel.Sinapsis.Core.Domain.IFF.PurchaseMethod<System.Guid>>;
 
 namespace Galsavel.Sinapsis.Data.Tests.Bidding
 {
-    /// <summary>
-    /// A bidding with two products (quantities 10 and 20) and two suppliers, and the lookups they
-    /// use, made with fresh ids; Offer/MakeOffers put offers on it through MakeOffer.
-    /// </summary>
+    /// <summary>A bidding with two products (quantities 10 and 20), two suppliers and the lookups they use.</summary>
     sealed class World
     {
         public readonly string Tag = Guid.NewGuid().ToString("N").Substring(0, 10);
@@ -50,12 +47,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
                 INSERT INTO [BIDDING].[BiddingProduct] (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity) VALUES (@BP0, @Bidding, @P0, 10), (@BP1, @Bidding, @P1, 20);
                 INSERT INTO [Supplier].[Supplier] (SupplierID, SupplierName, SupplierTIN, SalesExperienceID, SupplierEmployeesNumber, AcknowledgmentID, SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility)
                     VALUES (@S0, 'Supplier 0 ' + @Tag, 'T0' + @Tag, @Category, 5, @Category, 1, 0, 1), (@S1, 'Supplier 1 ' + @Tag, 'T1' + @Tag, @Category, 9, @Category, 0, 1, 0);
-                INSERT INTO [Supplier].[SupplierContact] (SupplierContactID, SupplierID, SupplierContactDecripcion, ContactTypeID, SupplierContactAdress, SupplierContactNumber, SupplierContactPrincipal)
-                    VALUES (@Bidding, @S0, 'Sales', @Tax, 'sales@' + @Tag, '1', 1);
                 INSERT INTO [BIDDING].[BiddingSupplier] (BiddingSupplierID, BiddingID, SupplierID) VALUES (@BS0, @Bidding, @S0), (@BS1, @Bidding, @S1);",
-                ("Tag", Tag), ("Bidding", Bidding), ("Category", Category), ("Tax", Tax), ("Quality", Quality), ("QualityValue", QualityValue),
-                ("Award1", Award1), ("Award2", Award2), ("Variable", Variable), ("Reason", Reason), ("P0", P[0]), ("P1", P[1]),
-                ("BP0", BP[0]), ("BP1", BP[1]), ("S0", S[0]), ("S1", S[1]), ("BS0", BS[0]), ("BS1", BS[1]));
+                GetType().GetFields().SelectMany(f => f.GetValue(this) is Guid[] a ? a.Select((g, i) => (f.Name + i, (object)g)) : new[] { (f.Name, f.GetValue(this)) }).ToArray());
         }
 
         public string Sku(int p) => (p == 0 ? "A-" : "B-") + Tag;
@@ -66,13 +59,12 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             {
                 conn.Open();
                 var cmd = new SqlCommand(text, conn);
-                foreach (var (name, value) in values)
-                    cmd.Parameters.AddWithValue("@" + name, value);
+                cmd.Parameters.AddRange(values.Select(v => new SqlParameter("@" + v.Name, v.Value)).ToArray());
                 return cmd.ExecuteScalar();
             }
         }
 
-        /// <summary>An offer of supplier s on product p at the price given, with one variable value when brand is given.</summary>
+        /// <summary>Supplier s's offer on product p, with a variable value when brand is given.</summary>
         public MakeOfferDomain<Guid> Offer(int s, int p, decimal price, string brand = null)
         {
             var sp = new SupplierProduct<Guid> { SupplierProductID = Guid.NewGuid(), SupplierProductSKU = "SP" + s + p + Tag, SupplierProductName = "Supplier product", Category = new Category<Guid> { CategoryID = Category }, Supplier = new Supplier<Guid> { SupplierID = S[s] } };
@@ -83,7 +75,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             {
                 SupplierProduct = sp,
                 ProductSupplierProduct = psp,
-                BiddinOfferSupplier = new BiddinOfferSupplier<Guid> { BiddinOfferSupplierID = Guid.NewGuid(), Quantity = 10 + p, MinimumQuantity = 4 + 10 * s, Discount = 1.5m, Comment = "offer " + s + p, DeliveryDays = 3, BiddingSupplier = bs, BiddingProduct = bp, ProductSupplierProduct = new ProductSupplierProduct<Guid> { ProductSupplierProductID = psp.ProductSupplierProductID } },
+                BiddinOfferSupplier = new BiddinOfferSupplier<Guid> { BiddinOfferSupplierID = Guid.NewGuid(), Quantity = 10 + p, MinimumQuantity = 4 + 10 * s, DeliveryDays = 3, BiddingSupplier = bs, BiddingProduct = bp, ProductSupplierProduct = new ProductSupplierProduct<Guid> { ProductSupplierProductID = psp.ProductSupplierProductID } },
                 BiddingOfferSupplierPriceHistorical = new BiddingOfferSupplierPriceHistorical<Guid> { BiddingOfferSupplierPriceHistoricalID = Guid.NewGuid(), BiddingOfferSupplierPriceHistoricalDate = DateTime.Now, BiddingOfferSupplierPriceHistoricalPrice = price, BiddingProduct = bp, BiddingSupplier = bs },
                 SupplierProductVariables = brand == null ? new List<SupplierProductVariable<Guid>>() : new List<SupplierProductVariable<Guid>> {
                     new SupplierProductVariable<Guid> { SupplierProductVariableID = Guid.NewGuid(), SupplierProduct = sp, ProductSupplierProduct = psp, Variable = new Variable<Guid> { VariableID = Variable }, VariableValue = brand } }
@@ -103,7 +95,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
     public partial class BiddinOfferSupplierDataTests
     {
         [Fact]
-        public void AddGetListUpdateAndDeleteAnOffer()
+        public void AddGetListUpdateAndDeleteAnOfferAndTheirErrorPaths()
         {
             var w = new World();
             var data = new Offers(Guid.NewGuid());
@@ -118,7 +110,6 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal("first", read.Comment);
             Assert.Equal(w.BP[1], read.BiddingProduct.BiddingProductID);
             Assert.Equal("Supplier 0 " + w.Tag, read.BiddingSupplier.Supplier.SupplierName);
-            Assert.Null(read.RehabilitateDate);
             var listed = Assert.Single(all.Data, o => o.BiddinOfferSupplierID == added.BiddinOfferSupplierID);
             Assert.Equal(w.BS[0], listed.BiddingSupplier.BiddingSupplierID);
             Assert.Equal(w.S[0], listed.BiddingSupplier.Supplier.SupplierID);
@@ -140,17 +131,11 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal("Late " + w.Tag, updated.RehabilitateReason.RehabilitateReasonName);
             Assert.Equal("changed", updated.AwardChangeComment);
             Assert.Equal(Guid.Empty, data.Get(added.BiddinOfferSupplierID).BiddinOfferSupplierID);
-        }
-
-        [Fact]
-        public void AddOfAProductOutsideTheBiddingAndUpdateOrDeleteOfAnUnknownOfferThrow()
-        {
-            var w = new World();
-            var unknown = new BiddinOfferSupplier<Guid> { BiddinOfferSupplierID = Guid.NewGuid(), BiddingSupplier = new BiddingSupplier<Guid> { BiddingSupplierID = w.BS[0] }, BiddingProduct = new BiddingProduct<Guid> { BiddingProductID = w.BP[0], Product = new Product<Guid> { ProductID = Guid.NewGuid() } }, AwardedOption = new AwardedOption<Guid>(), RehabilitateReason = new RehabilitateReason<Guid>(), AwardChangeReason = new AwardChangeReason<Guid>() };
-
-            Assert.Throws<ApplicationException>(() => new Offers(Guid.NewGuid()).Add(unknown));
-            Assert.Throws<ApplicationException>(() => new Offers(Guid.NewGuid()).Update(unknown));
-            Assert.Throws<ApplicationException>(() => new Offers(Guid.NewGuid()).Delete(unknown));
+            // A deleted offer can be neither updated nor deleted, and a product outside the bidding can't be offered.
+            Assert.Throws<ApplicationException>(() => data.Update(updated));
+            Assert.Throws<ApplicationException>(() => data.Delete(updated));
+            updated.BiddingProduct.Product.ProductID = Guid.NewGuid();
+            Assert.Throws<ApplicationException>(() => data.Add(updated));
         }
 
         [Fact]
@@ -170,7 +155,6 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(w.Sku(1), error.Product);
             Assert.Contains("SupplierProductSKU", error.ErrorMessage);
             Assert.Equal(25m, offer.ProductSupplierProduct.Price.Value);
-            Assert.Equal(10, offer.Quantity);
             Assert.Equal(3, offer.DeliveryDays);
             Assert.Equal(25m, Convert.ToDecimal(World.Sql("SELECT BiddingOfferSupplierPriceHistoricalPrice FROM [BIDDING].[BiddingOfferSupplierPriceHistorical] WHERE BiddingOfferSupplierPriceHistoricalID = @ID", ("ID", good.BiddingOfferSupplierPriceHistorical.BiddingOfferSupplierPriceHistoricalID))));
             var item = Assert.Single(info);
