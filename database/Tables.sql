@@ -841,8 +841,10 @@ LEFT JOIN [IFF].[BiddingStatus] s ON s.BiddingStatusID = b.BiddingStatusID;
 -- has passed.
 CREATE TABLE [BIDDING].[BiddinOfferSupplier] (
     [BiddinOfferSupplierID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [BiddingOfferSupplierID] AS ([BiddinOfferSupplierID]), -- the key under the name the LINQ to SQL model maps
     [BiddingSupplierID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[BiddingSupplier],
     [BiddingProductID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[BiddingProduct],
+    [ProductID] uniqueidentifier NULL DEFAULT '00000000-0000-0000-0000-000000000000', -- mapped by the model only
     [ProductSupplierProductID] uniqueidentifier NULL REFERENCES [PRODUCT].[ProductSupplierProduct],
     [Quantity] int NULL,
     [MinimumQuantity] int NOT NULL DEFAULT 0,

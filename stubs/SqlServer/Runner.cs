@@ -10,7 +10,8 @@
 // - Any other batch runs statement by statement: CREATE TABLE, CREATE VIEW, seed INSERTs.
 //   Tables in a form SQLite accepts: nvarchar(max), IDENTITY(1,1) (made INTEGER, auto-numbered
 //   when it is the primary key), CLUSTERED, DEFAULT (NEWID()) and REFERENCES [S].[T] (not
-//   enforced) are fine; ON [PRIMARY], WITH (...) options, ALTER TABLE, CREATE INDEX are not.
+//   enforced) are fine, and a computed column `[X] AS ([Y])` that repeats column Y (typed as Y);
+//   ON [PRIMARY], WITH (...) options, ALTER TABLE, CREATE INDEX are not.
 // - SQLite attaches at most 10 databases, so schemas are not databases: `CREATE TABLE [S].[T]`
 //   (`S.T`; `dbo` for unqualified names) makes the table `[S.T]` (`[T]` for dbo) of the one
 //   database, and every later `S.T` / `[S].[T]` is rewritten to it, so `[IFF].[City]` and
@@ -652,6 +653,11 @@ class Db
         for (int i = 4; i < t.Count; i++)
         {
             if (t[i].Is("MAX") && t[i - 1].T == "(" && t.ElementAtOrDefault(i + 1)?.T == ")") t[i] = new('n', "-1"); // nvarchar(max) -> nvarchar(-1)
+            if (t[i].Is("AS") && t[i - 1].Name && t[i - 2].T is "(" or "," && t.ElementAtOrDefault(i + 1)?.T == "(" && t.ElementAtOrDefault(i + 3)?.T == ")")
+            { // [X] AS ([Y]): a computed column that repeats column Y takes Y's type
+                int m = Enumerable.Range(4, i - 4).FirstOrDefault(j => t[j].Name && t[j - 1].T is "(" or "," && t[j].Bare.Equals(t[i + 2].Bare, StringComparison.OrdinalIgnoreCase));
+                if (m > 0) t.InsertRange(i, t.GetRange(m + 1, t[m + 2].T == "(" ? Close(t, m + 2) - m : 1));
+            }
             if (t[i].Is("IDENTITY") && t[i - 1].Name) // int IDENTITY(1,1) -> INTEGER, SQLite's auto-numbered key when it is the primary key
             {
                 t[i - 1] = W("INTEGER");

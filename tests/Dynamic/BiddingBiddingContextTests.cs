@@ -56,10 +56,19 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
             new BiddingWorkDataData<BiddingWorkData<Guid>>(Guid.NewGuid()).InsertBiddingWorkDataIndividualProduct(new BiddingProduct<Guid> {
                 Identifier = user, Bidding = new Bidding<Guid>(), Product = product, BiddingProductQuantity = 5, BiddingProductComment = "Line " + user });
             var id = BiddingDataTests.AddBidding(user, category.CategoryID);
-            // No repository in the build adds a bidding's suppliers, so the test inserts them.
+            // No repository adds a bidding's suppliers, so the test inserts one.
             var supplier = SupplierDataTests.AddSupplier();
             var biddingSupplierId = Guid.NewGuid();
             CompanyAddressDataTests.Exec("INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (@p0, @p1, @p2)", biddingSupplierId, id, supplier.SupplierID);
+            // The supplier's offer on the product, then awarded: the model reads offers that have an awarded option.
+            var option = new AwardedOption<Guid> { AwardedOptionName = "Option " + user };
+            new AwardedOptionData<AwardedOption<Guid>>().Add(option);
+            var offers = new Offers(Guid.NewGuid());
+            var offerId = offers.Add(new BiddinOfferSupplier<Guid> { BiddingSupplier = new BiddingSupplier<Guid> { BiddingSupplierID = biddingSupplierId },
+                BiddingProduct = new BiddingProduct<Guid> { Product = product }, Quantity = 4, Discount = 2.5m }).BiddinOfferSupplierID;
+            var awarded = offers.Get(offerId);
+            awarded.AwardedOption = option;
+            offers.Update(awarded);
 
             using (var context = new BiddingBiddingContext(Connection()))
             {
@@ -68,6 +77,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
                 var biddingCustomer = context.BiddingCustomer.Single(c => c.BiddingID == id).ConvertBasType();
                 var line = context.BiddingProduct.Single(p => p.BiddingID == id).ConvertBasType();
                 var biddingSupplier = context.BiddingSupplier.Single(s => s.BiddingID == id).ConvertBasType();
+                var offer = context.BiddinOfferSupplier.Single(o => o.BiddingSupplierID == biddingSupplierId).ConvertBasType();
 
                 Assert.Equal(id, bidding.BiddingID);
                 Assert.Equal("Status " + user, bidding.BiddingStatus.BiddingStatusName);
@@ -83,6 +93,11 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
                 Assert.Equal(id, line.Bidding.BiddingID);
                 Assert.Equal(supplier.SupplierName, biddingSupplier.Supplier.SupplierName);
                 Assert.Equal(supplier.SupplierFundationDate, biddingSupplier.Supplier.SupplierFundationDate);
+                Assert.Equal(offerId, offer.BiddinOfferSupplierID);
+                Assert.Equal(4, offer.Quantity);
+                Assert.Equal(2.5m, offer.Discount);
+                Assert.Equal("Option " + user, offer.AwardedOption.AwardedOptionName);
+                Assert.Equal(supplier.SupplierID, offer.BiddingSupplier.Supplier.SupplierID);
             }
         }
     }
