@@ -2,9 +2,6 @@ using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Data.SQLServer;
 using System;
-using System.Configuration;
-using System.Data;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -76,20 +73,6 @@ namespace Galsavel.Sinapsis.Data.Tests.IFF
 
             Assert.Throws<ApplicationException>(() => new CountryData<Country<Guid>>().Update(unknown));
             Assert.Throws<ApplicationException>(() => new CountryData<Country<Guid>>().Delete(unknown));
-        }
-
-        [Fact]
-        public void AProcedureTheDatabaseLacksGivesError2812()
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand("IFF.prcCountry_MISSING", conn) { CommandType = CommandType.StoredProcedure };
-
-                var ex = Assert.Throws<SqlException>(() => cmd.ExecuteNonQuery());
-
-                Assert.Equal(2812, ex.Number);
-            }
         }
     }
 }

@@ -64,6 +64,16 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
         }
 
         [Fact]
+        public void APagedListNamesAProcedureTheDatabaseLacksAndGivesError2812()
+        {
+            var data = new PurchaseOrderProductDetailData<PurchaseOrderProductDetail<Guid>>(Guid.NewGuid());
+
+            var ex = Assert.Throws<System.Data.SqlClient.SqlException>(() => data.GetListByIdOptionTwo(Guid.NewGuid(), new GridOptions()));
+
+            Assert.Equal(2812, ex.Number);
+        }
+
+        [Fact]
         public void ListsOfAnOrderALineAndWhatASupplierCanShip()
         {
             var db = new Db();
