@@ -1,7 +1,6 @@
 using Galsavel.Sinapsis.Core.Domain.Audit;
 using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Data.SqlServer;
-using Galsavel.Sinapsis.Data.Tests.Membership;
 using System;
 using System.Linq;
 using Xunit;
@@ -14,8 +13,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Audit
         static Guid AddSetting(Guid company, Guid entity, bool on)
         {
             var id = Guid.NewGuid();
-            Db.Exec("INSERT INTO Membership.AuditEntityCompany (AuditCompanyID, AuditEntityID, CompanyID, AuditEntityON, AuditEntityAdvance) VALUES (@id, @e, @c, @on, 0)",
-                "@id", id, "@e", entity, "@c", company, "@on", on);
+            Sql.Exec("INSERT INTO Membership.AuditEntityCompany (AuditCompanyID, AuditEntityID, CompanyID, AuditEntityON, AuditEntityAdvance) VALUES (@p0, @p1, @p2, @p3, 0)",
+                id, entity, company, on);
             return id;
         }
 
@@ -24,7 +23,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Audit
         {
             var company = Guid.NewGuid();
             var companyName = "Company " + Guid.NewGuid();
-            Db.Exec("INSERT INTO COMPANY.Company (CompanyID, CompanyName) VALUES (@id, @n)", "@id", company, "@n", companyName);
+            Sql.Exec("INSERT INTO COMPANY.Company (CompanyID, CompanyName) VALUES (@p0, @p1)", company, companyName);
             var entityName = "Entity " + Guid.NewGuid();
             var id = AddSetting(company, AuditEntityDataTests.AddEntity(entityName, true), true);
             AddSetting(company, AuditEntityDataTests.AddEntity("Entity " + Guid.NewGuid(), false), false);

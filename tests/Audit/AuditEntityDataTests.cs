@@ -1,6 +1,5 @@
 using Galsavel.Sinapsis.Core.Domain.Audit;
 using Galsavel.Sinapsis.Data.SQLServer;
-using Galsavel.Sinapsis.Data.Tests.Membership;
 using System;
 using Xunit;
 
@@ -12,8 +11,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Audit
         internal static Guid AddEntity(string name, bool apply)
         {
             var id = Guid.NewGuid();
-            Db.Exec("INSERT INTO Membership.AuditEntity (AuditEntityID, AuditEntityName, AuditEntityValue, AuditEntityAdvanceApply, AuditEntityApply) VALUES (@id, @n, @v, 1, @a)",
-                "@id", id, "@n", name, "@v", "Value of " + name, "@a", apply);
+            Sql.Exec("INSERT INTO Membership.AuditEntity (AuditEntityID, AuditEntityName, AuditEntityValue, AuditEntityAdvanceApply, AuditEntityApply) VALUES (@p0, @p1, @p2, 1, @p3)",
+                id, name, "Value of " + name, apply);
             return id;
         }
 

@@ -1,6 +1,5 @@
 using Galsavel.Sinapsis.Core.Audit;
 using Galsavel.Sinapsis.DAO.Audit;
-using Galsavel.Sinapsis.Data.Tests.Membership;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,9 +15,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Audit
         {
             var id = Guid.NewGuid();
             var name = "Project " + Guid.NewGuid();
-            const string insert = "INSERT INTO dbo.ProyectoTrabajoGrado (ProyectoTrabajoGradoID, ProyectoTrabajoGradoName) VALUES (@id, @n)";
-            Db.Exec(insert, "@id", id, "@n", name);
-            Db.Exec(insert, "@id", Guid.NewGuid(), "@n", "Other");
+            const string insert = "INSERT INTO dbo.ProyectoTrabajoGrado (ProyectoTrabajoGradoID, ProyectoTrabajoGradoName) VALUES (@p0, @p1)";
+            Sql.Exec(insert, id, name);
+            Sql.Exec(insert, Guid.NewGuid(), "Other");
 
             object rows = new DAOAudit<AuditResponse<Guid>>().GetPreviousValue(Entity.ProyectoTrabajoGrado, id);
 

@@ -100,7 +100,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             new Offers(Guid.NewGuid()).DeleteOfferSupplier(ids[0].ToString());
 
             Assert.Equal(Guid.Empty, new Offers(Guid.NewGuid()).Get(ids[0]).BiddinOfferSupplierID);
-            Assert.Equal(0, Convert.ToInt32(World.Sql("SELECT COUNT(*) FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier] WHERE BiddinOfferSupplierID = @ID", ("ID", ids[0]))));
+            Assert.Equal(0, Convert.ToInt32(Sql.Scalar("SELECT COUNT(*) FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier] WHERE BiddinOfferSupplierID = @p0", ids[0])));
             Assert.Throws<ApplicationException>(() => new Offers(Guid.NewGuid()).DeleteOfferSupplier(ids[0].ToString()));
         }
     }

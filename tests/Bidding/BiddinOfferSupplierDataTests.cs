@@ -13,8 +13,6 @@ using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Core.OfferSupplier;
 using System;
 using System.Collections.Generic;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -32,37 +30,26 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
 
         public World()
         {
-            Sql(@"INSERT INTO [IFF].[Category] (CategoryID, CategoryName, CategoryWeight) VALUES (@Category, @Tag, 1);
-                INSERT INTO [IFF].[TypeSaleTax] (TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxState) VALUES (@Tax, @Tag, 1);
-                INSERT INTO [IFF].[ProductQuality] (ProductQualityID, ProductQualityValue) VALUES (@Quality, @QualityValue);
-                INSERT INTO [IFF].[AwardedOption] (AwardedOptionID, AwardedOptionName, AwardedOptionPosition) VALUES (@Award1, 'First ' + @Tag, 1), (@Award2, 'Second ' + @Tag, 2);
-                INSERT INTO [IFF].[SalesExperience] (SalesExperienceID, SalesExperienceVolume, SalesExperienceWeight) VALUES (@Category, @Tag, 4);
-                INSERT INTO [IFF].[Acknowledgment] (AcknowledgmentID, AcknowledgmentName, AcknowledgmentWeight) VALUES (@Category, @Tag, 2);
-                INSERT INTO [IFF].[Variable] (VariableID, VariableName, VariableTypeID, VariableIsRequired, VariableToSupplier) VALUES (@Variable, 'Brand ' + @Tag, @Tax, 0, 1);
-                INSERT INTO [IFF].[RehabilitateReason] (RehabilitateReasonID, RehabilitateReasonName) VALUES (@Reason, 'Late ' + @Tag);
+            Sql.Exec(@"INSERT INTO [IFF].[Category] (CategoryID, CategoryName, CategoryWeight) VALUES (@p0, @p1, 1);
+                INSERT INTO [IFF].[TypeSaleTax] (TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxState) VALUES (@p2, @p1, 1);
+                INSERT INTO [IFF].[ProductQuality] (ProductQualityID, ProductQualityValue) VALUES (@p3, @p4);
+                INSERT INTO [IFF].[AwardedOption] (AwardedOptionID, AwardedOptionName, AwardedOptionPosition) VALUES (@p5, 'First ' + @p1, 1), (@p6, 'Second ' + @p1, 2);
+                INSERT INTO [IFF].[SalesExperience] (SalesExperienceID, SalesExperienceVolume, SalesExperienceWeight) VALUES (@p0, @p1, 4);
+                INSERT INTO [IFF].[Acknowledgment] (AcknowledgmentID, AcknowledgmentName, AcknowledgmentWeight) VALUES (@p0, @p1, 2);
+                INSERT INTO [IFF].[Variable] (VariableID, VariableName, VariableTypeID, VariableIsRequired, VariableToSupplier) VALUES (@p7, 'Brand ' + @p1, @p2, 0, 1);
+                INSERT INTO [IFF].[RehabilitateReason] (RehabilitateReasonID, RehabilitateReasonName) VALUES (@p8, 'Late ' + @p1);
                 INSERT INTO [BIDDING].[Bidding] (BiddingID, BiddingCode, BiddingName, BiddingIsPrivate, BiddingHasEndPrice, BiddingStartDate, BiddingStatusID, CurrencyID, PaymentMethodID, PurchaseMethodID)
-                    VALUES (@Bidding, @Tag, 'Bidding ' + @Tag, 0, 0, GETDATE(), @Tax, @Tax, @Tax, @Tax);
+                    VALUES (@p9, @p1, 'Bidding ' + @p1, 0, 0, GETDATE(), @p2, @p2, @p2, @p2);
                 INSERT INTO [PRODUCT].[Product] (ProductID, ProductSKU, ProductName, ProductTypeID, PackageUnitID, TypeSaleTaxID, ProductPriceControl, ManufacturerID, ProductState, CategoryID)
-                    VALUES (@P0, 'A-' + @Tag, 'Product A', @Tax, @Tax, @Tax, 0, @Tax, 1, @Category), (@P1, 'B-' + @Tag, 'Product B', @Tax, @Tax, @Tax, 0, @Tax, 1, @Category);
-                INSERT INTO [BIDDING].[BiddingProduct] (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity) VALUES (@BP0, @Bidding, @P0, 10), (@BP1, @Bidding, @P1, 20);
+                    VALUES (@p10, 'A-' + @p1, 'Product A', @p2, @p2, @p2, 0, @p2, 1, @p0), (@p11, 'B-' + @p1, 'Product B', @p2, @p2, @p2, 0, @p2, 1, @p0);
+                INSERT INTO [BIDDING].[BiddingProduct] (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity) VALUES (@p12, @p9, @p10, 10), (@p13, @p9, @p11, 20);
                 INSERT INTO [Supplier].[Supplier] (SupplierID, SupplierName, SupplierTIN, SalesExperienceID, SupplierEmployeesNumber, AcknowledgmentID, SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility)
-                    VALUES (@S0, 'Supplier 0 ' + @Tag, 'T0' + @Tag, @Category, 5, @Category, 1, 0, 1), (@S1, 'Supplier 1 ' + @Tag, 'T1' + @Tag, @Category, 9, @Category, 0, 1, 0);
-                INSERT INTO [BIDDING].[BiddingSupplier] (BiddingSupplierID, BiddingID, SupplierID) VALUES (@BS0, @Bidding, @S0), (@BS1, @Bidding, @S1);",
-                GetType().GetFields().SelectMany(f => f.GetValue(this) is Guid[] a ? a.Select((g, i) => (f.Name + i, (object)g)) : new[] { (f.Name, f.GetValue(this)) }).ToArray());
+                    VALUES (@p14, 'Supplier 0 ' + @p1, 'T0' + @p1, @p0, 5, @p0, 1, 0, 1), (@p15, 'Supplier 1 ' + @p1, 'T1' + @p1, @p0, 9, @p0, 0, 1, 0);
+                INSERT INTO [BIDDING].[BiddingSupplier] (BiddingSupplierID, BiddingID, SupplierID) VALUES (@p16, @p9, @p14), (@p17, @p9, @p15);",
+                Category, Tag, Tax, Quality, QualityValue, Award1, Award2, Variable, Reason, Bidding, P[0], P[1], BP[0], BP[1], S[0], S[1], BS[0], BS[1]);
         }
 
         public string Sku(int p) => (p == 0 ? "A-" : "B-") + Tag;
-
-        public static object Sql(string text, params (string Name, object Value)[] values)
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand(text, conn);
-                cmd.Parameters.AddRange(values.Select(v => new SqlParameter("@" + v.Name, v.Value)).ToArray());
-                return cmd.ExecuteScalar();
-            }
-        }
 
         /// <summary>Supplier s's offer on product p, with a variable value when brand is given.</summary>
         public MakeOfferDomain<Guid> Offer(int s, int p, decimal price, string brand = null)
@@ -156,7 +143,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Contains("SupplierProductSKU", error.ErrorMessage);
             Assert.Equal(25m, offer.ProductSupplierProduct.Price.Value);
             Assert.Equal(3, offer.DeliveryDays);
-            Assert.Equal(25m, Convert.ToDecimal(World.Sql("SELECT BiddingOfferSupplierPriceHistoricalPrice FROM [BIDDING].[BiddingOfferSupplierPriceHistorical] WHERE BiddingOfferSupplierPriceHistoricalID = @ID", ("ID", good.BiddingOfferSupplierPriceHistorical.BiddingOfferSupplierPriceHistoricalID))));
+            Assert.Equal(25m, Convert.ToDecimal(Sql.Scalar("SELECT BiddingOfferSupplierPriceHistoricalPrice FROM [BIDDING].[BiddingOfferSupplierPriceHistorical] WHERE BiddingOfferSupplierPriceHistoricalID = @p0", good.BiddingOfferSupplierPriceHistorical.BiddingOfferSupplierPriceHistoricalID)));
             var item = Assert.Single(info);
             Assert.Equal(good.BiddinOfferSupplier.BiddinOfferSupplierID, item.BiddinOfferSupplierID);
             var variable = Assert.Single(item.ProductSupplierProduct.SupplierProduct.ListSupplierProductVariable);

@@ -5,8 +5,6 @@ using Galsavel.Sinapsis.Core.Domain.Supplier;
 using Galsavel.Sinapsis.Data.SQLServer;
 using Galsavel.Sinapsis.Data.Tests.IFF;
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -45,18 +43,6 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
                 Draft(user, "CategoryID", categoryID);
             var status = new BiddingStatusData<BiddingStatus<Guid>>().Add(new BiddingStatus<Guid> { BiddingStatusName = "Status " + user, BiddingStatusDefault = true });
             return Data().Add(new Bidding<Guid> { UserID = user, BiddingStatus = status }).BiddingID;
-        }
-
-        static void Sql(string text, params Guid[] ids)
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand(text, conn);
-                for (int i = 0; i < ids.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, ids[i]);
-                cmd.ExecuteNonQuery();
-            }
         }
 
         [Fact]
@@ -98,7 +84,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
         public void GetListByIdOptionOnePublishesTheBiddingsWhoseStartHasCome()
         {
             var publish = new BiddingStatusData<BiddingStatus<Guid>>().Add(new BiddingStatus<Guid> { BiddingStatusName = "Published " + Guid.NewGuid() });
-            Sql("UPDATE IFF.BiddingStatus SET BiddingStatusPublish = 1 WHERE BiddingStatusID = @p0", publish.BiddingStatusID);
+            Sql.Exec("UPDATE IFF.BiddingStatus SET BiddingStatusPublish = 1 WHERE BiddingStatusID = @p0", publish.BiddingStatusID);
             var first = AddBidding(Guid.NewGuid());
             var later = AddBidding(Guid.NewGuid(), default(Guid), "2099-01-01 00:00:00");
             var data = Data();
@@ -148,7 +134,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             new SupplierContactData<SupplierContact<Guid>, ContactType<Guid>>().Add(new SupplierContact<Guid>
             { SupplierID = supplier, ContactType = type, SupplierContactDecripcion = "Sales", SupplierContactAdress = "sales@example.com", SupplierContactNumber = "555-0100" });
             // No repository adds a bidding's suppliers.
-            Sql("INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (NEWID(), @p0, @p1)", bidding, supplier.SupplierID);
+            Sql.Exec("INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (NEWID(), @p0, @p1)", bidding, supplier.SupplierID);
 
             var contact = Assert.Single(Data().GetSuppliersByBidding(bidding));
 

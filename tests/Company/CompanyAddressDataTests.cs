@@ -4,8 +4,6 @@ using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Data.SQLServer;
 using Galsavel.Sinapsis.Data.Tests.IFF;
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -18,28 +16,13 @@ namespace Galsavel.Sinapsis.Data.Tests.Company
             => new CompanyAddressData<CompanyAddress<Guid>, AdressPurpose<Guid>, Country<Guid>, City<Guid>, GeographicalState<Guid>>(companyId);
 
         /// <summary>
-        /// Runs a statement on the stand-in; for rows the library has no procedure to add.
-        /// </summary>
-        internal static void Exec(string sql, params object[] values)
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand(sql, conn);
-                for (int i = 0; i < values.Length; i++)
-                    cmd.Parameters.AddWithValue("@p" + i, values[i]);
-                cmd.ExecuteNonQuery();
-            }
-        }
-
-        /// <summary>
         /// Companies have no add procedure (CompanyData only serves CompanyContactData), so tests insert them.
         /// </summary>
         internal static Guid AddCompany(out string name)
         {
             var id = Guid.NewGuid();
             name = "Company " + id;
-            Exec("INSERT INTO COMPANY.Company (CompanyID, CompanyName) VALUES (@p0, @p1)", id, name);
+            Sql.Exec("INSERT INTO COMPANY.Company (CompanyID, CompanyName) VALUES (@p0, @p1)", id, name);
             return id;
         }
 

@@ -18,7 +18,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Company
         static Guid AddSetting(Guid companyId, Guid featureId, string value)
         {
             var id = Guid.NewGuid();
-            CompanyAddressDataTests.Exec("INSERT INTO Feature.FeatureConfigurationCompany (FeatureConfigurationCompanyID, FeatureConfigurationID, CompanyID, FeatureConfigurationCompanyValue) VALUES (@p0, @p1, @p2, @p3)",
+            Sql.Exec("INSERT INTO Feature.FeatureConfigurationCompany (FeatureConfigurationCompanyID, FeatureConfigurationID, CompanyID, FeatureConfigurationCompanyValue) VALUES (@p0, @p1, @p2, @p3)",
                 id, featureId, companyId, value);
             return id;
         }
@@ -30,7 +30,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Company
             var otherCompanyId = CompanyAddressDataTests.AddCompany(out _);
             var featureId = Guid.NewGuid();
             var name = "Feature " + featureId;
-            CompanyAddressDataTests.Exec("INSERT INTO Feature.FeatureConfiguration (FeatureConfigurationID, FeatureConfigurationName, FeatureConfigurationDescription) VALUES (@p0, @p1, @p2)",
+            Sql.Exec("INSERT INTO Feature.FeatureConfiguration (FeatureConfigurationID, FeatureConfigurationName, FeatureConfigurationDescription) VALUES (@p0, @p1, @p2)",
                 featureId, name, "Described");
             var settingId = AddSetting(companyId, featureId, "10");
             AddSetting(otherCompanyId, featureId, "20");

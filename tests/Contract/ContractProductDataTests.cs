@@ -42,7 +42,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Contract
             Assert.Equal(all.Data.Count(), data.GetList(new GridOptions { Page = 1, PageSize = 1 }).Total);
 
             var reason = Guid.NewGuid();
-            ContractSeed.Sql("INSERT INTO IFF.ContractProductLockReason (ContractProductLockReasonID, ContractProductLockReasonName) VALUES (@R, 'Lock')", ("@R", reason));
+            Sql.Exec("INSERT INTO IFF.ContractProductLockReason (ContractProductLockReasonID, ContractProductLockReasonName) VALUES (@p0, 'Lock')", reason);
             read.ContractProductLock = true;
             read.ContractProductLockReason = new ContractProductLockReason<Guid> { ContractProductLockReasonID = reason };
             read.ContractProductLockComment = "Stop";
@@ -77,9 +77,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Contract
             first.Product.ProductID = seed.ProductIDs[0];
             first.ContractProductLock = true;
             Data().Update(first);
-            ContractSeed.Sql(@"INSERT INTO PurchaseOrder.PurchaseOrder (PurchaseOrderID, ContractID) VALUES (@O, @C);
-INSERT INTO PurchaseOrder.PurchaseOrderProduct (PurchaseOrderProductID, PurchaseOrderID, ProductID, PurchaseOrderProductQuantity) VALUES (NEWID(), @O, @P, 3);",
-                ("@O", Guid.NewGuid()), ("@C", contract.ContractID), ("@P", seed.ProductIDs[1]));
+            Sql.Exec(@"INSERT INTO PurchaseOrder.PurchaseOrder (PurchaseOrderID, ContractID) VALUES (@p0, @p1);
+INSERT INTO PurchaseOrder.PurchaseOrderProduct (PurchaseOrderProductID, PurchaseOrderID, ProductID, PurchaseOrderProductQuantity) VALUES (NEWID(), @p0, @p2, 3);",
+                Guid.NewGuid(), contract.ContractID, seed.ProductIDs[1]);
             var forOrders = Data().GetListByOtherValues(seed.SupplierID, contract.ContractID, "PurchaseOrder");
             Assert.Equal(2, forOrders.Data.Count());
             Assert.DoesNotContain(forOrders.Data, x => x.Product.ProductID == seed.ProductIDs[0]);

@@ -1,14 +1,9 @@
 using Galsavel.Sinapsis.Core.Domain.Bidding;
 using Galsavel.Sinapsis.Core.Domain.Contract;
-using Galsavel.Sinapsis.Core.Domain.Customer;
 using Galsavel.Sinapsis.Core.Domain.IFF;
-using Galsavel.Sinapsis.Core.Domain.Product;
 using Galsavel.Sinapsis.Core.Domain.Supplier;
 using Galsavel.Sinapsis.Data.SQLServer;
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
-using System.Linq;
 
 namespace Galsavel.Sinapsis.Data.Tests.Contract
 {
@@ -28,47 +23,34 @@ namespace Galsavel.Sinapsis.Data.Tests.Contract
 
         public ContractSeed()
         {
-            Sql(@"INSERT INTO COMPANY.Company (CompanyID, CompanyName) VALUES (@Co, 'Company ' + @T);
-INSERT INTO IFF.Currency (CurrencyID, CurrencyCode, CurrencyName) VALUES (@Cu, 'C', 'Currency ' + @T);
-INSERT INTO IFF.PaymentMethod (PaymentMethodID, PaymentMethodName, PaymentMethodWeight) VALUES (@Pm, 'Payment ' + @T, 1);
-INSERT INTO IFF.PurchaseMethod (PurchaseMethodID, PurchaseMethodName) VALUES (@Pu, 'Purchase ' + @T);
-INSERT INTO IFF.ContractStatus (ContractStatusID, ContractStatusName, ContractStatusDefault) VALUES (@Sd, 'Default ' + @T, 1);
-INSERT INTO IFF.ContractStatus (ContractStatusID, ContractStatusName, ContractStatusAgree) VALUES (@Sa, 'Agreed ' + @T, 1);
-INSERT INTO IFF.ProductType (ProductTypeID, ProductTypeName) VALUES (@Ty, 'Type ' + @T);
-INSERT INTO IFF.Manufacturer (ManufacturerID, ManufacturerName) VALUES (@Ma, 'Maker ' + @T);
-INSERT INTO IFF.TypeSaleTax (TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxState) VALUES (@Tx, 'Tax ' + @T, 1);
-INSERT INTO IFF.Category (CategoryID, CategoryName, CategoryWeight) VALUES (@Ca, 'Category ' + @T, 1);
-INSERT INTO IFF.AwardedOption (AwardedOptionID, AwardedOptionName) VALUES (@Ao, 'Awarded ' + @T);
+            Sql.Exec(@"INSERT INTO COMPANY.Company (CompanyID, CompanyName) VALUES (@p1, 'Company ' + @p0);
+INSERT INTO IFF.Currency (CurrencyID, CurrencyCode, CurrencyName) VALUES (@p2, 'C', 'Currency ' + @p0);
+INSERT INTO IFF.PaymentMethod (PaymentMethodID, PaymentMethodName, PaymentMethodWeight) VALUES (@p3, 'Payment ' + @p0, 1);
+INSERT INTO IFF.PurchaseMethod (PurchaseMethodID, PurchaseMethodName) VALUES (@p4, 'Purchase ' + @p0);
+INSERT INTO IFF.ContractStatus (ContractStatusID, ContractStatusName, ContractStatusDefault) VALUES (@p5, 'Default ' + @p0, 1);
+INSERT INTO IFF.ContractStatus (ContractStatusID, ContractStatusName, ContractStatusAgree) VALUES (@p6, 'Agreed ' + @p0, 1);
+INSERT INTO IFF.ProductType (ProductTypeID, ProductTypeName) VALUES (@p7, 'Type ' + @p0);
+INSERT INTO IFF.Manufacturer (ManufacturerID, ManufacturerName) VALUES (@p8, 'Maker ' + @p0);
+INSERT INTO IFF.TypeSaleTax (TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxState) VALUES (@p9, 'Tax ' + @p0, 1);
+INSERT INTO IFF.Category (CategoryID, CategoryName, CategoryWeight) VALUES (@p10, 'Category ' + @p0, 1);
+INSERT INTO IFF.AwardedOption (AwardedOptionID, AwardedOptionName) VALUES (@p11, 'Awarded ' + @p0);
 INSERT INTO Supplier.Supplier (SupplierID, SupplierName, SupplierTIN, SalesExperienceID, SupplierEmployeesNumber, AcknowledgmentID,
-    SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility) VALUES (@Su, 'Supplier ' + @T, 'TIN' + @T, NEWID(), 1, NEWID(), 0, 0, 0);
+    SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility) VALUES (@p12, 'Supplier ' + @p0, 'TIN' + @p0, NEWID(), 1, NEWID(), 0, 0, 0);
 INSERT INTO BIDDING.Bidding (BiddingID, BiddingCode, BiddingName, BiddingIsPrivate, BiddingHasEndPrice, BiddingStartDate, BiddingStatusID,
-    CurrencyID, PaymentMethodID, PurchaseMethodID) VALUES (@Bi, 'B' + @T, 'Bidding ' + @T, 0, 0, GETDATE(), NEWID(), @Cu, @Pm, @Pu);
-INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (@Bs, @Bi, @Su);",
-                ("@T", Tag), ("@Co", CompanyID), ("@Cu", CurrencyID), ("@Pm", PaymentMethodID), ("@Pu", PurchaseMethodID),
-                ("@Sd", DefaultStatusID), ("@Sa", AgreeStatusID), ("@Ty", TypeID), ("@Ma", MakerID), ("@Tx", TaxID),
-                ("@Ca", CategoryID), ("@Ao", AwardedOptionID), ("@Su", SupplierID), ("@Bi", BiddingID), ("@Bs", Guid.NewGuid()));
+    CurrencyID, PaymentMethodID, PurchaseMethodID) VALUES (@p13, 'B' + @p0, 'Bidding ' + @p0, 0, 0, GETDATE(), NEWID(), @p2, @p3, @p4);
+INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (@p14, @p13, @p12);",
+                Tag, CompanyID, CurrencyID, PaymentMethodID, PurchaseMethodID, DefaultStatusID, AgreeStatusID, TypeID, MakerID, TaxID, CategoryID,
+                AwardedOptionID, SupplierID, BiddingID, Guid.NewGuid());
             for (int i = 0; i < ProductIDs.Length; i++)
-                Sql(@"INSERT INTO PRODUCT.Product (ProductID, ProductSKU, ProductName, ProductTypeID, PackageUnitID, TypeSaleTaxID, ProductPriceControl,
+                Sql.Exec(@"INSERT INTO PRODUCT.Product (ProductID, ProductSKU, ProductName, ProductTypeID, PackageUnitID, TypeSaleTaxID, ProductPriceControl,
     ManufacturerID, ProductState, CategoryID)
-VALUES (@P, 'SKU' + @N, 'Product ' + @N, @Ty, NEWID(), @Tx, 0, @Ma, 1, @Ca);
-INSERT INTO PRODUCT.ProductSupplierProduct (ProductSupplierProductID, ProductID, SupplierProductID, ProductQualityID, Price) VALUES (@Ps, @P, NEWID(), NEWID(), 12.5);
-INSERT INTO BIDDING.BiddingProduct (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity, BiddingProductDeliveryDate) VALUES (@Bp, @Bi, @P, 10, '2030-01-15');
+VALUES (@p5, 'SKU' + @p0, 'Product ' + @p0, @p1, NEWID(), @p3, 0, @p2, 1, @p9);
+INSERT INTO PRODUCT.ProductSupplierProduct (ProductSupplierProductID, ProductID, SupplierProductID, ProductQualityID, Price) VALUES (@p6, @p5, NEWID(), NEWID(), 12.5);
+INSERT INTO BIDDING.BiddingProduct (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity, BiddingProductDeliveryDate) VALUES (@p7, @p8, @p5, 10, '2030-01-15');
 INSERT INTO BIDDING.BiddinOfferSupplier (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID, Quantity,
     Discount, Comment, MinimumQuantity, AwardedOptionID)
-SELECT NEWID(), BiddingSupplierID, @Bp, @Ps, 4 + @I, 1.5, 'Offer ' + @N, 1, @Ao FROM BIDDING.BiddingSupplier WHERE BiddingID = @Bi;",
-                    ("@N", i + Tag), ("@Ty", TypeID), ("@Ma", MakerID), ("@Tx", TaxID), ("@I", i), ("@P", ProductIDs[i]), ("@Ps", Guid.NewGuid()), ("@Bp", Guid.NewGuid()),
-                    ("@Bi", BiddingID), ("@Ca", CategoryID), ("@Ao", AwardedOptionID));
-        }
-
-        public static void Sql(string text, params (string Name, object Value)[] values)
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand(text, conn);
-                foreach (var v in values) cmd.Parameters.AddWithValue(v.Name, v.Value);
-                cmd.ExecuteNonQuery();
-            }
+SELECT NEWID(), BiddingSupplierID, @p7, @p6, 4 + @p4, 1.5, 'Offer ' + @p0, 1, @p10 FROM BIDDING.BiddingSupplier WHERE BiddingID = @p8;",
+                    i + Tag, TypeID, MakerID, TaxID, i, ProductIDs[i], Guid.NewGuid(), Guid.NewGuid(), BiddingID, CategoryID, AwardedOptionID);
         }
 
         public static ContractData<Contract<Guid>, Currency<Guid>, PaymentMethod<Guid>, Bidding<Guid>, BiddingStatus<Guid>, PurchaseMethod<Guid>> Contracts(Guid company) =>

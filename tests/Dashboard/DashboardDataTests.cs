@@ -1,6 +1,5 @@
 using Galsavel.Sinapsis.Core.Domain.Dashboard;
 using Galsavel.Sinapsis.Data.SQLServer;
-using Galsavel.Sinapsis.Data.Tests.Membership;
 using System;
 using System.Linq;
 using Xunit;
@@ -13,14 +12,14 @@ namespace Galsavel.Sinapsis.Data.Tests.Dashboard
         internal static Guid Category(string name)
         {
             var id = Guid.NewGuid();
-            Db.Exec("INSERT INTO IFF.Category (CategoryID, CategoryName, CategoryWeight) VALUES (@id, @n, 0)", "@id", id, "@n", name);
+            Sql.Exec("INSERT INTO IFF.Category (CategoryID, CategoryName, CategoryWeight) VALUES (@p0, @p1, 0)", id, name);
             return id;
         }
 
         internal static Guid Status(string name)
         {
             var id = Guid.NewGuid();
-            Db.Exec("INSERT INTO IFF.BiddingStatus (BiddingStatusID, BiddingStatusName) VALUES (@id, @n)", "@id", id, "@n", name);
+            Sql.Exec("INSERT INTO IFF.BiddingStatus (BiddingStatusID, BiddingStatusName) VALUES (@p0, @p1)", id, name);
             return id;
         }
 
@@ -28,24 +27,24 @@ namespace Galsavel.Sinapsis.Data.Tests.Dashboard
         {
             var id = Guid.NewGuid();
             // The currency, payment and purchase methods are not read here, so any ids do.
-            Db.Exec("INSERT INTO BIDDING.Bidding (BiddingID, BiddingCode, BiddingName, BiddingIsPrivate, BiddingHasEndPrice, BiddingStartDate, BiddingStatusID, CurrencyID, PaymentMethodID, PurchaseMethodID) " +
-                    "VALUES (@id, @c, @n, 0, 0, @d, @s, NEWID(), NEWID(), NEWID())",
-                "@id", id, "@c", "B-" + id.ToString().Substring(0, 8), "@n", name, "@d", new DateTime(2024, 5, 6), "@s", status);
+            Sql.Exec("INSERT INTO BIDDING.Bidding (BiddingID, BiddingCode, BiddingName, BiddingIsPrivate, BiddingHasEndPrice, BiddingStartDate, BiddingStatusID, CurrencyID, PaymentMethodID, PurchaseMethodID) " +
+                     "VALUES (@p0, @p1, @p2, 0, 0, @p3, @p4, NEWID(), NEWID(), NEWID())",
+                id, "B-" + id.ToString().Substring(0, 8), name, new DateTime(2024, 5, 6), status);
             foreach (var category in categories)
-                Db.Exec("INSERT INTO BIDDING.BiddingCategory (BiddingCategoryID, BiddingID, CategoryID) VALUES (@id, @b, @c)",
-                    "@id", Guid.NewGuid(), "@b", id, "@c", category);
+                Sql.Exec("INSERT INTO BIDDING.BiddingCategory (BiddingCategoryID, BiddingID, CategoryID) VALUES (@p0, @p1, @p2)",
+                    Guid.NewGuid(), id, category);
             return id;
         }
 
         static Guid Supplier(string name, params Guid[] categories)
         {
             var id = Guid.NewGuid();
-            Db.Exec("INSERT INTO Supplier.Supplier (SupplierID, SupplierName, SupplierTIN, SalesExperienceID, SupplierEmployeesNumber, AcknowledgmentID, " +
-                    "SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility) VALUES (@id, @n, @n, NEWID(), 1, NEWID(), 0, 0, 0)",
-                "@id", id, "@n", name);
+            Sql.Exec("INSERT INTO Supplier.Supplier (SupplierID, SupplierName, SupplierTIN, SalesExperienceID, SupplierEmployeesNumber, AcknowledgmentID, " +
+                     "SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility) VALUES (@p0, @p1, @p1, NEWID(), 1, NEWID(), 0, 0, 0)",
+                id, name);
             foreach (var category in categories)
-                Db.Exec("INSERT INTO Supplier.SupplierCategory (SupplierCategoryID, SupplierID, CategoryID) VALUES (@id, @s, @c)",
-                    "@id", Guid.NewGuid(), "@s", id, "@c", category);
+                Sql.Exec("INSERT INTO Supplier.SupplierCategory (SupplierCategoryID, SupplierID, CategoryID) VALUES (@p0, @p1, @p2)",
+                    Guid.NewGuid(), id, category);
             return id;
         }
 
@@ -79,10 +78,10 @@ namespace Galsavel.Sinapsis.Data.Tests.Dashboard
             var supplier = Supplier(supplierName, category);
             Supplier("Supplier " + Guid.NewGuid(), category, Category("Category " + Guid.NewGuid()));
             var contract = Guid.NewGuid();
-            Db.Exec("INSERT INTO Contract.Contract (ContractID, ContractCode, ContractName, ContractStartDate, BiddingID, SupplierID, CurrencyID, PaymentMethodID, ContractStatusID) " +
-                    "VALUES (@id, 'C-1', 'Contract', @d, NEWID(), @s, NEWID(), NEWID(), NEWID())", "@id", contract, "@d", DateTime.Today, "@s", supplier);
+            Sql.Exec("INSERT INTO Contract.Contract (ContractID, ContractCode, ContractName, ContractStartDate, BiddingID, SupplierID, CurrencyID, PaymentMethodID, ContractStatusID) " +
+                     "VALUES (@p0, 'C-1', 'Contract', @p1, NEWID(), @p2, NEWID(), NEWID(), NEWID())", contract, DateTime.Today, supplier);
             for (int i = 0; i < 3; i++)
-                Db.Exec("INSERT INTO PurchaseOrder.PurchaseOrder (PurchaseOrderID, ContractID) VALUES (@id, @c)", "@id", Guid.NewGuid(), "@c", contract);
+                Sql.Exec("INSERT INTO PurchaseOrder.PurchaseOrder (PurchaseOrderID, ContractID) VALUES (@p0, @p1)", Guid.NewGuid(), contract);
 
             Assert.Equal(2.0, ValueOf(GraficaDashboardAdmin.ProveedorCategoria, categoryName));
             Assert.Equal(3.0, ValueOf(GraficaDashboardAdmin.OrdenCompraProveedor, supplierName));

@@ -3,7 +3,6 @@ using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Data.SQLServer;
 using Galsavel.Sinapsis.Data.SqlServer.Dynamic.Models;
 using Galsavel.Sinapsis.Data.Tests.Bidding;
-using Galsavel.Sinapsis.Data.Tests.Company;
 using Galsavel.Sinapsis.Data.Tests.Customer;
 using Galsavel.Sinapsis.Data.Tests.IFF;
 using Galsavel.Sinapsis.Data.Tests.Product;
@@ -59,7 +58,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
             // No repository adds a bidding's suppliers, so the test inserts one.
             var supplier = SupplierDataTests.AddSupplier();
             var biddingSupplierId = Guid.NewGuid();
-            CompanyAddressDataTests.Exec("INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (@p0, @p1, @p2)", biddingSupplierId, id, supplier.SupplierID);
+            Sql.Exec("INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (@p0, @p1, @p2)", biddingSupplierId, id, supplier.SupplierID);
             // The supplier's offer on the product, then awarded: the model reads offers that have an awarded option.
             var option = new AwardedOption<Guid> { AwardedOptionName = "Option " + user };
             new AwardedOptionData<AwardedOption<Guid>>().Add(option);

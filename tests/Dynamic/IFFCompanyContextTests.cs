@@ -22,7 +22,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
             var companyId = Guid.NewGuid();
             var companyName = "Company " + companyId;
             // Companies have no add procedure, so the test inserts one.
-            CompanyAddressDataTests.Exec("INSERT INTO COMPANY.Company (CompanyID, CompanyName, CompanyTINNumber, CompanyQuantityEmployees, CorporateSectorID) VALUES (@p0, @p1, '900123', 12, @p2)",
+            Sql.Exec("INSERT INTO COMPANY.Company (CompanyID, CompanyName, CompanyTINNumber, CompanyQuantityEmployees, CorporateSectorID) VALUES (@p0, @p1, '900123', 12, @p2)",
                 companyId, companyName, sector.CorporateSectorID);
             var typeName = "Type " + Guid.NewGuid();
             var contactName = "Contact " + Guid.NewGuid();

@@ -3,8 +3,6 @@ using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Data.SQLServer;
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -21,15 +19,8 @@ namespace Galsavel.Sinapsis.Data.Tests.IFF
         static Guid AddDocumentType(string module)
         {
             var id = Guid.NewGuid();
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand("INSERT INTO IFF.DocumentType (DocumentTypeID, DocumentTypeName, DocumentTypeModule, DocumentTypeParent, DocumentMaster, DocumentDetail) " +
-                    "VALUES (@id, 'Bidding', @module, 'Parent', 'Master', 'Detail')", conn);
-                cmd.Parameters.AddWithValue("@id", id);
-                cmd.Parameters.AddWithValue("@module", module);
-                cmd.ExecuteNonQuery();
-            }
+            Sql.Exec("INSERT INTO IFF.DocumentType (DocumentTypeID, DocumentTypeName, DocumentTypeModule, DocumentTypeParent, DocumentMaster, DocumentDetail) " +
+                "VALUES (@p0, 'Bidding', @p1, 'Parent', 'Master', 'Detail')", id, module);
             return id;
         }
 

@@ -1,8 +1,6 @@
 using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Data.SQLServer;
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -15,16 +13,8 @@ namespace Galsavel.Sinapsis.Data.Tests.IFF
         static Guid Insert(string name, string description, string value)
         {
             var id = Guid.NewGuid();
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand("INSERT INTO IFF.ConfigurationTable (ConfigurationTableID, ConfigurationTableName, ConfigurationTableDescription, ConfigurationTableValue) VALUES (@id, @name, @description, @value)", conn);
-                cmd.Parameters.AddWithValue("@id", id);
-                cmd.Parameters.AddWithValue("@name", name);
-                cmd.Parameters.AddWithValue("@description", description);
-                cmd.Parameters.AddWithValue("@value", value);
-                cmd.ExecuteNonQuery();
-            }
+            Sql.Exec("INSERT INTO IFF.ConfigurationTable (ConfigurationTableID, ConfigurationTableName, ConfigurationTableDescription, ConfigurationTableValue) VALUES (@p0, @p1, @p2, @p3)",
+                id, name, description, value);
             return id;
         }
 

@@ -1,8 +1,6 @@
 using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Data.SQLServer;
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using Xunit;
 
 namespace Galsavel.Sinapsis.Data.Tests.IFF
@@ -16,14 +14,7 @@ namespace Galsavel.Sinapsis.Data.Tests.IFF
         public static Guid AddContactType(string name)
         {
             var id = Guid.NewGuid();
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand("INSERT INTO IFF.ContactType (ContactTypeID, ContactTypeName) VALUES (@id, @name)", conn);
-                cmd.Parameters.AddWithValue("@id", id);
-                cmd.Parameters.AddWithValue("@name", name);
-                cmd.ExecuteNonQuery();
-            }
+            Sql.Exec("INSERT INTO IFF.ContactType (ContactTypeID, ContactTypeName) VALUES (@p0, @p1)", id, name);
             return id;
         }
 

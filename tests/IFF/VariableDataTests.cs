@@ -2,8 +2,6 @@ using Galsavel.Sinapsis.Core.Domain.IFF;
 using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Data.SQLServer;
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 using System.Linq;
 using Xunit;
 
@@ -18,14 +16,7 @@ namespace Galsavel.Sinapsis.Data.Tests.IFF
         internal static VariableType<Guid> AddVariableType(string name)
         {
             var type = new VariableType<Guid> { VariableTypeID = Guid.NewGuid(), VariableTypeName = name };
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand("INSERT INTO IFF.VariableType (VariableTypeID, VariableTypeName) VALUES (@id, @name)", conn);
-                cmd.Parameters.AddWithValue("@id", type.VariableTypeID);
-                cmd.Parameters.AddWithValue("@name", name);
-                cmd.ExecuteNonQuery();
-            }
+            Sql.Exec("INSERT INTO IFF.VariableType (VariableTypeID, VariableTypeName) VALUES (@p0, @p1)", type.VariableTypeID, name);
             return type;
         }
 

@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 
 namespace Galsavel.Sinapsis.Data.Tests.Membership
 {
@@ -9,48 +7,35 @@ namespace Galsavel.Sinapsis.Data.Tests.Membership
     /// </summary>
     static class Db
     {
-        /// <summary>Runs text with the parameters given as name, value, name, value, ….</summary>
-        public static void Exec(string text, params object[] nameValues)
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand(text, conn);
-                for (int i = 0; i < nameValues.Length; i += 2)
-                    cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1] ?? DBNull.Value);
-                cmd.ExecuteNonQuery();
-            }
-        }
-
         public static Guid Role(Guid companyId, string name)
         {
             var id = Guid.NewGuid();
-            Exec("INSERT INTO Membership.Role (RoleID, RoleName, RoleDescription, CompanyID) VALUES (@id, @name, @d, @c)",
-                "@id", id, "@name", name, "@d", "Description of " + name, "@c", companyId);
+            Sql.Exec("INSERT INTO Membership.Role (RoleID, RoleName, RoleDescription, CompanyID) VALUES (@p0, @p1, @p2, @p3)",
+                id, name, "Description of " + name, companyId);
             return id;
         }
 
         public static Guid Menu(string name, Guid? parent, string url = null, string icon = null)
         {
             var id = Guid.NewGuid();
-            Exec("INSERT INTO Membership.Menu (MenuID, MenuName, MenuDescription, MenuParentID, MenuURL, MenuIcon) VALUES (@id, @name, @d, @p, @u, @i)",
-                "@id", id, "@name", name, "@d", "Description of " + name, "@p", parent, "@u", url, "@i", icon);
+            Sql.Exec("INSERT INTO Membership.Menu (MenuID, MenuName, MenuDescription, MenuParentID, MenuURL, MenuIcon) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                id, name, "Description of " + name, parent, url, icon);
             return id;
         }
 
         public static Guid MenuRole(Guid menuId, Guid roleId, bool visible)
         {
             var id = Guid.NewGuid();
-            Exec("INSERT INTO Membership.MenuRole (MenuRoleID, MenuID, RoleID, MenuRoleVisible) VALUES (@id, @m, @r, @v)",
-                "@id", id, "@m", menuId, "@r", roleId, "@v", visible);
+            Sql.Exec("INSERT INTO Membership.MenuRole (MenuRoleID, MenuID, RoleID, MenuRoleVisible) VALUES (@p0, @p1, @p2, @p3)",
+                id, menuId, roleId, visible);
             return id;
         }
 
         public static Guid Entity(string name, Guid? parent, string modulo)
         {
             var id = Guid.NewGuid();
-            Exec("INSERT INTO Membership.DomainEntity (DomainEntityID, DomainEntityName, DomainEntityDescription, DomainEntityParentID, DomainEntityAlias, Modulo) VALUES (@id, @name, @d, @p, @a, @m)",
-                "@id", id, "@name", name, "@d", "Description of " + name, "@p", parent, "@a", "Alias of " + name, "@m", modulo);
+            Sql.Exec("INSERT INTO Membership.DomainEntity (DomainEntityID, DomainEntityName, DomainEntityDescription, DomainEntityParentID, DomainEntityAlias, Modulo) VALUES (@p0, @p1, @p2, @p3, @p4, @p5)",
+                id, name, "Description of " + name, parent, "Alias of " + name, modulo);
             return id;
         }
 
@@ -59,10 +44,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Membership
         {
             var objectId = Guid.NewGuid();
             var id = Guid.NewGuid();
-            Exec("INSERT INTO Membership.DomainObject (DomainObjectID, DomainEntityID, DomainObjectName, DomainObjectDescription, DomainObjectAlias) VALUES (@o, @e, @name, @d, @a);" +
-                 "INSERT INTO Membership.DomainObjectRole (DomainObjectRoleID, DomainObjectID, RoleID, DomainObjectRoleEnable, DomainObjectRoleVisible) VALUES (@id, @o, @r, @en, @v)",
-                "@o", objectId, "@e", entityId, "@name", objectName, "@d", "Description of " + objectName, "@a", "Alias of " + objectName,
-                "@id", id, "@r", roleId, "@en", enable, "@v", visible);
+            Sql.Exec("INSERT INTO Membership.DomainObject (DomainObjectID, DomainEntityID, DomainObjectName, DomainObjectDescription, DomainObjectAlias) VALUES (@p0, @p1, @p2, @p3, @p4);" +
+                     "INSERT INTO Membership.DomainObjectRole (DomainObjectRoleID, DomainObjectID, RoleID, DomainObjectRoleEnable, DomainObjectRoleVisible) VALUES (@p5, @p0, @p6, @p7, @p8)",
+                objectId, entityId, objectName, "Description of " + objectName, "Alias of " + objectName, id, roleId, enable, visible);
             return id;
         }
     }

@@ -1,6 +1,5 @@
 using Galsavel.Sinapsis.Core.Notification;
 using Galsavel.Sinapsis.Data.SqlServer;
-using Galsavel.Sinapsis.Data.Tests.Membership;
 using System;
 using Xunit;
 
@@ -15,8 +14,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Notification
             var company = Guid.NewGuid();
             var id = Guid.NewGuid();
             var name = "Template " + Guid.NewGuid();
-            Db.Exec("INSERT INTO Notifications.Template (IdTemplate, Name, Body, Value) VALUES (@id, @n, @b, @v)",
-                "@id", id, "@n", name, "@b", "Body of " + name, "@v", NotificationTemplate.NewBidding.ToString());
+            Sql.Exec("INSERT INTO Notifications.Template (IdTemplate, Name, Body, Value) VALUES (@p0, @p1, @p2, @p3)",
+                id, name, "Body of " + name, NotificationTemplate.NewBidding.ToString());
 
             var byId = new TemplateData<Template>(company).Get(id);
             var byValue = new TemplateData<Template>(company).GetTemplate(NotificationTemplate.NewBidding);

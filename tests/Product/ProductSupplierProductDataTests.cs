@@ -3,11 +3,9 @@ using Galsavel.Sinapsis.Core.Domain.Product;
 using Galsavel.Sinapsis.Core.Domain.Supplier;
 using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Data.SQLServer;
-using Galsavel.Sinapsis.Data.Tests.Company;
 using Galsavel.Sinapsis.Data.Tests.IFF;
 using Galsavel.Sinapsis.Data.Tests.Supplier;
 using System;
-using System.Linq;
 using Xunit;
 
 namespace Galsavel.Sinapsis.Data.Tests.Product
@@ -22,7 +20,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Product
         {
             taxName = "Tax " + Guid.NewGuid();
             var product = new Product<Guid> { ProductID = Guid.NewGuid(), ProductName = "Product " + Guid.NewGuid(), ProductSKU = "SKU " + Guid.NewGuid() };
-            CompanyAddressDataTests.Exec("INSERT INTO PRODUCT.Product (ProductID, ProductSKU, ProductName, ProductTypeID, PackageUnitID, TypeSaleTaxID, ProductPriceControl, ManufacturerID, ProductState) VALUES (@p0, @p1, @p2, @p3, @p3, @p4, 0, @p3, 1)",
+            Sql.Exec("INSERT INTO PRODUCT.Product (ProductID, ProductSKU, ProductName, ProductTypeID, PackageUnitID, TypeSaleTaxID, ProductPriceControl, ManufacturerID, ProductState) VALUES (@p0, @p1, @p2, @p3, @p3, @p4, 0, @p3, 1)",
                 product.ProductID, product.ProductSKU, product.ProductName, Guid.NewGuid(), TypeSaleTaxDataTests.AddTax(taxName, 19m).TypeSaleTaxID);
             return product;
         }

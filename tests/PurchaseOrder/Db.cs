@@ -1,6 +1,4 @@
 using System;
-using System.Configuration;
-using System.Data.SqlClient;
 
 namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
 {
@@ -18,41 +16,28 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
         public string ContractName => "Contract " + Tag;
         public string ContactAddress => "sales." + Tag + "@supplier.test";
 
-        public static void Exec(string text, params object[] nameValues)
-        {
-            using (var conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString))
-            {
-                conn.Open();
-                var cmd = new SqlCommand(text, conn);
-                for (int i = 0; i < nameValues.Length; i += 2)
-                    cmd.Parameters.AddWithValue((string)nameValues[i], nameValues[i + 1] ?? DBNull.Value);
-                cmd.ExecuteNonQuery();
-            }
-        }
-
         public Db()
         {
             Guid currency = Guid.NewGuid(), payment = Guid.NewGuid();
-            Exec("INSERT INTO COMPANY.Company (CompanyID, CompanyName) VALUES (@co, @con);" +
-                 "INSERT INTO Supplier.Supplier (SupplierID, SupplierName, SupplierTIN, SalesExperienceID, SupplierEmployeesNumber, AcknowledgmentID, " +
-                 "SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility) VALUES (@s, @sn, @tin, NEWID(), 10, NEWID(), 0, 0, 0);" +
-                 "INSERT INTO Supplier.SupplierContact (SupplierContactID, SupplierID, SupplierContactDecripcion, ContactTypeID, SupplierContactAdress, " +
-                 "SupplierContactNumber, SupplierContactPrincipal) VALUES (NEWID(), @s, 'Sales', NEWID(), @mail, '555', 1);" +
-                 "INSERT INTO IFF.Currency (CurrencyID, CurrencyCode, CurrencyName) VALUES (@cur, 'COP', @curn);" +
-                 "INSERT INTO IFF.PaymentMethod (PaymentMethodID, PaymentMethodName, PaymentMethodWeight) VALUES (@pm, @pmn, 1);" +
-                 "INSERT INTO BIDDING.Bidding (BiddingID, BiddingCode, BiddingName, BiddingIsPrivate, BiddingHasEndPrice, BiddingStartDate, BiddingStatusID, " +
-                 "CurrencyID, PaymentMethodID, PurchaseMethodID) VALUES (@b, @tag, @tag, 0, 0, GETDATE(), NEWID(), @cur, @pm, NEWID());" +
-                 "INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (NEWID(), @b, @s);" +
-                 "INSERT INTO Contract.Contract (ContractID, ContractCode, ContractName, ContractStartDate, BiddingID, SupplierID, CurrencyID, " +
-                 "PaymentMethodID, ContractStatusID) VALUES (@c, @cc, @cn, GETDATE(), @b, @s, @cur, @pm, NEWID());" +
-                 "INSERT INTO IFF.PurchaseOrderStatus (PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusOrder, PurchaseOrderStatusCreated) " +
-                 "VALUES (@st, @stn, 1, 1);" +
-                 "INSERT INTO IFF.LogisticCompany (LogisticCompanyID, LogisticCompanyName, LogisticCompanyTrackingURI) VALUES (@lc, @lcn, 'https://track.test/{{NoGuia}}');" +
-                 "INSERT INTO IFF.Category (CategoryID, CategoryName, CategoryWeight) VALUES (@cat, @catn, 1)",
-                "@co", CompanyID, "@con", "Company " + Tag, "@s", SupplierID, "@sn", SupplierName, "@tin", "TIN-" + Tag, "@mail", ContactAddress,
-                "@cur", currency, "@curn", "Peso " + Tag, "@pm", payment, "@pmn", "Credit " + Tag, "@b", BiddingID, "@tag", Tag,
-                "@c", ContractID, "@cc", "CT-" + Tag, "@cn", ContractName, "@st", StatusID, "@stn", "Created " + Tag,
-                "@lc", LogisticCompanyID, "@lcn", "Logistic " + Tag, "@cat", CategoryID, "@catn", "Category " + Tag);
+            Sql.Exec("INSERT INTO COMPANY.Company (CompanyID, CompanyName) VALUES (@p0, @p1);" +
+                     "INSERT INTO Supplier.Supplier (SupplierID, SupplierName, SupplierTIN, SalesExperienceID, SupplierEmployeesNumber, AcknowledgmentID, " +
+                     "SupplierNegotiableRates, SupplierDeadlinesFlexibility, SupplierChangeQuantityFlexibility) VALUES (@p2, @p3, @p4, NEWID(), 10, NEWID(), 0, 0, 0);" +
+                     "INSERT INTO Supplier.SupplierContact (SupplierContactID, SupplierID, SupplierContactDecripcion, ContactTypeID, SupplierContactAdress, " +
+                     "SupplierContactNumber, SupplierContactPrincipal) VALUES (NEWID(), @p2, 'Sales', NEWID(), @p5, '555', 1);" +
+                     "INSERT INTO IFF.Currency (CurrencyID, CurrencyCode, CurrencyName) VALUES (@p6, 'COP', @p7);" +
+                     "INSERT INTO IFF.PaymentMethod (PaymentMethodID, PaymentMethodName, PaymentMethodWeight) VALUES (@p8, @p9, 1);" +
+                     "INSERT INTO BIDDING.Bidding (BiddingID, BiddingCode, BiddingName, BiddingIsPrivate, BiddingHasEndPrice, BiddingStartDate, BiddingStatusID, " +
+                     "CurrencyID, PaymentMethodID, PurchaseMethodID) VALUES (@p10, @p11, @p11, 0, 0, GETDATE(), NEWID(), @p6, @p8, NEWID());" +
+                     "INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) VALUES (NEWID(), @p10, @p2);" +
+                     "INSERT INTO Contract.Contract (ContractID, ContractCode, ContractName, ContractStartDate, BiddingID, SupplierID, CurrencyID, " +
+                     "PaymentMethodID, ContractStatusID) VALUES (@p12, @p13, @p14, GETDATE(), @p10, @p2, @p6, @p8, NEWID());" +
+                     "INSERT INTO IFF.PurchaseOrderStatus (PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusOrder, PurchaseOrderStatusCreated) " +
+                     "VALUES (@p15, @p16, 1, 1);" +
+                     "INSERT INTO IFF.LogisticCompany (LogisticCompanyID, LogisticCompanyName, LogisticCompanyTrackingURI) VALUES (@p17, @p18, 'https://track.test/{{NoGuia}}');" +
+                     "INSERT INTO IFF.Category (CategoryID, CategoryName, CategoryWeight) VALUES (@p19, @p20, 1)",
+                CompanyID, "Company " + Tag, SupplierID, SupplierName, "TIN-" + Tag, ContactAddress, currency, "Peso " + Tag, payment,
+                "Credit " + Tag, BiddingID, Tag, ContractID, "CT-" + Tag, ContractName, StatusID, "Created " + Tag, LogisticCompanyID,
+                "Logistic " + Tag, CategoryID, "Category " + Tag);
         }
 
         /// <summary>
@@ -63,25 +48,24 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
         {
             Guid product = Guid.NewGuid(), supplierProduct = Guid.NewGuid(), psp = Guid.NewGuid(), biddingProduct = Guid.NewGuid(),
                 type = Guid.NewGuid(), unit = Guid.NewGuid(), tax = Guid.NewGuid(), maker = Guid.NewGuid();
-            Exec("INSERT INTO IFF.ProductType (ProductTypeID, ProductTypeName) VALUES (@ty, @tyn);" +
-                 "INSERT INTO IFF.PackageUnit (PackageUnitID, PackageUnitName) VALUES (@u, @un);" +
-                 "INSERT INTO IFF.TypeSaleTax (TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxPercent, TypeSaleTaxState) VALUES (@tx, @txn, 19, 1);" +
-                 "INSERT INTO IFF.Manufacturer (ManufacturerID, ManufacturerName) VALUES (@m, @mn);" +
-                 "INSERT INTO PRODUCT.Product (ProductID, ProductSKU, ProductName, ProductLookUp, ProductTypeID, PackageUnitID, TypeSaleTaxID, " +
-                 "ProductPriceControl, ManufacturerID, ProductState, CategoryID) VALUES (@p, @sku, @pn, @sku, @ty, @u, @tx, 0, @m, 1, @cat);" +
-                 "INSERT INTO Supplier.SupplierProduct (SupplierProductID, SupplierProductSKU, SupplierProductName, SupplierProductLookUp, ProductTypeID, " +
-                 "SupplierProductState, CategoryID) VALUES (@sp, @ssku, @spn, @ssku, @ty, 1, @cat);" +
-                 "INSERT INTO PRODUCT.ProductSupplierProduct (ProductSupplierProductID, ProductID, SupplierProductID, ProductQualityID, Price) " +
-                 "VALUES (@psp, @p, @sp, NEWID(), @price);" +
-                 "INSERT INTO BIDDING.BiddingProduct (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity) VALUES (@bp, @b, @p, 100);" +
-                 "INSERT INTO BIDDING.BiddinOfferSupplier (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID, Discount, AwardedOptionID) " +
-                 "SELECT NEWID(), bs.BiddingSupplierID, @bp, @psp, @d, NEWID() FROM BIDDING.BiddingSupplier bs WHERE bs.BiddingID = @b AND bs.SupplierID = @s;" +
-                 "INSERT INTO Contract.ContractProduct (ContractProductID, ContractID, ProductID, ContractProductQuantity, ContractProductComment) " +
-                 "VALUES (NEWID(), @c, @p, 100, @cpc)",
-                "@ty", type, "@tyn", "Type " + sku, "@u", unit, "@un", "Box " + sku, "@tx", tax, "@txn", "VAT " + sku, "@m", maker, "@mn", "Maker " + sku,
-                "@p", product, "@sku", sku, "@pn", "Product " + sku, "@cat", CategoryID, "@sp", supplierProduct, "@ssku", "S-" + sku,
-                "@spn", "Supplier product " + sku, "@psp", psp, "@price", price, "@bp", biddingProduct, "@b", BiddingID, "@d", discount,
-                "@s", SupplierID, "@c", ContractID, "@cpc", "Contract terms " + sku);
+            Sql.Exec("INSERT INTO IFF.ProductType (ProductTypeID, ProductTypeName) VALUES (@p0, @p1);" +
+                     "INSERT INTO IFF.PackageUnit (PackageUnitID, PackageUnitName) VALUES (@p2, @p3);" +
+                     "INSERT INTO IFF.TypeSaleTax (TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxPercent, TypeSaleTaxState) VALUES (@p4, @p5, 19, 1);" +
+                     "INSERT INTO IFF.Manufacturer (ManufacturerID, ManufacturerName) VALUES (@p6, @p7);" +
+                     "INSERT INTO PRODUCT.Product (ProductID, ProductSKU, ProductName, ProductLookUp, ProductTypeID, PackageUnitID, TypeSaleTaxID, " +
+                     "ProductPriceControl, ManufacturerID, ProductState, CategoryID) VALUES (@p8, @p9, @p10, @p9, @p0, @p2, @p4, 0, @p6, 1, @p11);" +
+                     "INSERT INTO Supplier.SupplierProduct (SupplierProductID, SupplierProductSKU, SupplierProductName, SupplierProductLookUp, ProductTypeID, " +
+                     "SupplierProductState, CategoryID) VALUES (@p12, @p13, @p14, @p13, @p0, 1, @p11);" +
+                     "INSERT INTO PRODUCT.ProductSupplierProduct (ProductSupplierProductID, ProductID, SupplierProductID, ProductQualityID, Price) " +
+                     "VALUES (@p15, @p8, @p12, NEWID(), @p16);" +
+                     "INSERT INTO BIDDING.BiddingProduct (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity) VALUES (@p17, @p18, @p8, 100);" +
+                     "INSERT INTO BIDDING.BiddinOfferSupplier (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID, Discount, AwardedOptionID) " +
+                     "SELECT NEWID(), bs.BiddingSupplierID, @p17, @p15, @p19, NEWID() FROM BIDDING.BiddingSupplier bs WHERE bs.BiddingID = @p18 AND bs.SupplierID = @p20;" +
+                     "INSERT INTO Contract.ContractProduct (ContractProductID, ContractID, ProductID, ContractProductQuantity, ContractProductComment) " +
+                     "VALUES (NEWID(), @p21, @p8, 100, @p22)",
+                type, "Type " + sku, unit, "Box " + sku, tax, "VAT " + sku, maker, "Maker " + sku, product, sku, "Product " + sku, CategoryID,
+                supplierProduct, "S-" + sku, "Supplier product " + sku, psp, price, biddingProduct, BiddingID, discount, SupplierID, ContractID,
+                "Contract terms " + sku);
             return product;
         }
 
@@ -89,8 +73,8 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
         public static Guid Status(string name, bool completed = false)
         {
             var id = Guid.NewGuid();
-            Exec("INSERT INTO IFF.PurchaseOrderStatus (PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusOrder, PurchaseOrderStatusCompleted) " +
-                 "VALUES (@id, @n, 2, @c)", "@id", id, "@n", name, "@c", completed);
+            Sql.Exec("INSERT INTO IFF.PurchaseOrderStatus (PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusOrder, PurchaseOrderStatusCompleted) " +
+                     "VALUES (@p0, @p1, 2, @p2)", id, name, completed);
             return id;
         }
 
@@ -100,15 +84,14 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             Guid country = Guid.NewGuid(), state = Guid.NewGuid(), city = Guid.NewGuid(), customer = Guid.NewGuid(), address = Guid.NewGuid();
             customerName = "Customer " + Tag;
             cityName = "City " + Tag;
-            Exec("INSERT INTO IFF.Country (CountryID, CountryName) VALUES (@co, @tag);" +
-                 "INSERT INTO IFF.GeographicalState (GeographicalStateID, GeographicalStateName, CountryID) VALUES (@st, @stn, @co);" +
-                 "INSERT INTO IFF.City (CityID, CityName, GeographicalStateID) VALUES (@ci, @cin, @st);" +
-                 "INSERT INTO CUSTOMER.Customer (CustomerID, CustomerTINNumber, CustomerName, CorporateSectorID, CustomerState, IntegrationModeID) " +
-                 "VALUES (@cu, @tag, @cun, NEWID(), 1, NEWID());" +
-                 "INSERT INTO CUSTOMER.CustomerAddress (CustomerAddressID, CustomerID, CustomerAddressDescription, PurposeID, AddressNumber, CityID, " +
-                 "CustomerAddressPrincipal, PrincipalForContry) VALUES (@a, @cu, 'Warehouse', NEWID(), 'Street 1 # 2-3', @ci, 1, 0)",
-                "@co", country, "@tag", Tag, "@st", state, "@stn", "State " + Tag, "@ci", city, "@cin", cityName, "@cu", customer,
-                "@cun", customerName, "@a", address);
+            Sql.Exec("INSERT INTO IFF.Country (CountryID, CountryName) VALUES (@p0, @p1);" +
+                     "INSERT INTO IFF.GeographicalState (GeographicalStateID, GeographicalStateName, CountryID) VALUES (@p2, @p3, @p0);" +
+                     "INSERT INTO IFF.City (CityID, CityName, GeographicalStateID) VALUES (@p4, @p5, @p2);" +
+                     "INSERT INTO CUSTOMER.Customer (CustomerID, CustomerTINNumber, CustomerName, CorporateSectorID, CustomerState, IntegrationModeID) " +
+                     "VALUES (@p6, @p1, @p7, NEWID(), 1, NEWID());" +
+                     "INSERT INTO CUSTOMER.CustomerAddress (CustomerAddressID, CustomerID, CustomerAddressDescription, PurposeID, AddressNumber, CityID, " +
+                     "CustomerAddressPrincipal, PrincipalForContry) VALUES (@p8, @p6, 'Warehouse', NEWID(), 'Street 1 # 2-3', @p4, 1, 0)",
+                country, Tag, state, "State " + Tag, city, cityName, customer, customerName, address);
             return address;
         }
 

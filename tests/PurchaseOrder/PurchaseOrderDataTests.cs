@@ -34,7 +34,7 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
         static Guid Reason(string name)
         {
             var id = Guid.NewGuid();
-            Db.Exec("INSERT INTO IFF.PurchaseOrderReason (PurchaseOrderReasonID, PurchaseOrderReasonName) VALUES (@id, @n)", "@id", id, "@n", name);
+            Sql.Exec("INSERT INTO IFF.PurchaseOrderReason (PurchaseOrderReasonID, PurchaseOrderReasonName) VALUES (@p0, @p1)", id, name);
             return id;
         }
 

@@ -95,7 +95,7 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             var order = PurchaseOrderDataTests.AddOrder(db, "PO-" + db.Tag, Guid.NewGuid(), (a, 5));
             var data = new PurchaseOrderProductData<PurchaseOrderProduct<Guid>>(db.CompanyID);
             var line = data.GetListByIdOptionTwo(order).Data.Single();
-            Db.Exec("INSERT INTO PRODUCT.ProductVariable (ProductVariableID, ProductID, VariableID, VariableValue) VALUES (NEWID(), @p, NEWID(), 'Blue')", "@p", a);
+            Sql.Exec("INSERT INTO PRODUCT.ProductVariable (ProductVariableID, ProductID, VariableID, VariableValue) VALUES (NEWID(), @p0, NEWID(), 'Blue')", a);
 
             data.UpdateQuantitySupplierTaked(new List<XElement> { new XElement("Products", new XElement("Product",
                 new XAttribute("PurchaseOrderProductID", line.PurchaseOrderProductID), new XAttribute("Quantity", 3))) });

@@ -19,11 +19,11 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchasePlanning
         static void AddRows(string table, string sku)
         {
             foreach (var (day, month, quantity, entity) in new[] { (3, 1, 10m, "E1"), (9, 1, 20m, "E1"), (2, 2, 15m, "E2") })
-                Db.Exec("INSERT INTO " + table + " (HistoricalConsumptionID, BirthDate, Genre, City, Department, EntityCode, EntityName, EntryNum, EntryDate, " +
-                        "[Day], [Month], [Year], DiagnosisCode, DiagnosisName, ProductSKU, ProductName, ProductSKUHomologation, FunctionalUnitCode, " +
-                        "FunctionalUnitName, Quantity, MeasureUnit) VALUES (NEWID(), '1980-05-01', 'F', 'Bogota', 'Cundinamarca', @e, 'Entity ' + @e, @n, " +
-                        "'2024-01-01', @d, @m, 2024, 'D1', 'Diagnosis', @sku, 'Product ' + @sku, 'H-' + @sku, 'FU', 'Unit', @q, 'UND')",
-                    "@e", entity, "@n", day, "@d", day, "@m", month, "@sku", sku, "@q", quantity);
+                Sql.Exec("INSERT INTO " + table + " (HistoricalConsumptionID, BirthDate, Genre, City, Department, EntityCode, EntityName, EntryNum, EntryDate, " +
+                         "[Day], [Month], [Year], DiagnosisCode, DiagnosisName, ProductSKU, ProductName, ProductSKUHomologation, FunctionalUnitCode, " +
+                         "FunctionalUnitName, Quantity, MeasureUnit) VALUES (NEWID(), '1980-05-01', 'F', 'Bogota', 'Cundinamarca', @p0, 'Entity ' + @p0, @p1, " +
+                         "'2024-01-01', @p2, @p3, 2024, 'D1', 'Diagnosis', @p4, 'Product ' + @p4, 'H-' + @p4, 'FU', 'Unit', @p5, 'UND')",
+                    entity, day, day, month, sku, quantity);
         }
 
         [Fact]

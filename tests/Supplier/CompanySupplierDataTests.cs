@@ -65,7 +65,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Supplier
             Link(companyId, inBidding);
             new CompanySupplierData<CompanySupplier<Guid>>(companyId).Update(new CompanySupplier<Guid> { CompanySupplierID = Link(companyId, inactive) });
             var biddingId = Guid.NewGuid();
-            CompanyAddressDataTests.Exec("INSERT INTO BIDDING.BiddingCategory (BiddingCategoryID, BiddingID, CategoryID) VALUES (@p0, @p1, @p2)", Guid.NewGuid(), biddingId, category.CategoryID);
+            Sql.Exec("INSERT INTO BIDDING.BiddingCategory (BiddingCategoryID, BiddingID, CategoryID) VALUES (@p0, @p1, @p2)", Guid.NewGuid(), biddingId, category.CategoryID);
 
             var active = new CompanySupplierData<CompanySupplier<Guid>>(companyId).GetSupplierActiveByCategory(Guid.NewGuid(), gridOptions: new GridOptions());
             var ofBidding = new CompanySupplierData<CompanySupplier<Guid>>(companyId).GetSupplierActiveByCategory(Guid.NewGuid(), biddingId);

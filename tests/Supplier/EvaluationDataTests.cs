@@ -1,6 +1,5 @@
 using Galsavel.Sinapsis.Core.Domain.Supplier;
 using Galsavel.Sinapsis.Data.SQLServer;
-using Galsavel.Sinapsis.Data.Tests.Company;
 using System;
 using System.Linq;
 using Xunit;
@@ -21,8 +20,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Supplier
         {
             var configurationId = Guid.NewGuid();
             var formulaId = Guid.NewGuid();
-            CompanyAddressDataTests.Exec("DELETE FROM IFF.EvaluationConfiguration; INSERT INTO IFF.EvaluationConfiguration VALUES (@p0, 0.25, 0.5, 0.75)", configurationId);
-            CompanyAddressDataTests.Exec("DELETE FROM Supplier.EvaluationFormula; INSERT INTO Supplier.EvaluationFormula VALUES (@p0, 'A + B')", formulaId);
+            Sql.Exec("DELETE FROM IFF.EvaluationConfiguration; INSERT INTO IFF.EvaluationConfiguration VALUES (@p0, 0.25, 0.5, 0.75)", configurationId);
+            Sql.Exec("DELETE FROM Supplier.EvaluationFormula; INSERT INTO Supplier.EvaluationFormula VALUES (@p0, 'A + B')", formulaId);
             var data = Data();
 
             var configuration = data.Get(Guid.Empty);
@@ -43,7 +42,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Supplier
         public void GetParametersListsTheParameters()
         {
             var name = "P" + Guid.NewGuid();
-            CompanyAddressDataTests.Exec("INSERT INTO Supplier.EvaluationParameter VALUES (@p0, 'Supplier', 'SupplierEmployeesNumber')", name);
+            Sql.Exec("INSERT INTO Supplier.EvaluationParameter VALUES (@p0, 'Supplier', 'SupplierEmployeesNumber')", name);
 
             var parameter = Data().GetParameters().Single(p => p.ParameterName == name);
 
@@ -54,7 +53,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Supplier
         [Fact]
         public void GetWithoutAConfigurationGivesNull()
         {
-            CompanyAddressDataTests.Exec("DELETE FROM IFF.EvaluationConfiguration");
+            Sql.Exec("DELETE FROM IFF.EvaluationConfiguration");
 
             Assert.Null(Data().Get(Guid.Empty));
         }

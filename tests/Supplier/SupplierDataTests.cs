@@ -48,8 +48,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Supplier
             var data = Data();
             supplier.SupplierID = data.Add(supplier).SupplierID;
             // No repository writes the weights that Get reads.
-            CompanyAddressDataTests.Exec("UPDATE IFF.SalesExperience SET SalesExperienceWeight = 1.5 WHERE SalesExperienceID = @p0", supplier.SalesExperience.SalesExperienceID);
-            CompanyAddressDataTests.Exec("UPDATE IFF.Acknowledgment SET AcknowledgmentWeight = 2.5 WHERE AcknowledgmentID = @p0", supplier.Acknowledgment.AcknowledgmentID);
+            Sql.Exec("UPDATE IFF.SalesExperience SET SalesExperienceWeight = 1.5 WHERE SalesExperienceID = @p0", supplier.SalesExperience.SalesExperienceID);
+            Sql.Exec("UPDATE IFF.Acknowledgment SET AcknowledgmentWeight = 2.5 WHERE AcknowledgmentID = @p0", supplier.Acknowledgment.AcknowledgmentID);
 
             var read = data.Get(supplier.SupplierID);
             var byTin = data.Get(supplier.SupplierTIN);
