@@ -8,9 +8,8 @@
 //   parameters `@p type [= default] [OUTPUT|OUT]` (parentheses optional), `AS`, then the body.
 //   Procedure names match case-insensitively, with or without brackets; `dbo` is the default schema.
 // - Any other batch runs statement by statement: CREATE TABLE, CREATE VIEW, seed INSERTs.
-//   Tables in a form SQLite accepts: nvarchar(max), IDENTITY(1,1) (made INTEGER, auto-numbered
-//   when it is the primary key), CLUSTERED, DEFAULT (NEWID()) and REFERENCES [S].[T] (not
-//   enforced) are fine, and a computed column `[X] AS ([Y])` that repeats column Y (typed as Y);
+//   Tables in a form SQLite accepts: nvarchar(max), CLUSTERED, DEFAULT (NEWID()) and
+//   REFERENCES [S].[T] (not enforced) are fine, and a computed column `[X] AS ([Y])` that repeats column Y (typed as Y);
 //   ON [PRIMARY], WITH (...) options, ALTER TABLE, CREATE INDEX are not.
 // - SQLite attaches at most 10 databases, so schemas are not databases: `CREATE TABLE [S].[T]`
 //   (`S.T`; `dbo` for unqualified names) makes the table `[S.T]` (`[T]` for dbo) of the one
@@ -42,7 +41,7 @@
 // write `CAST(SUM(Amount) AS decimal(18,2))`, `CAST(CASE WHEN ... THEN 1 ELSE 0 END AS bit)` where
 // the caller reads a decimal or a bool.
 // T-SQL rewrites (TOP, OFFSET/FETCH, TRUNCATE, CONVERT, ISNULL, '...' + x, ...): see Rewrite().
-// Functions added to SQLite: NEWID(), GETDATE(), GETUTCDATE(), LEN(), SESSION_CONTEXT(key), whose
+// Functions added to SQLite: NEWID(), GETDATE(), SESSION_CONTEXT(key), whose
 // values sp_set_session_context @key, @value sets on the connection until it is reset.
 // XML: `@x.value('xpath', 'type')` on an xml variable becomes XML_VALUE(@x, 'xpath'): the text of
 // the first node the XPath 1.0 path selects (NULL if none); the type is the variable's it goes to.
@@ -137,9 +136,7 @@ class Db
         Exec("PRAGMA foreign_keys = OFF"); // REFERENCES are kept as written, not enforced
         conn.CreateFunction("NEWID", () => Guid.NewGuid().ToString().ToUpperInvariant());
         conn.CreateFunction("GETDATE", () => DateTime.Now.ToString(DateFmt, Inv));
-        conn.CreateFunction("GETUTCDATE", () => DateTime.UtcNow.ToString(DateFmt, Inv));
         conn.CreateFunction("SESSION_CONTEXT", (string k) => Session.TryGetValue(k, out var v) ? Store(v, null) : null);
-        conn.CreateFunction("LEN", (object v) => v == null ? null : (long?)Text(v).TrimEnd(' ').Length);
         conn.CreateFunction("XML_VALUE", (string xml, string path) => XmlValue(xml, path));
         conn.CreateFunction("XML_VALUE", (string xml, string path, string type) =>
             XmlValue(xml, path, true) is var v && SqlType.Parse(type) is var t && (v != "" || t?.N == "nvarchar") ? Store(v, t) : null);
@@ -507,7 +504,6 @@ class Db
         {
             var x = t[i];
             if (x.Is("ISNULL")) t[i] = W("IFNULL");                      // ISNULL(a, b)
-            else if (x.Is("COUNT_BIG")) t[i] = W("COUNT");
             else if (x.Is("OPENJSON")) t[i] = W("json_each");                 // OPENJSON(@j) AS j: j.[key], j.[value], j.[type]
             else if (x.Is("JSON_VALUE")) t[i] = W("json_extract");
             else if (x.Var && At(t, i + 2, "value") && t[i + 1].T == "." && t.ElementAtOrDefault(i + 3)?.T == "(") // @x.value('path', 'type')
@@ -519,11 +515,9 @@ class Db
             }
             else if (x.T == "+" && i > 0 && (t[i - 1].K == 's' || t.ElementAtOrDefault(i + 1)?.K == 's')) t[i] = new('p', "||"); // 'a' + @b
             else if (x.Is("@@ROWCOUNT")) t[i] = W("@__rowcount");
-            else if (x.Is("@@IDENTITY") || x.Is("SCOPE_IDENTITY")) { t[i] = W("last_insert_rowid()"); if (t.ElementAtOrDefault(i + 1)?.T == "(") t.RemoveRange(i + 1, 2); }
             else if (x.Is("CLUSTERED") || x.Is("NONCLUSTERED")) t.RemoveAt(i--);
             else if (x.Is("TRUNCATE") && At(t, i + 1, "TABLE")) { t[i] = W("DELETE"); t[i + 1] = W("FROM"); }
             else if (x.Is("REFERENCES") && i + 3 < t.Count && t[i + 2].T == ".") t.RemoveRange(i + 1, 2);
-            else if (x.K == 'n' && x.T.StartsWith("0x", StringComparison.OrdinalIgnoreCase)) t[i] = new('n', "X'" + x.T[2..] + "'");
             else if (x.Name && i + 2 < t.Count && t[i + 1].T == "." && (i == 0 || t[i - 1].T != ".") && views.Contains(x.Bare + "." + t[i + 2].Bare))
             { t[i + 2] = new('q', "[" + x.Bare + "." + t[i + 2].Bare + "]"); t[i] = W("temp"); }
             else if (x.Name && i + 2 < t.Count && t[i + 1].T == "." && (i == 0 || t[i - 1].T != ".") && tables.Contains(x.Bare + "." + t[i + 2].Bare))
@@ -657,11 +651,6 @@ class Db
             { // [X] AS ([Y]): a computed column that repeats column Y takes Y's type
                 int m = Enumerable.Range(4, i - 4).FirstOrDefault(j => t[j].Name && t[j - 1].T is "(" or "," && t[j].Bare.Equals(t[i + 2].Bare, StringComparison.OrdinalIgnoreCase));
                 if (m > 0) t.InsertRange(i, t.GetRange(m + 1, t[m + 2].T == "(" ? Close(t, m + 2) - m : 1));
-            }
-            if (t[i].Is("IDENTITY") && t[i - 1].Name) // int IDENTITY(1,1) -> INTEGER, SQLite's auto-numbered key when it is the primary key
-            {
-                t[i - 1] = W("INTEGER");
-                t.RemoveRange(i, t.ElementAtOrDefault(i + 1)?.T == "(" ? Close(t, i + 1) - i + 1 : 1);
             }
             if (!(t[i - 1].Name && t[i - 2].T is "(" or "," && t[i].Bare.ToLowerInvariant() is "nvarchar" or "varchar" or "nchar" or "char" or "text" or "ntext" or "sysname" or "uniqueidentifier" or "xml")) continue;
             int k = i + 1 < t.Count && t[i + 1].T == "(" ? Close(t, i + 1) + 1 : i + 1;
