@@ -862,6 +862,16 @@ CREATE TABLE [BIDDING].[BiddinOfferSupplier] (
     [SimulatedExpiration] datetime NULL
 );
 
+-- The awarded offer of each bidding product, by bidding, product and supplier: how contracts and
+-- purchase orders find the price, discount and quantities their supplier was awarded.
+CREATE VIEW [BIDDING].[View_AwardedOffer] AS
+SELECT bp.BiddingID, bp.ProductID, bs.SupplierID, o.AwardedOptionID, o.ProductSupplierProductID, o.Quantity,
+    o.MinimumQuantity, o.Discount, o.Comment
+FROM [BIDDING].[BiddinOfferSupplier] o
+    JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
+    JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+WHERE o.AwardedOptionID IS NOT NULL;
+
 -- The values of a supplier product's variables given with one offer (MakeOffer).
 CREATE TABLE [Supplier].[SupplierProductVariableBiddingOfferSupplier] (
     [SupplierProductVariableBiddingOfferSupplierID] uniqueidentifier NOT NULL PRIMARY KEY,

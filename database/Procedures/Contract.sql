@@ -1129,9 +1129,7 @@ BEGIN
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [IFF].[Category] cat ON cat.CategoryID = p.CategoryID
         LEFT JOIN [IFF].[ContractProductLockReason] lr ON lr.ContractProductLockReasonID = cp.ContractProductLockReasonID
-        LEFT JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = cp.ProductID
-        LEFT JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [Bidding].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = cp.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
@@ -1163,9 +1161,7 @@ BEGIN
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [IFF].[Category] cat ON cat.CategoryID = p.CategoryID
         LEFT JOIN [IFF].[ContractProductLockReason] lr ON lr.ContractProductLockReasonID = cp.ContractProductLockReasonID
-        LEFT JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = cp.ProductID
-        LEFT JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [Bidding].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = cp.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
@@ -1196,9 +1192,7 @@ BEGIN
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [IFF].[Category] cat ON cat.CategoryID = p.CategoryID
         LEFT JOIN [IFF].[ContractProductLockReason] lr ON lr.ContractProductLockReasonID = cp.ContractProductLockReasonID
-        LEFT JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = cp.ProductID
-        LEFT JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [Bidding].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = cp.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
@@ -1232,9 +1226,7 @@ BEGIN
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [IFF].[Category] cat ON cat.CategoryID = p.CategoryID
         LEFT JOIN [IFF].[ContractProductLockReason] lr ON lr.ContractProductLockReasonID = cp.ContractProductLockReasonID
-        LEFT JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = cp.ProductID
-        LEFT JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [Bidding].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = cp.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID

@@ -23,9 +23,7 @@ BEGIN
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [IFF].[Category] cat ON cat.CategoryID = p.CategoryID
         LEFT JOIN [IFF].[ContractProductLockReason] lr ON lr.ContractProductLockReasonID = cp.ContractProductLockReasonID
-        LEFT JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = cp.ProductID
-        LEFT JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [Bidding].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = cp.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
@@ -59,9 +57,7 @@ BEGIN
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [IFF].[Category] cat ON cat.CategoryID = p.CategoryID
         LEFT JOIN [IFF].[ContractProductLockReason] lr ON lr.ContractProductLockReasonID = cp.ContractProductLockReasonID
-        LEFT JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = cp.ProductID
-        LEFT JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [Bidding].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = cp.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
@@ -496,9 +492,7 @@ BEGIN
         JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         LEFT JOIN [Contract].[ContractProduct] cp ON cp.ContractID = po.ContractID AND cp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE pop.PurchaseOrderProductID = @PurchaseOrderProductID;
 END
@@ -523,9 +517,7 @@ BEGIN
         JOIN [Supplier].[Supplier] s ON s.SupplierID = c.SupplierID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE pop.PurchaseOrderID = @PurchaseOrderID AND pop.StatusProduct = CASE WHEN @Reject = 1 THEN 0 ELSE 1 END
     ORDER BY p.ProductName;
@@ -554,9 +546,7 @@ BEGIN
         JOIN [Supplier].[Supplier] s ON s.SupplierID = c.SupplierID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE pop.PurchaseOrderID = @PurchaseOrderID AND pop.StatusProduct = CASE WHEN @Reject = 1 THEN 0 ELSE 1 END
     ORDER BY p.ProductName
@@ -579,9 +569,7 @@ BEGIN
         JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = c.SupplierID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE po.ContractID = @ContractID
     ORDER BY po.PurchaseOrderCode, p.ProductName;
@@ -607,9 +595,7 @@ BEGIN
         JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = c.SupplierID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE po.ContractID = @ContractID
     ORDER BY po.PurchaseOrderCode, p.ProductName
@@ -634,9 +620,7 @@ BEGIN
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [Contract].[ContractProduct] cp ON cp.ContractID = po.ContractID AND cp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
         AND (@PurchaseOrderID IS NULL OR @PurchaseOrderID = '00000000-0000-0000-0000-000000000000' OR po.PurchaseOrderID = @PurchaseOrderID)
@@ -662,9 +646,7 @@ BEGIN
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [Contract].[ContractProduct] cp ON cp.ContractID = po.ContractID AND cp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
         AND (@PurchaseOrderID IS NULL OR @PurchaseOrderID = '00000000-0000-0000-0000-000000000000' OR po.PurchaseOrderID = @PurchaseOrderID)
@@ -688,9 +670,7 @@ BEGIN
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [Contract].[ContractProduct] cp ON cp.ContractID = po.ContractID AND cp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
         AND (@PurchaseOrderID IS NULL OR @PurchaseOrderID = '00000000-0000-0000-0000-000000000000' OR po.PurchaseOrderID = @PurchaseOrderID)
@@ -718,9 +698,7 @@ BEGIN
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
         LEFT JOIN [Contract].[ContractProduct] cp ON cp.ContractID = po.ContractID AND cp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
         AND (@PurchaseOrderID IS NULL OR @PurchaseOrderID = '00000000-0000-0000-0000-000000000000' OR po.PurchaseOrderID = @PurchaseOrderID)
@@ -746,9 +724,7 @@ BEGIN
         JOIN [Supplier].[Supplier] s ON s.SupplierID = c.SupplierID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         LEFT JOIN [IFF].[Manufacturer] m ON m.ManufacturerID = p.ManufacturerID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE pop.PurchaseOrderID = @PurchaseOrderID
     ORDER BY p.ProductName;
@@ -844,9 +820,7 @@ BEGIN
         JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[LogisticCompany] lc ON lc.LogisticCompanyID = d.LogisticCompanyID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE pop.PurchaseOrderID = @PurchaseOrderID
     ORDER BY d.PurchaseOrderProductDeliveryDate DESC;
@@ -869,9 +843,7 @@ BEGIN
         JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[LogisticCompany] lc ON lc.LogisticCompanyID = d.LogisticCompanyID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE pop.PurchaseOrderID = @PurchaseOrderID
     ORDER BY d.PurchaseOrderProductDeliveryDate DESC;
@@ -893,9 +865,7 @@ BEGIN
         JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         LEFT JOIN [IFF].[LogisticCompany] lc ON lc.LogisticCompanyID = d.LogisticCompanyID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE d.PurchaseOrderProductID = @PurchaseOrderProductID
     ORDER BY d.PurchaseOrderProductDeliveryDate;
@@ -920,9 +890,7 @@ BEGIN
         JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         LEFT JOIN [IFF].[LogisticCompany] lc ON lc.LogisticCompanyID = d.LogisticCompanyID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE d.PurchaseOrderProductID = @PurchaseOrderProductID
     ORDER BY d.PurchaseOrderProductDeliveryDate
@@ -945,9 +913,7 @@ BEGIN
         JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
         JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE c.SupplierID = @SupplierID
         AND (@PurchaseOrderID IS NULL OR @PurchaseOrderID = '00000000-0000-0000-0000-000000000000' OR po.PurchaseOrderID = @PurchaseOrderID)
@@ -1052,9 +1018,7 @@ BEGIN
         JOIN [IFF].[Currency] cur ON cur.CurrencyID = c.CurrencyID
         JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
         JOIN [IFF].[TypeSaleTax] t ON t.TypeSaleTaxID = p.TypeSaleTaxID
-        LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID AND bp.ProductID = pop.ProductID
-        LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
         LEFT JOIN [Supplier].[SupplierProduct] sp ON sp.SupplierProductID = psp.SupplierProductID
     WHERE po.PurchaseOrderCode = @PurchaseOrderCode
