@@ -381,11 +381,16 @@ CREATE TABLE [Membership].[AuditEntityCompany] (
     [AuditEntityAdvance] bit NOT NULL
 );
 
--- An audited entity's table (DAOAudit reads <Schema>.<Entity> by <Entity>ID):
--- Entity.ProyectoTrabajoGrado, whose schema is dbo.
+-- Audited entities' tables (DAOAudit reads <Schema>.<Entity> by <Entity>ID):
+-- Entity.ProyectoTrabajoGrado, whose schema is dbo, and Entity.Seguro, whose schema is Person.
 CREATE TABLE [dbo].[ProyectoTrabajoGrado] (
     [ProyectoTrabajoGradoID] uniqueidentifier NOT NULL PRIMARY KEY,
     [ProyectoTrabajoGradoName] nvarchar(100) NOT NULL
+);
+
+CREATE TABLE [Person].[Seguro] (
+    [SeguroID] uniqueidentifier NOT NULL PRIMARY KEY,
+    [SeguroName] nvarchar(100) NOT NULL
 );
 
 -- Team: teams and their members (issue 8).

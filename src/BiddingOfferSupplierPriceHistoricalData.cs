@@ -124,8 +124,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
         }
 
         /// <summary>
-        /// Returns a new, empty T both when the key is found and when no row comes back, so the
-        /// caller cannot tell the two cases apart.
+        /// Returns the row of the key, or a new, empty T when no row comes back.
         /// </summary>
         public override T Get(Guid identifer)
         {
@@ -149,6 +148,11 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                     {
                         while (reader.Read())
                         {
+                            BiddingProduct.BiddingOfferSupplierPriceHistoricalID = reader.GetSqlGuid(reader.GetOrdinal("BiddingOfferSupplierPriceHistoricalID")).Value;
+                            BiddingProduct.BiddingOfferSupplierPriceHistoricalPrice = reader.GetSqlMoney(reader.GetOrdinal("BiddingOfferSupplierPriceHistoricalPrice")).Value;
+                            BiddingProduct.BiddingOfferSupplierPriceHistoricalDate = reader.GetSqlDateTime(reader.GetOrdinal("BiddingOfferSupplierPriceHistoricalDate")).Value;
+                            BiddingProduct.BiddingSupplier.Supplier = new Supplier<Guid> { SupplierID = reader.GetSqlGuid(reader.GetOrdinal("SupplierID")).Value };
+                            BiddingProduct.BiddingProduct = new BiddingProduct<Guid> { BiddingProductID = reader.GetSqlGuid(reader.GetOrdinal("BiddingProductID")).Value };
                             return BiddingProduct;
                         }
                     }
@@ -189,6 +193,11 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                         while (reader.Read())
                         {
                             T pm = new T();
+                            pm.BiddingOfferSupplierPriceHistoricalID = reader.GetSqlGuid(reader.GetOrdinal("BiddingOfferSupplierPriceHistoricalID")).Value;
+                            pm.BiddingOfferSupplierPriceHistoricalPrice = reader.GetSqlMoney(reader.GetOrdinal("BiddingOfferSupplierPriceHistoricalPrice")).Value;
+                            pm.BiddingOfferSupplierPriceHistoricalDate = reader.GetSqlDateTime(reader.GetOrdinal("BiddingOfferSupplierPriceHistoricalDate")).Value;
+                            pm.BiddingSupplier.Supplier = new Supplier<Guid> { SupplierID = reader.GetSqlGuid(reader.GetOrdinal("SupplierID")).Value };
+                            pm.BiddingProduct = new BiddingProduct<Guid> { BiddingProductID = reader.GetSqlGuid(reader.GetOrdinal("BiddingProductID")).Value };
                             if (gridOptions != null)
                             {
                                 // Each row repeats the same overall count in "Rows", so the last
@@ -209,8 +218,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             };
         }
         /// <summary>
-        /// When gridOptions is null the by-bidding procedure runs; otherwise AddFilter must supply
-        /// the command text, because here it is set to null.
+        /// When gridOptions is null the by-bidding procedure runs; otherwise its paged twin with
+        /// the filter parameters of AddFilter.
         /// </summary>
         public GridResult<T> GetListByIdOptionTwo(Guid identifer, GridOptions gridOptions = null)
 
@@ -234,7 +243,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 }
                 
                 this.Open();
-                string commnad = gridOptions != null? null : "Bidding.prcGetBiddingOfferSupplierPriceHistoricalByBidding";
+                string commnad = gridOptions != null? "Bidding.prcGetBiddingOfferSupplierPriceHistoricalByBiddingPaginado" : "Bidding.prcGetBiddingOfferSupplierPriceHistoricalByBidding";
                 SqlCommand command = new SqlCommand(commnad, _conn, null)
                 { CommandType = CommandType.StoredProcedure };
                 if (gridOptions != null)
@@ -320,11 +329,13 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             {
                 this.Open();
 
-                // Unlike the by-bidding list, AddFilter is never called here, so a non-null
-                // gridOptions leaves the command text null.
-                string commnad = gridOptions != null ? null : "Bidding.prcGetBiddingOfferSupplierPriceHistoricalBySupplier";
+                string commnad = gridOptions != null ? "Bidding.prcGetBiddingOfferSupplierPriceHistoricalBySupplierPaginado" : "Bidding.prcGetBiddingOfferSupplierPriceHistoricalBySupplier";
                 SqlCommand command = new SqlCommand(commnad, _conn, null)
                 { CommandType = CommandType.StoredProcedure };
+                if (gridOptions != null)
+                {
+                    command = AddFilter(gridOptions, command);
+                }
 
                 command.Parameters.AddRange(param);
                 // The timeout is given in seconds, so 3600 lets this query run for up to an hour

@@ -214,9 +214,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 new SqlParameter("@BiddingID", identifer),
 
             };
-            // No procedure name is given for the paged case, so a call with grid options builds a
-            // command with no text.
-            var procedure = (!(gridOptions is null)) ? null : "Bidding.prcGetBiddingPodiumCriteriaByBidding"; 
+            var procedure = (!(gridOptions is null)) ? "Bidding.prcGetBiddingPodiumCriteriaByBiddingPaginado" : "Bidding.prcGetBiddingPodiumCriteriaByBidding"; 
 
             using (_conn)
             {

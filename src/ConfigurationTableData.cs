@@ -28,10 +28,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
 
             string spName = string.Empty;
-            // With gridOptions the command text is null, so only the gridOptions == null path
-            // reaches a procedure.
             if (gridOptions != null)
-                spName = null;
+                spName = "IFF.prcGetConfigurationTablePaginado";
             else
                 spName = "IFF.prcGetConfigurationTable";
 

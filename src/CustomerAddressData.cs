@@ -348,10 +348,10 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             if (null == gridOptions)
                             {
                                 int commaIndex = customerAddress.AddressNumber.IndexOf(',');
-                                // With "Calle 5, Centro", commaIndex is 7 and Substring(0, 6)
-                                // gives "Calle ", which also drops the character just before the
-                                // comma; a comma at position 0 or no comma keeps the whole text.
-                                customerAddress.CustomerAddressAux = commaIndex > 0 ? customerAddress.AddressNumber.Substring(0, commaIndex - 1) : customerAddress.AddressNumber;
+                                // With "Calle 5, Centro", commaIndex is 7 and Substring(0, 7)
+                                // gives "Calle 5", the text before the comma; a comma at position
+                                // 0 or no comma keeps the whole text.
+                                customerAddress.CustomerAddressAux = commaIndex > 0 ? customerAddress.AddressNumber.Substring(0, commaIndex) : customerAddress.AddressNumber;
                                 customerAddress.Customer = new Customer<Guid>
                                 {
                                     CustomerName = reader.GetSqlString(reader.GetOrdinal("CustomerName")).Value

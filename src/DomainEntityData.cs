@@ -56,8 +56,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             data.DomainEntityID = reader.GetSqlGuid(reader.GetOrdinal("DomainEntityID")).Value;
                             data.DomainEntityName = reader.GetSqlString(reader.GetOrdinal("DomainEntityName")).Value;
                             data.DomainEntityDescription = reader.GetSqlString(reader.GetOrdinal("DomainEntityDescription")).Value;
-                            // DomainEntityParentID has no NULL check here, so a root entity with a
-                            // NULL parent throws.
+                            // DomainEntityParentID has no NULL check here; the procedure gives a
+                            // root entity the empty Guid as its parent.
                             data.DomainEntityParentID = reader.GetSqlGuid(reader.GetOrdinal("DomainEntityParentID")).Value;
                             data.DomainEntityAlias = reader.GetSqlString(reader.GetOrdinal("DomainEntityAlias")).Value;
                             data.Modulo = reader.GetSqlString(reader.GetOrdinal("Modulo")).Value;

@@ -191,7 +191,7 @@ where T : PurchaseOrderProductDetail<Guid>, new()
             {
                 Open();
 
-                string storedProcudure = gridOptions == null ? "PurchaseOrder.prcGetProductsPurchaseOrdersSended" : "PurchaseOrder.";
+                string storedProcudure = gridOptions == null ? "PurchaseOrder.prcGetProductsPurchaseOrdersSended" : "PurchaseOrder.prcGetProductsPurchaseOrdersSendedPaginado";
                 SqlCommand sqlCommand = new SqlCommand(storedProcudure, _conn) { CommandType = CommandType.StoredProcedure };
 
                 if (gridOptions != null)
@@ -214,6 +214,10 @@ where T : PurchaseOrderProductDetail<Guid>, new()
                         while (dataReader.Read())
                         {
                             Guid PurchaseOrderProductID = dataReader.GetSqlGuid(dataReader.GetOrdinal("PurchaseOrderProductID")).Value;
+                            if (gridOptions != null)
+                            {
+                                count = dataReader.GetSqlInt32(dataReader.GetOrdinal("Rows")).Value;
+                            }
 
                             // Rows that repeat a PurchaseOrderProductID already in the list are
                             // skipped, so only the first row per purchase-order product is kept
@@ -267,7 +271,7 @@ where T : PurchaseOrderProductDetail<Guid>, new()
                 }
             }
 
-            // Total is always 0 here, because count is never assigned in this method.
+            // Without grid options Total stays 0.
             return new GridResult<T>
             {
                 Data = internalData,
@@ -289,7 +293,7 @@ where T : PurchaseOrderProductDetail<Guid>, new()
             {
                 Open();
 
-                string storedProcudure = gridOptions == null ? "PurchaseOrder.prcGetProductsPurchaseOrdersSendedandReceived" : "PurchaseOrder.";
+                string storedProcudure = gridOptions == null ? "PurchaseOrder.prcGetProductsPurchaseOrdersSendedandReceived" : "PurchaseOrder.prcGetProductsPurchaseOrdersSendedandReceivedPaginado";
                 SqlCommand sqlCommand = new SqlCommand(storedProcudure, _conn) { CommandType = CommandType.StoredProcedure };
 
                 if (gridOptions != null)
@@ -310,6 +314,10 @@ where T : PurchaseOrderProductDetail<Guid>, new()
                         while (dataReader.Read())
                         {
                             Guid PurchaseOrderProductID = dataReader.GetSqlGuid(dataReader.GetOrdinal("PurchaseOrderProductID")).Value;
+                            if (gridOptions != null)
+                            {
+                                count = dataReader.GetSqlInt32(dataReader.GetOrdinal("Rows")).Value;
+                            }
 
                             // Rows that repeat a PurchaseOrderProductID already in the list are
                             // skipped, so only the first row per purchase-order product is kept
@@ -369,7 +377,7 @@ where T : PurchaseOrderProductDetail<Guid>, new()
                 }
             }
 
-            // Total stays 0 because count is never set in this method.
+            // Without grid options Total stays 0.
             return new GridResult<T>
             {
                 Data = internalData,
@@ -471,7 +479,7 @@ where T : PurchaseOrderProductDetail<Guid>, new()
             using (_conn)
             {
                 Open();
-                string storedProcudure = gridOptions == null ? "PurchaseOrder.prcGetProductsPurchaseOrdersBySupplierForSend" : "PurchaseOrder.";
+                string storedProcudure = gridOptions == null ? "PurchaseOrder.prcGetProductsPurchaseOrdersBySupplierForSend" : "PurchaseOrder.prcGetProductsPurchaseOrdersBySupplierForSendPaginado";
                 SqlCommand sqlCommand = new SqlCommand(storedProcudure, _conn) { CommandType = CommandType.StoredProcedure };
 
                 if (gridOptions != null)

@@ -118,9 +118,7 @@ GO
 -- As Prc_ActualizaEstadoPublicada, one page of the biddings moved.
 CREATE PROCEDURE [BIDDING].[Prc_ActualizaEstadoPublicadaPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     DECLARE @Publish uniqueidentifier = (SELECT TOP (1) BiddingStatusID FROM [IFF].[BiddingStatus] WHERE BiddingStatusPublish = 1 ORDER BY BiddingStatusOrder);
@@ -160,8 +158,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetbiddingFilterPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingStatusID uniqueidentifier = NULL,
     @CategoryID uniqueidentifier = NULL
 AS
@@ -220,8 +216,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetProductsByCategoryPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingID uniqueidentifier
 AS
 BEGIN
@@ -249,8 +243,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetProductsforBiddingCreatePaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingWorkDataUserID uniqueidentifier
 AS
 BEGIN
@@ -308,9 +300,7 @@ GO
 
 CREATE PROCEDURE [BIDDING].[prcGetBiddingCategoryPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT BiddingCategoryID, BiddingID, CategoryID, COUNT(*) OVER () AS [Rows]
@@ -334,8 +324,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetBiddingCategoryByBiddingPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingID uniqueidentifier
 AS
 BEGIN
@@ -351,8 +339,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetBiddingCategoryPaginadoByBidding]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingID uniqueidentifier
 AS
 BEGIN
@@ -410,9 +396,7 @@ GO
 
 CREATE PROCEDURE [BIDDING].[prcGetBiddingCustomerPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT BiddingCustomerID, BiddingID, CustomerID, COUNT(*) OVER () AS [Rows]
@@ -436,8 +420,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetBiddingCustomerByBiddingPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingID uniqueidentifier
 AS
 BEGIN
@@ -461,8 +443,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetBiddingCustomerByCustomerPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CustomerID uniqueidentifier
 AS
 BEGIN
@@ -490,8 +470,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetBiddingCustomerListParentPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CustomerID uniqueidentifier = NULL,
     @BiddingID uniqueidentifier = NULL
 AS
@@ -566,9 +544,7 @@ GO
 
 CREATE PROCEDURE [BIDDING].[prcGetBiddingPodiumCriteriaPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT BiddingPodiumCriteriaID, BiddingID, PodiumCriteriaID, COUNT(*) OVER () AS [Rows]
@@ -590,6 +566,24 @@ BEGIN
         JOIN [IFF].[PodiumCriteria] pc ON pc.PodiumCriteriaID = bpc.PodiumCriteriaID
     WHERE bpc.BiddingID = @BiddingID
     ORDER BY pc.PodiumCriteriaName;
+END
+GO
+
+CREATE PROCEDURE [BIDDING].[prcGetBiddingPodiumCriteriaByBiddingPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @BiddingID uniqueidentifier
+AS
+BEGIN
+    SELECT bpc.BiddingPodiumCriteriaID, bpc.BiddingPodiumCriteriaWeight, b.BiddingID, b.BiddingCode, b.BiddingName, pc.PodiumCriteriaID,
+        pc.PodiumCriteriaName, bpc.BiddingPodiumCriteriaFirstUnequal, bpc.BiddingPodiumCriteriaSecondUnequal, pc.PodiumCriteriaValue,
+        COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddingPodiumCriteria] bpc
+        JOIN [BIDDING].[Bidding] b ON b.BiddingID = bpc.BiddingID
+        JOIN [IFF].[PodiumCriteria] pc ON pc.PodiumCriteriaID = bpc.PodiumCriteriaID
+    WHERE bpc.BiddingID = @BiddingID
+    ORDER BY pc.PodiumCriteriaName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
 END
 GO
 
@@ -656,8 +650,6 @@ GO
 CREATE PROCEDURE [BIDDING].[prcGetBiddingWorkDataListParentPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingWorkDataEntity nvarchar(100) = NULL,
     @BiddingWorkDataUserID uniqueidentifier,
     @BiddingWorkDataID uniqueidentifier = NULL
@@ -781,9 +773,7 @@ GO
 
 CREATE PROCEDURE [BIDDING].[prcGetBiddingOfferSupplierPriceHistoricalPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT BiddingOfferSupplierPriceHistoricalID, BiddingProductID, SupplierID, BiddingOfferSupplierPriceHistoricalPrice,
@@ -810,6 +800,24 @@ BEGIN
 END
 GO
 
+CREATE PROCEDURE [BIDDING].[prcGetBiddingOfferSupplierPriceHistoricalByBiddingPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @BiddingID uniqueidentifier
+AS
+BEGIN
+    SELECT h.BiddingOfferSupplierPriceHistoricalID, h.SupplierID, s.SupplierName, p.ProductSKU, p.ProductName, h.BiddingProductID,
+        h.BiddingOfferSupplierPriceHistoricalPrice, h.BiddingOfferSupplierPriceHistoricalDate, COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddingOfferSupplierPriceHistorical] h
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = h.BiddingProductID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
+        JOIN [SUPPLIER].[Supplier] s ON s.SupplierID = h.SupplierID
+    WHERE bp.BiddingID = @BiddingID
+    ORDER BY p.ProductSKU, h.BiddingOfferSupplierPriceHistoricalDate DESC
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
 -- A supplier's prices, of one product line when @BiddingProductID is not empty.
 CREATE PROCEDURE [BIDDING].[prcGetBiddingOfferSupplierPriceHistoricalBySupplier]
     @SupplierID uniqueidentifier,
@@ -826,6 +834,24 @@ BEGIN
 END
 GO
 
+CREATE PROCEDURE [BIDDING].[prcGetBiddingOfferSupplierPriceHistoricalBySupplierPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SupplierID uniqueidentifier,
+    @BiddingProductID uniqueidentifier = NULL
+AS
+BEGIN
+    SELECT h.BiddingOfferSupplierPriceHistoricalID, h.BiddingOfferSupplierPriceHistoricalPrice, h.BiddingOfferSupplierPriceHistoricalDate,
+        h.SupplierID, bp.BiddingID, h.BiddingProductID, COUNT(*) OVER () AS [Rows]
+    FROM [BIDDING].[BiddingOfferSupplierPriceHistorical] h
+        JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = h.BiddingProductID
+    WHERE h.SupplierID = @SupplierID
+        AND (ISNULL(@BiddingProductID, '00000000-0000-0000-0000-000000000000') = '00000000-0000-0000-0000-000000000000' OR h.BiddingProductID = @BiddingProductID)
+    ORDER BY h.BiddingOfferSupplierPriceHistoricalDate DESC
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
 -- The contracts made from a bidding (Contract.Contract rows of @BiddingID).
 CREATE PROCEDURE [Bidding].[prcGetContractsByBidding]
     @BiddingID uniqueidentifier
@@ -838,8 +864,6 @@ GO
 CREATE PROCEDURE [Bidding].[prcGetContractsByBiddingPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingID uniqueidentifier
 AS
 BEGIN
@@ -934,9 +958,7 @@ GO
 
 CREATE PROCEDURE [Bidding].[prcGetbiddinoffersupplierPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT b.BiddingName, bs.BiddingSupplierID, s.SupplierID, s.SupplierName, p.ProductID, p.ProductName,
@@ -973,9 +995,7 @@ GO
 CREATE PROCEDURE [Bidding].[prcGetBiddingProductParentPaginado]
     @BiddingID uniqueidentifier,
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT p.ProductID, p.ProductName, COUNT(*) OVER () AS [Rows]
@@ -1114,9 +1134,7 @@ CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_INSXML_BOSPaginado]
     @xmlElements xml,
     @Token uniqueidentifier,
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     DELETE FROM [Temporary].[BiddingOfferSupplier] WHERE Token = @Token;
@@ -1156,9 +1174,7 @@ CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_INSXML_MasivoPaginado]
     @xmlElements xml,
     @Token uniqueidentifier,
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     DELETE FROM [Temporary].[BiddingOfferSupplier] WHERE Token = @Token;
@@ -1352,7 +1368,7 @@ GO
 
 -- Every offer of a bidding (@ProductID: of one product), one row per offer and variable value.
 -- ControlKey is the bidding product's id and ControlKeyProductQuality the supplier product link's;
--- the awarded options have no icon in this database.
+-- the awarded option's icon is its AwardedOptionPrent.
 CREATE PROCEDURE [Bidding].[prcGetBiddingProductParent_Massive_Indv]
     @BiddingID uniqueidentifier,
     @ProductID uniqueidentifier = NULL
@@ -1374,7 +1390,7 @@ BEGIN
         b.BiddingID, b.BiddingCode, b.BiddingName, b.BiddingIsPrivate, b.BiddingHasEndPrice, b.BiddingComment,
         b.BiddingStartDate, b.BiddingEndDate, cu.CurrencyID, cu.CurrencyCode, cu.CurrencyName,
         pm.PaymentMethodID, pm.PaymentMethodName, st.BiddingStatusName, pum.PurchaseMethodName,
-        ao.AwardedOptionID, ao.AwardedOptionName, NULL AS AwardedOptionIcon, ao.AwardedOptionPosition
+        ao.AwardedOptionID, ao.AwardedOptionName, ao.AwardedOptionPrent AS AwardedOptionIcon, ao.AwardedOptionPosition
     FROM [BIDDING].[BiddinOfferSupplier] o
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
         JOIN [BIDDING].[Bidding] b ON b.BiddingID = bp.BiddingID
@@ -1438,9 +1454,7 @@ CREATE PROCEDURE [Bidding].[prc_GetProductsToOfferPaginado]
     @BiddingSupplierID uniqueidentifier,
     @Rehabilitate bit = 0,
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT bp.BiddingProductID, vb.SupplierProductVariableBiddingOfferSupplierID, bp.BiddingProductID AS BiddingProductIDByBidding,
@@ -1492,9 +1506,7 @@ GO
 CREATE PROCEDURE [Bidding].[prc_GetProductsOfferPaginado]
     @BiddingSupplierID uniqueidentifier,
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT p.ProductID, p.ProductSKU, p.ProductName, p.ProductLookUp,
@@ -1524,9 +1536,7 @@ GO
 CREATE PROCEDURE [Bidding].[prc_GetProductsNotOfferPaginado]
     @BiddingSupplierID uniqueidentifier,
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT p.ProductID, p.ProductSKU, p.ProductName, p.ProductLookUp, bp.BiddingProductQuantity, COUNT(*) OVER () AS [Rows]

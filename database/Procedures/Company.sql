@@ -68,9 +68,7 @@ GO
 
 CREATE PROCEDURE [Company].[prcGetCompanyAddressPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT CompanyAddressID, CompanyID, CompanyAddressDescription, PurposeID, AddressNumber, CityID,
@@ -95,8 +93,6 @@ GO
 CREATE PROCEDURE [Company].[prcGetCompanyAddressListByCompanyPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CompanyID uniqueidentifier
 AS
 BEGIN
@@ -172,9 +168,7 @@ GO
 
 CREATE PROCEDURE [Company].[prcGetCompanyContactPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT CompanyContactID, CompanyID, CompanyContactDecripcion, ContactTypeID, CompanyContactAdress,
@@ -199,8 +193,6 @@ GO
 CREATE PROCEDURE [Company].[prcGetCompanyContactListByCompanyPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CompanyID uniqueidentifier
 AS
 BEGIN
@@ -255,8 +247,6 @@ GO
 CREATE PROCEDURE [Company].[prcGetSupplierActiveByCategory]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @Usuario uniqueidentifier = NULL,
     @Entidad nvarchar(200) = NULL,
     @BiddingID uniqueidentifier = NULL
@@ -301,8 +291,6 @@ GO
 CREATE PROCEDURE [Company].[prcGetCompanySupplierByStatePaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CompanySupplierState bit,
     @TypeFilter nvarchar(10) = N'name',
     @DeleteSupplier bit = 0,

@@ -44,8 +44,6 @@ GO
 CREATE PROCEDURE [Concurrence].[prcGetConcurrenceByCodePaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @Code nvarchar(100)
 AS
 BEGIN

@@ -137,9 +137,7 @@ GO
 
 CREATE PROCEDURE [Contract].[prcGetContractTestPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT c.ContractID, c.ContractCode, c.ContractName, c.ContractComments, c.BiddingID, c.SupplierID,
@@ -180,8 +178,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractListFilterPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractStatusID uniqueidentifier
 AS
 BEGIN
@@ -224,8 +220,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractsforCreatePaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingID uniqueidentifier
 AS
 BEGIN
@@ -268,8 +262,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractSupplierByContractandSupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @ContractID uniqueidentifier
 AS
@@ -318,8 +310,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractsBySupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @ContractSupplierStatusID uniqueidentifier = NULL,
     @Tipo nvarchar(50) = NULL
@@ -373,9 +363,7 @@ GO
 
 CREATE PROCEDURE [Contract].[prcGetContractListPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT c.ContractID, c.ContractName, c.ContractStartDate, c.ContractEndDate, cu.CurrencyName, pm.PaymentMethodName,
@@ -407,8 +395,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractsByBiddingPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @BiddingID uniqueidentifier,
     @ContractID uniqueidentifier = NULL
 AS
@@ -490,9 +476,7 @@ GO
 
 CREATE PROCEDURE [Contract].[prcGetContractBlockPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ContractBlockID, ContractID, ContractParentID, GenerateContractReasonID, GenerateContractReasonComment, [User], Block,
@@ -517,8 +501,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractBlockByContractPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -544,8 +526,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractBlockPaginadoByContractPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -580,8 +560,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractBlockByContractParentandProductPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier,
     @ProductID uniqueidentifier
 AS
@@ -650,9 +628,7 @@ GO
 
 CREATE PROCEDURE [Contract].[prcGetContractCategoryPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ContractCategoryID, ContractID, CategoryID, COUNT(*) OVER () AS [Rows]
@@ -677,8 +653,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractCategoryByContractPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -694,8 +668,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractCategoryPaginadoByContract]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -756,9 +728,7 @@ GO
 
 CREATE PROCEDURE [Contract].[prcGetContractCustomerPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ContractCustomerID, ContractID, CustomerID, COUNT(*) OVER () AS [Rows]
@@ -783,8 +753,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractCustomerByContractPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -808,8 +776,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractCustomerByCustomerPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CustomerID uniqueidentifier
 AS
 BEGIN
@@ -839,8 +805,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractCustomerListParentPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CustomerID uniqueidentifier,
     @ContractID uniqueidentifier = NULL
 AS
@@ -903,9 +867,7 @@ GO
 
 CREATE PROCEDURE [Contract].[prcGetJoinContractPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT JoinContractID, Contract_PrincipalID, Contract_JoinID, COUNT(*) OVER () AS [Rows]
@@ -927,8 +889,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetJoinContractsByContractPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -955,8 +915,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetJoinContractsByContract_ProductsPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -1050,9 +1008,7 @@ GO
 
 CREATE PROCEDURE [Contract].[prcGetContractProductPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ContractProductID, ContractID, ProductID, ContractProductQuantity, ISNULL(ContractProductComment, '') AS ContractProductComment,
@@ -1085,8 +1041,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractProductByContractPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -1141,8 +1095,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetProductsContractsBySupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @ContractID uniqueidentifier = NULL
 AS
@@ -1205,8 +1157,6 @@ GO
 CREATE PROCEDURE [Contract].[prcGetProductsContractsByProductPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @ContractID uniqueidentifier = NULL,
     @ProductID uniqueidentifier
@@ -1246,9 +1196,7 @@ CREATE PROCEDURE [Contract].[prcGetContractsExtraforCreate]
     @ProductID uniqueidentifier = NULL,
     @TipoConsulta nvarchar(100) = NULL,
     @Page int = NULL,
-    @PageSize int = NULL,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = NULL
 AS
 BEGIN
     SELECT s.SupplierID, s.SupplierName, s.SupplierTIN, s.SupplierFundationDate, p.ProductID, p.ProductSKU,

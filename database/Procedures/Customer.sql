@@ -64,9 +64,7 @@ GO
 
 CREATE PROCEDURE [Customer].[prcGetCustomerPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT CustomerID, CustomerTINNumber, CustomerName, CorporateSectorID, CustomerState, IntegrationModeID,
@@ -152,8 +150,6 @@ GO
 CREATE PROCEDURE [Customer].[prcGetCustomerAddressPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CustomerId uniqueidentifier = NULL
 AS
 BEGIN
@@ -250,8 +246,6 @@ GO
 CREATE PROCEDURE [Customer].[prcGetCustomerContactPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @CustomerId uniqueidentifier = NULL
 AS
 BEGIN

@@ -16,9 +16,7 @@ GO
 
 CREATE PROCEDURE [Feature].[prcGetFeatureConfigurationCompanyPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT fc.FeatureConfigurationCompanyID AS CurrencyID, fc.FeatureConfigurationID, f.FeatureConfigurationName,
@@ -38,9 +36,7 @@ GO
 CREATE PROCEDURE [Feature].[prcGetFeatureConfigurationCompany]
     @FeatureConfigurationName nvarchar(100) = NULL,
     @Page int = NULL,
-    @PageSize int = NULL,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = NULL
 AS
 BEGIN
     SELECT f.FeatureConfigurationID, f.FeatureConfigurationName, f.FeatureConfigurationDescription,

@@ -1,7 +1,7 @@
 -- Procedures of the IFF schema. Conventions of every schema's file:
 -- *_ADD gives a new id to its InputOutput id when it comes in empty; *_ADD, *_UPD and *_DEL
--- return the rows they change. Paged lists take the @Page (1-based), @PageSize, @SortField and
--- @SortDirection that BaseData.AddFilter sends and repeat the total in a [Rows] column.
+-- return the rows they change. Paged lists take the @Page (1-based) and @PageSize
+-- that BaseData.AddFilter sends and repeat the total in a [Rows] column.
 
 CREATE PROCEDURE [IFF].[prcCountry_ADD]
     @CountryID uniqueidentifier = NULL OUTPUT,
@@ -47,9 +47,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetCountryPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT CountryID, CountryName, COUNT(*) OVER () AS [Rows]
@@ -105,9 +103,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetCurrencyPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT CurrencyID, CurrencyCode, CurrencyName, COUNT(*) OVER () AS [Rows]
@@ -163,9 +159,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPaymentMethodPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PaymentMethodID, PaymentMethodName, PaymentMethodWeight, COUNT(*) OVER () AS [Rows]
@@ -229,9 +223,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetAcknowledgmentPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT AcknowledgmentID, AcknowledgmentName, COUNT(*) OVER () AS [Rows]
@@ -285,9 +277,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetAdressPurposePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PurposeID, PurposeName, COUNT(*) OVER () AS [Rows]
@@ -343,9 +333,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetCertificationPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT CertificationID, CertificationName, CertificationWeight, COUNT(*) OVER () AS [Rows]
@@ -399,9 +387,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetCorporateSectorPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT CorporateSectorID, CorporateSectorName, COUNT(*) OVER () AS [Rows]
@@ -455,9 +441,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetDeliveryAgreementPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT DeliveryAgreementID, DeliveryAgreementName, COUNT(*) OVER () AS [Rows]
@@ -517,9 +501,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetDocumentPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT DocumentID, DocumentName, HasTemplate, TemplatePath, FileName, COUNT(*) OVER () AS [Rows]
@@ -574,9 +556,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetDocumentTypePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT DocumentTypeID AS DocumentID, DocumentTypeName AS DocumentName, DocumentTypeModule AS DocumentModule, COUNT(*) OVER () AS [Rows]
@@ -636,9 +616,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetLogisticCompanyPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT LogisticCompanyID, LogisticCompanyName, LogisticCompanyPhone, LogisticCompanyEmail, LogisticCompanyTrackingURI, COUNT(*) OVER () AS [Rows]
@@ -694,9 +672,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetRiskLevelPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT RiskLevelID, RiskLevelName, RiskLevelIndex, COUNT(*) OVER () AS [Rows]
@@ -750,9 +726,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetSalesExperiencePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT SalesExperienceID, SalesExperienceVolume, COUNT(*) OVER () AS [Rows]
@@ -809,9 +783,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetGeographicalStatePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT GeographicalStateID, GeographicalStateName, CountryID, COUNT(*) OVER () AS [Rows]
@@ -832,9 +804,7 @@ GO
 CREATE PROCEDURE [IFF].[prcGetGeographicalStateByCountryPaginado]
     @CountryID uniqueidentifier,
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT GeographicalStateID, GeographicalStateName, CountryID, COUNT(*) OVER () AS [Rows]
@@ -900,9 +870,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetCityPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT c.CityID, c.CityName, s.GeographicalStateID, s.GeographicalStateName, p.CountryID, p.CountryName, COUNT(*) OVER () AS [Rows]
@@ -930,9 +898,7 @@ GO
 CREATE PROCEDURE [IFF].[prcGetCityByGeographicalStatePaginado]
     @GeographicalStateID uniqueidentifier,
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT c.CityID, c.CityName, s.GeographicalStateID, s.GeographicalStateName, p.CountryID, p.CountryName, COUNT(*) OVER () AS [Rows]
@@ -1007,6 +973,20 @@ BEGIN
 END
 GO
 
+CREATE PROCEDURE [IFF].[prcGetConfigurationTablePaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @ConfigurationTableName nvarchar(100)
+AS
+BEGIN
+    SELECT ConfigurationTableID, ConfigurationTableName, ConfigurationTableDescription, ConfigurationTableValue, COUNT(*) OVER () AS [Rows]
+    FROM [IFF].[ConfigurationTable]
+    WHERE ConfigurationTableName = @ConfigurationTableName
+    ORDER BY ConfigurationTableDescription
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
 CREATE PROCEDURE [IFF].[prcCategory_ADD]
     @CategoryID uniqueidentifier = NULL OUTPUT,
     @CategoryName nvarchar(100),
@@ -1057,9 +1037,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetCategoryPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT CategoryID, CategoryName, CategoryParent, CategoryWeight, COUNT(*) OVER () AS [Rows]
@@ -1117,9 +1095,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetIntegrationModePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT IntegrationModeID, IntegrationModeName, COUNT(*) OVER () AS [Rows]
@@ -1177,9 +1153,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetManufacturerPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ManufacturerID, ManufacturerName, COUNT(*) OVER () AS [Rows]
@@ -1237,9 +1211,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPackageUnitPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PackageUnitID, PackageUnitName, COUNT(*) OVER () AS [Rows]
@@ -1297,9 +1269,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPaymentConditionPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PaymentConditionID, PaymentConditionName, COUNT(*) OVER () AS [Rows]
@@ -1357,9 +1327,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetProductTypePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ProductTypeID, ProductTypeName, COUNT(*) OVER () AS [Rows]
@@ -1421,9 +1389,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetTypeSaleTaxPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxPercent, TypeSaleTaxState, TypeSaleTaxDefault, COUNT(*) OVER () AS [Rows]
@@ -1489,9 +1455,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetTypeSaleTaxCalculatePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT TypeSaleTaxCalculateID, TypeSaleTaxID, TypeSaleTaxCalculateOrigin, TypeSaleTaxCalculateMarginalBase, TypeSaleTaxCalculateRound, TypeSaleTaxCalculateState, COUNT(*) OVER () AS [Rows]
@@ -1563,9 +1527,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetVariablePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT v.VariableID, v.VariableName, v.VariableDescription, v.VariableTypeID, vt.VariableTypeName, v.VariableIsRequired, v.VariableFormat, v.VariableToSupplier, v.VariableValues, COUNT(*) OVER () AS [Rows]
@@ -1633,9 +1595,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetCountryCategoryVariablePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ccv.CountryCategoryVariableID, ccv.CountryID, ccv.CategoryID, c.CategoryName, ccv.VariableID, v.VariableFormat, v.VariableToSupplier,
@@ -1725,9 +1685,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetAwardChangeReasonPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT AwardChangeReasonID, AwardChangeReasonName, COUNT(*) OVER () AS [Rows]
@@ -1783,9 +1741,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetAwardedOptionPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT AwardedOptionID, AwardedOptionName, AwardedOptionPosition, AwardedOptionExtra, COUNT(*) OVER () AS [Rows]
@@ -1847,9 +1803,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetBiddingStatusPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT BiddingStatusID, BiddingStatusName, BiddingStatusDefault, BiddingFinished, BiddingStatusLock, BiddingStatusPublish, BiddingStatusOrder, BiddingStatusAward, BiddingStatusClosed, COUNT(*) OVER () AS [Rows]
@@ -1903,9 +1857,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetContractProductLockReasonPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ContractProductLockReasonID, ContractProductLockReasonName, COUNT(*) OVER () AS [Rows]
@@ -1961,9 +1913,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetContractStatusPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ContractStatusID, ContractStatusName, ContractStatusOrder, ContractStatusDefault, ContractStatusRead, ContractStatusAgree, ContractStatusDisagree, ContractStatusClosed, ContractStatusCancel, COUNT(*) OVER () AS [Rows]
@@ -2017,9 +1967,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetGenerateContractReasonPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT GenerateContractReasonID, GenerateContractReasonName, COUNT(*) OVER () AS [Rows]
@@ -2073,9 +2021,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPodiumCriteriaPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PodiumCriteriaID, PodiumCriteriaName, PodiumCriteriaValue, COUNT(*) OVER () AS [Rows]
@@ -2129,9 +2075,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPodiumCriteriaTemplatePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PodiumCriteriaTemplateID, PodiumCriteriaTemplateName, COUNT(*) OVER () AS [Rows]
@@ -2185,9 +2129,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetProductQualityPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ProductQualityID, ProductQualityValue, ProductQualityIcon, COUNT(*) OVER () AS [Rows]
@@ -2241,9 +2183,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPurchaseMethodPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PurchaseMethodID, PurchaseMethodName, COUNT(*) OVER () AS [Rows]
@@ -2297,9 +2237,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPurchaseOrderReasonPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PurchaseOrderReasonID, PurchaseOrderReasonName, COUNT(*) OVER () AS [Rows]
@@ -2355,9 +2293,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPurchaseOrderStatusPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PurchaseOrderStatusID, PurchaseOrderStatusName, PurchaseOrderStatusOrder, PurchaseOrderStatusDefault, PurchaseOrderStatusRead, PurchaseOrderStatusAgree, PurchaseOrderStatusDisagree, PurchaseOrderStatusCancel, PurchaseOrderStatusPartialSended, PurchaseOrderStatusCompleted, PurchaseOrderStatusCreated, COUNT(*) OVER () AS [Rows]
@@ -2411,9 +2347,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetPurchaseOrderTypePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PurchaseOrderTypeID, PurchaseOrderTypeName, COUNT(*) OVER () AS [Rows]
@@ -2467,9 +2401,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetRehabilitateReasonPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT RehabilitateReasonID, RehabilitateReasonName, COUNT(*) OVER () AS [Rows]
@@ -2523,9 +2455,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetTeamFunctionPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT TeamFunctionID, TeamFunctionName, COUNT(*) OVER () AS [Rows]
@@ -2592,9 +2522,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetTemplatePodiumCriteriaTemplatePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT TemplatePodiumCriteriaTemplateID, COUNT(*) OVER () AS [Rows]
@@ -2675,9 +2603,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetProductVariablePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ProductVariableID, ProductID, VariableID, VariableValue, COUNT(*) OVER () AS [Rows]
@@ -2738,9 +2664,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetINVIMAPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT INVIMAID, INVIMAName, COUNT(*) OVER () AS [Rows]
@@ -2796,9 +2720,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetINVIMAProductPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT INVIMAProductID, INVIMAID, ProductID, COUNT(*) OVER () AS [Rows]
@@ -2854,9 +2776,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetINVIMASupplierProductPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT INVIMASupplierProductID, INVIMAID, SupplierProductID, COUNT(*) OVER () AS [Rows]
@@ -2909,9 +2829,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetSupplierProductPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT SupplierProductID, SupplierProductName, SupplierProductSKU, SupplierProductLookUp, ProductTypeID, SupplierProductState, CategoryID, COUNT(*) OVER () AS [Rows]
@@ -2972,9 +2890,7 @@ GO
 
 CREATE PROCEDURE [IFF].[prcGetSupplierProductVariablePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT SupplierProductVariableID, SupplierProductID, VariableID, VariableValue, COUNT(*) OVER () AS [Rows]

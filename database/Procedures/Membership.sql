@@ -1,6 +1,6 @@
 -- Procedures of the Membership schema (roles, menus, domain entities and objects, audit
 -- settings). Conventions as in IFF.sql: *_UPD return the rows they change; paged lists take
--- @Page (1-based), @PageSize, @SortField and @SortDirection and repeat the total in [Rows].
+-- @Page (1-based) and @PageSize and repeat the total in [Rows].
 
 CREATE PROCEDURE [Membership].[prcGetRole]
     @RoleID uniqueidentifier
@@ -22,9 +22,7 @@ GO
 
 CREATE PROCEDURE [Membership].[prcGetRolePaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT RoleID, RoleName, RoleDescription, COUNT(*) OVER () AS [Rows]
@@ -60,8 +58,6 @@ GO
 CREATE PROCEDURE [Membership].[GetMenuChildren_Paginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @RoleID uniqueidentifier,
     @MenuID uniqueidentifier
 AS
@@ -104,8 +100,6 @@ GO
 CREATE PROCEDURE [Membership].[GetMenuRoleRbyRolePaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @RoleID uniqueidentifier,
     @Draw bit
 AS
@@ -125,7 +119,8 @@ CREATE PROCEDURE [Membership].[prcGetDomainEntity]
     @DomainEntityID uniqueidentifier
 AS
 BEGIN
-    SELECT DomainEntityID, DomainEntityName, DomainEntityDescription, DomainEntityParentID, DomainEntityAlias, Modulo
+    SELECT DomainEntityID, DomainEntityName, DomainEntityDescription,
+        CAST(ISNULL(DomainEntityParentID, '00000000-0000-0000-0000-000000000000') AS uniqueidentifier) AS DomainEntityParentID, DomainEntityAlias, Modulo
     FROM [Membership].[DomainEntity] WHERE DomainEntityID = @DomainEntityID;
 END
 GO
@@ -140,9 +135,7 @@ GO
 
 CREATE PROCEDURE [Membership].[prcGetEntitiesPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT DomainEntityID, DomainEntityName, DomainEntityDescription, DomainEntityAlias, Modulo, COUNT(*) OVER () AS [Rows]
@@ -174,7 +167,8 @@ CREATE PROCEDURE [Membership].[prcGetInformationRoles]
 AS
 BEGIN
     SELECT dor.DomainObjectRoleID, dor.DomainObjectRoleEnable, dor.DomainObjectRoleVisible,
-           e.DomainEntityID, e.DomainEntityName, e.DomainEntityDescription, e.DomainEntityParentID,
+           e.DomainEntityID, e.DomainEntityName, e.DomainEntityDescription,
+           CAST(ISNULL(e.DomainEntityParentID, '00000000-0000-0000-0000-000000000000') AS uniqueidentifier) AS DomainEntityParentID,
            o.DomainObjectName, o.DomainObjectDescription
     FROM [Membership].[DomainObjectRole] dor
     INNER JOIN [Membership].[Role] r ON r.RoleID = dor.RoleID
@@ -188,15 +182,14 @@ GO
 CREATE PROCEDURE [Membership].[prcGetInformationRolesPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @Role nvarchar(100),
     @View nvarchar(100),
     @Modulo nvarchar(100)
 AS
 BEGIN
     SELECT dor.DomainObjectRoleID, dor.DomainObjectRoleEnable, dor.DomainObjectRoleVisible,
-           e.DomainEntityID, e.DomainEntityName, e.DomainEntityDescription, e.DomainEntityParentID,
+           e.DomainEntityID, e.DomainEntityName, e.DomainEntityDescription,
+           CAST(ISNULL(e.DomainEntityParentID, '00000000-0000-0000-0000-000000000000') AS uniqueidentifier) AS DomainEntityParentID,
            o.DomainObjectName, o.DomainObjectDescription, COUNT(*) OVER () AS [Rows]
     FROM [Membership].[DomainObjectRole] dor
     INNER JOIN [Membership].[Role] r ON r.RoleID = dor.RoleID
@@ -226,8 +219,6 @@ GO
 CREATE PROCEDURE [Membership].[prcGetObjectByRole_Paginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @RoleID uniqueidentifier,
     @DomainEntityID uniqueidentifier
 AS
@@ -274,9 +265,7 @@ GO
 
 CREATE PROCEDURE [Membership].[prcGetAuditEntityCompanyPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT ec.AuditCompanyID, ec.AuditEntityON, ec.AuditEntityAdvance,
@@ -302,16 +291,15 @@ END
 GO
 
 -- The stored values of the row of @MyTable ('<Schema>.<Entity>') whose key column @MyPrimaryKey
--- ('<Entity>ID') holds @MyPrimaryKeyValue. On SQL Server this is one dynamic query
--- (sp_executesql over QUOTENAME'd names); the stand-in runs no dynamic SQL, so each audited
--- table that database/ defines has its own branch here.
+-- ('<Entity>ID') holds @MyPrimaryKeyValue: one query built from the names DAOAudit sends, with
+-- the key value as a parameter.
 CREATE PROCEDURE [Membership].[GetPreviousValue]
     @MyTable nvarchar(256),
     @MyPrimaryKey nvarchar(128),
     @MyPrimaryKeyValue uniqueidentifier
 AS
 BEGIN
-    IF @MyTable = 'dbo.ProyectoTrabajoGrado' AND @MyPrimaryKey = 'ProyectoTrabajoGradoID'
-        SELECT * FROM [dbo].[ProyectoTrabajoGrado] WHERE ProyectoTrabajoGradoID = @MyPrimaryKeyValue;
+    DECLARE @sql nvarchar(max) = N'SELECT * FROM ' + @MyTable + N' WHERE ' + @MyPrimaryKey + N' = @MyPrimaryKeyValue';
+    EXEC sp_executesql @sql, N'@MyPrimaryKeyValue uniqueidentifier', @MyPrimaryKeyValue;
 END
 GO

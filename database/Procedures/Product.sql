@@ -87,9 +87,7 @@ GO
 
 CREATE PROCEDURE [PRODUCT].[prcGetProductPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT p.ProductID, p.ProductSKU, p.ProductName, p.ProductLookUp, pt.ProductTypeName, pu.PackageUnitName, t.TypeSaleTaxName,
@@ -124,8 +122,6 @@ GO
 CREATE PROCEDURE [PRODUCT].[prcGetProductListByProductTypePaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ProductTypeID uniqueidentifier
 AS
 BEGIN
@@ -156,8 +152,6 @@ GO
 CREATE PROCEDURE [PRODUCT].[prcGetProductsBySKUPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ProductSKU nvarchar(50)
 AS
 BEGIN
@@ -314,9 +308,7 @@ GO
 
 CREATE PROCEDURE [Product].[prcGetProductSupplierProductPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT psp.ProductSupplierProductID, psp.Price, p.ProductName, p.ProductSKU,

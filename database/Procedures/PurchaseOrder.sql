@@ -36,8 +36,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetProductsContractsBySupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @ContractID uniqueidentifier = NULL
 AS
@@ -183,8 +181,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetPurchaseOrderPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @PurchaseOrderStatusID uniqueidentifier
 AS
 BEGIN
@@ -228,8 +224,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetPurchaseOrderbyContractPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -273,8 +267,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetPurchaseOrderByPurchaseOrderandSupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @PurchaseOrderID uniqueidentifier
 AS
@@ -322,8 +314,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetPurchaseOrdersBySupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @PurchaseOrderStatusID uniqueidentifier = NULL,
     @Tipo nvarchar(50) = NULL
@@ -374,8 +364,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[CreatePurchaseOrderXLSDataPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @xmlElements nvarchar(max),
     @UserID uniqueidentifier = NULL
 AS
@@ -527,8 +515,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetPurchaseOrderProductByPurchaseOrderPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @PurchaseOrderID uniqueidentifier,
     @Reject bit = 0
 AS
@@ -579,8 +565,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetPurchaseOrderProductByContractPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @ContractID uniqueidentifier
 AS
 BEGIN
@@ -631,8 +615,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetProductsPurchaseOrdersBySupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @PurchaseOrderID uniqueidentifier = NULL
 AS
@@ -682,8 +664,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetProductsPurchaseOrdersByProductPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @PurchaseOrderID uniqueidentifier = NULL,
     @ProductID uniqueidentifier
@@ -793,13 +773,14 @@ BEGIN
 END
 GO
 
+-- A shipment not yet received gives its delivery date as the receipt date; IsReceived tells.
 CREATE PROCEDURE [PurchaseOrder].[prcGetPurchaseOrderProductDetail]
     @PurchaseOrderProductDetailID uniqueidentifier
 AS
 BEGIN
     SELECT d.PurchaseOrderProductDetailID, d.PurchaseOrderProductDeliveryGuide, d.PurchaseOrderProductDeliveryDate,
         d.PurchaseOrderProductDeliveryQuantity, ISNULL(d.PurchaseOrderProductDeliveryComment, '') AS PurchaseOrderProductDeliveryComment,
-        d.PurchaseOrderProductReceivedDate, ISNULL(d.PurchaseOrderProductReceivedQuantity, 0) AS PurchaseOrderProductReceivedQuantity,
+        CAST(ISNULL(d.PurchaseOrderProductReceivedDate, d.PurchaseOrderProductDeliveryDate) AS datetime) AS PurchaseOrderProductReceivedDate, ISNULL(d.PurchaseOrderProductReceivedQuantity, 0) AS PurchaseOrderProductReceivedQuantity,
         ISNULL(d.PurchaseOrderProductReceivedComment, '') AS PurchaseOrderProductReceivedComment, d.IsReceived
     FROM [PurchaseOrder].[PurchaseOrderProductDetail] d
     WHERE d.PurchaseOrderProductDetailID = @PurchaseOrderProductDetailID;
@@ -827,6 +808,29 @@ BEGIN
 END
 GO
 
+CREATE PROCEDURE [PurchaseOrder].[prcGetProductsPurchaseOrdersSendedPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @PurchaseOrderID uniqueidentifier
+AS
+BEGIN
+    SELECT pop.PurchaseOrderProductID, p.ProductName, p.ProductSKU, psp.Price, d.PurchaseOrderProductDetailID,
+        d.PurchaseOrderProductDeliveryQuantity, d.PurchaseOrderProductDeliveryComment, d.PurchaseOrderProductDeliveryDate,
+        lc.LogisticCompanyTrackingURI, d.PurchaseOrderProductDeliveryGuide, COUNT(*) OVER () AS [Rows]
+    FROM [PurchaseOrder].[PurchaseOrderProductDetail] d
+        JOIN [PurchaseOrder].[PurchaseOrderProduct] pop ON pop.PurchaseOrderProductID = d.PurchaseOrderProductID
+        JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
+        JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
+        JOIN [IFF].[LogisticCompany] lc ON lc.LogisticCompanyID = d.LogisticCompanyID
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+    WHERE pop.PurchaseOrderID = @PurchaseOrderID
+    ORDER BY d.PurchaseOrderProductDeliveryDate DESC
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
+END
+GO
+
 -- The shipments of an order's lines with their receipt, the latest first.
 CREATE PROCEDURE [PurchaseOrder].[prcGetProductsPurchaseOrdersSendedandReceived]
     @PurchaseOrderID uniqueidentifier
@@ -847,6 +851,31 @@ BEGIN
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE pop.PurchaseOrderID = @PurchaseOrderID
     ORDER BY d.PurchaseOrderProductDeliveryDate DESC;
+END
+GO
+
+CREATE PROCEDURE [PurchaseOrder].[prcGetProductsPurchaseOrdersSendedandReceivedPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @PurchaseOrderID uniqueidentifier
+AS
+BEGIN
+    SELECT pop.PurchaseOrderProductID, p.ProductName, p.ProductSKU, psp.Price, d.PurchaseOrderProductDetailID,
+        d.PurchaseOrderProductDeliveryQuantity, d.PurchaseOrderProductDeliveryComment, d.PurchaseOrderProductDeliveryDate,
+        lc.LogisticCompanyTrackingURI, d.PurchaseOrderProductDeliveryGuide, d.PurchaseOrderProductReceivedQuantity,
+        d.PurchaseOrderProductReceivedComment, d.PurchaseOrderProductReceivedDate, d.IsReceived,
+        pop.PurchaseOrderProductQuantityPurpose, pop.PurchaseOrderProductQuantity, COUNT(*) OVER () AS [Rows]
+    FROM [PurchaseOrder].[PurchaseOrderProductDetail] d
+        JOIN [PurchaseOrder].[PurchaseOrderProduct] pop ON pop.PurchaseOrderProductID = d.PurchaseOrderProductID
+        JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
+        JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
+        JOIN [IFF].[LogisticCompany] lc ON lc.LogisticCompanyID = d.LogisticCompanyID
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+    WHERE pop.PurchaseOrderID = @PurchaseOrderID
+    ORDER BY d.PurchaseOrderProductDeliveryDate DESC
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
 END
 GO
 
@@ -875,8 +904,6 @@ GO
 CREATE PROCEDURE [PurchaseOrder].[prcGetDetailPurchaseOrderProductbyPurchaseOrderProductPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @PurchaseOrderProductID uniqueidentifier
 AS
 BEGIN
@@ -918,6 +945,30 @@ BEGIN
     WHERE c.SupplierID = @SupplierID
         AND (@PurchaseOrderID IS NULL OR @PurchaseOrderID = '00000000-0000-0000-0000-000000000000' OR po.PurchaseOrderID = @PurchaseOrderID)
     ORDER BY po.PurchaseOrderCode, p.ProductName;
+END
+GO
+
+CREATE PROCEDURE [PurchaseOrder].[prcGetProductsPurchaseOrdersBySupplierForSendPaginado]
+    @Page int = 1,
+    @PageSize int = 10,
+    @SupplierID uniqueidentifier,
+    @PurchaseOrderID uniqueidentifier = NULL
+AS
+BEGIN
+    SELECT p.ProductName, p.ProductSKU, psp.Price, po.PurchaseOrderID, po.PurchaseOrderName, pop.PurchaseOrderProductID,
+        CAST((SELECT SUM(d.PurchaseOrderProductDeliveryQuantity) FROM [PurchaseOrder].[PurchaseOrderProductDetail] d
+            WHERE d.PurchaseOrderProductID = pop.PurchaseOrderProductID) AS int) AS PurchaseOrderProductDeliveryQuantity,
+        pop.PurchaseOrderProductQuantity, COUNT(*) OVER () AS [Rows]
+    FROM [PurchaseOrder].[PurchaseOrderProduct] pop
+        JOIN [PurchaseOrder].[PurchaseOrder] po ON po.PurchaseOrderID = pop.PurchaseOrderID
+        JOIN [Contract].[Contract] c ON c.ContractID = po.ContractID
+        JOIN [PRODUCT].[Product] p ON p.ProductID = pop.ProductID
+        LEFT JOIN [BIDDING].[View_AwardedOffer] o ON o.BiddingID = c.BiddingID AND o.ProductID = pop.ProductID AND o.SupplierID = c.SupplierID
+        LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+    WHERE c.SupplierID = @SupplierID
+        AND (@PurchaseOrderID IS NULL OR @PurchaseOrderID = '00000000-0000-0000-0000-000000000000' OR po.PurchaseOrderID = @PurchaseOrderID)
+    ORDER BY po.PurchaseOrderCode, p.ProductName
+    OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
 END
 GO
 

@@ -80,9 +80,7 @@ GO
 
 CREATE PROCEDURE [PurchasePlanning].[prcGetPurchasePlanningPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT pp.PurchasePlanningID, pp.PurchasePlanningCode, pp.PurchasePlanningDescription, pp.PurchasePlanningInitDate,
@@ -121,9 +119,7 @@ GO
 
 CREATE PROCEDURE [PurchasePlanning].[prcGetPurchasePlanningProductPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT PurchasePlanningProduct.PurchasePlanningProductID, PurchasePlanningProduct.PurchasePlanningID, PurchasePlanningProduct.ProductID,
@@ -161,8 +157,6 @@ GO
 CREATE PROCEDURE [PurchasePlanning].[prcGetPurchasePlanningProductFilterPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @PurchasePlanningID uniqueidentifier
 AS
 BEGIN
@@ -187,8 +181,6 @@ GO
 CREATE PROCEDURE [PurchasePlanning].[prcGetPurchasePlanningProductsPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @filters nvarchar(max) = NULL
 AS
 BEGIN
@@ -240,9 +232,7 @@ GO
 
 CREATE PROCEDURE [PurchasePlanning].[prcGetHistoricalConsumptionPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT h.HistoricalConsumptionID, h.BirthDate, h.Genre, h.City, h.Department, h.EntityCode, h.EntityName, h.EntryNum, h.EntryDate,

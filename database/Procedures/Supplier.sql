@@ -97,8 +97,6 @@ GO
 CREATE PROCEDURE [Supplier].[prcGetSupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @aprobado bit = NULL
 AS
 BEGIN
@@ -133,8 +131,6 @@ GO
 CREATE PROCEDURE [Supplier].[prcGetSupplierBySupplierGroupPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierGroupID uniqueidentifier
 AS
 BEGIN
@@ -221,8 +217,6 @@ GO
 CREATE PROCEDURE [Supplier].[prcGetSupplierAddressPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierId uniqueidentifier = NULL
 AS
 BEGIN
@@ -282,9 +276,7 @@ GO
 
 CREATE PROCEDURE [Supplier].[prcGetSupplierCategoryPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT SupplierCategoryID, SupplierID, CategoryID, COUNT(*) OVER () AS [Rows]
@@ -309,8 +301,6 @@ GO
 CREATE PROCEDURE [Supplier].[prcGetSupplierCategoryPaginadoBySupplier]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier
 AS
 BEGIN
@@ -377,9 +367,7 @@ GO
 
 CREATE PROCEDURE [Supplier].[prcGetSupplierCertificationPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT SupplierCertificationID, SupplierID AS Supplier, CertificationID, SupplierCertificationValidity, COUNT(*) OVER () AS [Rows]
@@ -404,8 +392,6 @@ GO
 CREATE PROCEDURE [Supplier].[prcGetSupplierCertificationBySupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier
 AS
 BEGIN
@@ -495,8 +481,6 @@ GO
 CREATE PROCEDURE [Supplier].[prcGetSupplierContactPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierId uniqueidentifier = NULL
 AS
 BEGIN
@@ -570,9 +554,7 @@ GO
 
 CREATE PROCEDURE [Supplier].[prcGetSupplierUsersPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT SupplierUsersID, SupplierParentID, SupplierUserID, IsActive, COUNT(*) OVER () AS [Rows]
@@ -596,8 +578,6 @@ GO
 CREATE PROCEDURE [Supplier].[prcGetSupplierUsersBySupplierParentPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier,
     @Email nvarchar(200) = NULL
 AS
@@ -624,8 +604,6 @@ GO
 CREATE PROCEDURE [Supplier].[prcGetSupplierUsersPaginadoBySupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier
 AS
 BEGIN
@@ -665,8 +643,6 @@ GO
 CREATE PROCEDURE [Supplier].[GetSupplierProductBySupplierPaginado]
     @Page int = 1,
     @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL,
     @SupplierID uniqueidentifier
 AS
 BEGIN
@@ -819,8 +795,10 @@ BEGIN
 END
 GO
 
--- DeleteOfferSupplier's second step: the variable values the supplier product keeps for offers
--- that no longer exist are deleted. @OfferDate is not needed for that.
+-- DeleteOfferSupplier's second step, the supplier-side data of the removed offer: the variable
+-- values the supplier product keeps for offers that no longer exist, and, when no remaining offer
+-- uses the supplier product, its variables, its links to products and the supplier product
+-- itself. @OfferDate is not needed for that.
 CREATE PROCEDURE [Supplier].[prcDeleteSupplierData]
     @SupplierProductID uniqueidentifier,
     @OfferDate datetime = NULL
@@ -829,5 +807,13 @@ BEGIN
     DELETE FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier]
     WHERE SupplierProductVariableID IN (SELECT SupplierProductVariableID FROM [Supplier].[SupplierProductVariable] WHERE SupplierProductID = @SupplierProductID)
         AND BiddinOfferSupplierID NOT IN (SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier]);
+    IF NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddinOfferSupplier] o
+            JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
+        WHERE psp.SupplierProductID = @SupplierProductID)
+    BEGIN
+        DELETE FROM [Supplier].[SupplierProductVariable] WHERE SupplierProductID = @SupplierProductID;
+        DELETE FROM [PRODUCT].[ProductSupplierProduct] WHERE SupplierProductID = @SupplierProductID;
+        DELETE FROM [Supplier].[SupplierProduct] WHERE SupplierProductID = @SupplierProductID;
+    END
 END
 GO

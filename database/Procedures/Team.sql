@@ -1,6 +1,6 @@
 -- Procedures of the Team schema (teams and team members). Conventions as in IFF.sql: *_ADD gives
 -- a new id to its InputOutput id when it comes in empty; *_ADD, *_UPD and *_DEL return the rows
--- they change; paged lists take @Page, @PageSize, @SortField, @SortDirection and repeat the total
+-- they change; paged lists take @Page and @PageSize and repeat the total
 -- in [Rows]. A member's name travels as @TeamName and comes back in a column named TeamName.
 
 CREATE PROCEDURE [Team].[prcTeam_ADD]
@@ -49,9 +49,7 @@ GO
 
 CREATE PROCEDURE [Team].[prcGetTeamPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT TeamID, TeamName, TeamState, COUNT(*) OVER () AS [Rows]
@@ -119,9 +117,7 @@ GO
 
 CREATE PROCEDURE [Team].[prcGetTeamMemberPaginado]
     @Page int = 1,
-    @PageSize int = 10,
-    @SortField nvarchar(100) = NULL,
-    @SortDirection nvarchar(4) = NULL
+    @PageSize int = 10
 AS
 BEGIN
     SELECT TeamMemberID, TeamID, TeamMemberName AS TeamName, TeamFunctionID, TeamMemberState, TeamMemberAdmin, COUNT(*) OVER () AS [Rows]

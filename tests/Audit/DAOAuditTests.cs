@@ -21,9 +21,15 @@ namespace Galsavel.Sinapsis.Data.Tests.Audit
 
             object rows = new DAOAudit<AuditResponse<Guid>>().GetPreviousValue(Entity.ProyectoTrabajoGrado, id);
 
+            var seguro = Guid.NewGuid();
+            Sql.Exec("INSERT INTO Person.Seguro (SeguroID, SeguroName) VALUES (@p0, @p1)", seguro, "Insurance " + name);
+            object insurance = new DAOAudit<AuditResponse<Guid>>().GetPreviousValue(Entity.Seguro, seguro);
+
             var row = (IDictionary<string, object>)((IEnumerable<object>)rows).Single();
             Assert.Equal(id, row["ProyectoTrabajoGradoID"]);
             Assert.Equal(name, row["ProyectoTrabajoGradoName"]);
+            // Another entity, in another schema, through the same query.
+            Assert.Equal("Insurance " + name, ((IDictionary<string, object>)((IEnumerable<object>)insurance).Single())["SeguroName"]);
         }
     }
 }

@@ -70,6 +70,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var ofB = data.GetAllInfo(w.Bidding, w.P[1]);
             var pairs = data.GetContractsExtraforCreate(w.Bidding);
             var pairsOfB = data.GetContractsExtraforCreate(w.Bidding, w.P[1], null, new GridOptions());
+            data.MakeAwardAutomatic(Xml("Offer", new object[] { "BiddinOfferSupplierID", ids[1], "AwardedOptionID", w.Award2 }));
+            var awardedB = data.GetAllInfo(w.Bidding, w.P[1]).Data.Single();
 
             Assert.Equal(ids[0], offered.Data.Single().BiddinOfferSupplierID);
             Assert.Equal("Acme", offered.Data.Single().BiddingProduct.ManufacturerName);
@@ -81,6 +83,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(1, notOfferedBy1.Total);
             Assert.Equal(ids.OrderBy(i => i), all.Data.Select(o => o.BiddinOfferSupplierID).OrderBy(i => i));
             Assert.Equal(ids[1], ofB.Data.Single().BiddinOfferSupplierID);
+            Assert.Equal("icon-2", awardedB.AwardedOption.AwardedOptionIcon);
             Assert.Equal(3, pairs.Data.Count());
             Assert.Equal(0, pairs.Total);
             Assert.Equal("T0" + w.Tag, pairsOfB.Data.Single().BiddingSupplier.Supplier.SupplierTIN);

@@ -98,9 +98,13 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var ids = w.MakeOffers();
 
             new Offers(Guid.NewGuid()).DeleteOfferSupplier(ids[0].ToString());
+            // The offer on product B has no variables; its supplier product goes with it.
+            new Offers(Guid.NewGuid()).DeleteOfferSupplier(ids[1].ToString());
 
             Assert.Equal(Guid.Empty, new Offers(Guid.NewGuid()).Get(ids[0]).BiddinOfferSupplierID);
             Assert.Equal(0, Convert.ToInt32(Sql.Scalar("SELECT COUNT(*) FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier] WHERE BiddinOfferSupplierID = @p0", ids[0])));
+            Assert.Equal(Guid.Empty, new Offers(Guid.NewGuid()).Get(ids[1]).BiddinOfferSupplierID);
+            Assert.Equal(0, Convert.ToInt32(Sql.Scalar("SELECT COUNT(*) FROM [Supplier].[SupplierProduct] WHERE SupplierProductSKU = @p0", "SP01" + w.Tag)));
             Assert.Throws<ApplicationException>(() => new Offers(Guid.NewGuid()).DeleteOfferSupplier(ids[0].ToString()));
         }
     }

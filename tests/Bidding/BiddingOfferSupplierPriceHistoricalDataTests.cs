@@ -41,18 +41,30 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var all = data.GetList(null);
             var page = data.GetList(new GridOptions { Page = 1, PageSize = 1 });
             var ofBidding = data.GetListByIdOptionTwo(bidding);
+            var ofBiddingPage = data.GetListByIdOptionTwo(bidding, new GridOptions { Page = 1, PageSize = 1 });
             var line = ofBidding.Data.Single().BiddingProduct.BiddingProductID;
             var ofSupplier = data.GetListByOtherValues(supplier.SupplierID, line);
+            var ofSupplierPage = data.GetListByOtherValues(supplier.SupplierID, line, null, new GridOptions { Page = 1, PageSize = 1 });
             input.BiddingSupplier.Supplier = other;
             data.Update(input);
             var moved = data.GetListByOtherValues(other.SupplierID);
             var left = data.GetListByOtherValues(supplier.SupplierID);
             data.Delete(input);
 
-            // Get reads no column: it gives an empty object whether or not the row exists.
-            Assert.Equal(Guid.Empty, read.BiddingOfferSupplierPriceHistoricalID);
+            Assert.Equal(input.BiddingOfferSupplierPriceHistoricalID, read.BiddingOfferSupplierPriceHistoricalID);
+            Assert.Equal(10.5m, read.BiddingOfferSupplierPriceHistoricalPrice);
+            Assert.Equal(new DateTime(2024, 3, 4, 5, 6, 7), read.BiddingOfferSupplierPriceHistoricalDate);
+            Assert.Equal(supplier.SupplierID, read.BiddingSupplier.Supplier.SupplierID);
+            var fromList = all.Data.Single(h => h.BiddingOfferSupplierPriceHistoricalID == input.BiddingOfferSupplierPriceHistoricalID);
+            Assert.Equal(10.5m, fromList.BiddingOfferSupplierPriceHistoricalPrice);
+            Assert.Equal(new DateTime(2024, 3, 4, 5, 6, 7), fromList.BiddingOfferSupplierPriceHistoricalDate);
+            Assert.Equal(supplier.SupplierID, fromList.BiddingSupplier.Supplier.SupplierID);
             Assert.Equal(all.Data.Count(), page.Total);
             Assert.Single(page.Data);
+            Assert.Equal(10.5m, Assert.Single(ofBiddingPage.Data).BiddingOfferSupplierPriceHistoricalPrice);
+            Assert.Equal(1, ofBiddingPage.Total);
+            Assert.Equal(input.BiddingOfferSupplierPriceHistoricalID, Assert.Single(ofSupplierPage.Data).BiddingOfferSupplierPriceHistoricalID);
+            Assert.Equal(1, ofSupplierPage.Total);
             var listed = ofBidding.Data.Single();
             Assert.Equal(supplier.SupplierName, listed.BiddingSupplier.Supplier.SupplierName);
             Assert.Equal(product.ProductSKU, listed.BiddingProduct.Product.ProductSKU);

@@ -35,6 +35,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var all = data.GetList(null);
             var page = data.GetList(new GridOptions { Page = 1, PageSize = 1 });
             var ofBidding = data.GetListByIdOptionTwo(bidding.BiddingID);
+            var ofBiddingPage = data.GetListByIdOptionTwo(bidding.BiddingID, new GridOptions { Page = 1, PageSize = 1 });
             input.PodiumCriteria = other;
             input.BiddingPodiumCriteriaWeight = 99m;
             input.BiddingPodiumCriteriaSecondUnequal = true;
@@ -55,6 +56,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(35.5m, listed.BiddingPodiumCriteriaWeight);
             Assert.Equal(bidding.BiddingID, listed.Bidding.BiddingID);
             Assert.Equal("Criteria " + user, listed.PodiumCriteria.PodiumCriteriaName);
+            Assert.Equal(input.BiddingPodiumCriteriaID, Assert.Single(ofBiddingPage.Data).BiddingPodiumCriteriaID);
+            Assert.Equal(1, ofBiddingPage.Total);
             // Update sends no weight, so the weight stays.
             Assert.Equal("Other " + user, changed.PodiumCriteria.PodiumCriteriaName);
             Assert.True(changed.BiddingPodiumCriteriaSecondUnequal);

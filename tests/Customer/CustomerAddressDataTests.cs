@@ -28,7 +28,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Customer
             var city = CompanyAddressDataTests.AddCity(out var cityName);
             var data = Data();
             var added = data.Add(Address(customer, purpose, city, "Address " + Guid.NewGuid()));
-            var second = data.Add(Address(customer, purpose, city, "Address " + Guid.NewGuid()));
+            var withComma = Address(customer, purpose, city, "Address " + Guid.NewGuid());
+            withComma.AddressNumber = "Calle 5, Centro";
+            var second = data.Add(withComma);
             var description = "Renamed " + Guid.NewGuid();
 
             var update = Address(customer, purpose, city, description);
@@ -53,6 +55,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Customer
             // The list of one customer carries the names of the customer and the purpose.
             Assert.Equal(2, mine.Data.Count());
             Assert.All(mine.Data, a => Assert.True(a.Customer.CustomerName == customerName && a.Purpose.PurposeName == purposeName && a.City.CityID == city.CityID));
+            Assert.Equal("Calle 5", mine.Data.Single(a => a.CustomerAddressID == second.CustomerAddressID).CustomerAddressAux);
             Assert.Equal(Guid.Empty, data.Get(added.CustomerAddressID).CustomerAddressID);
         }
 

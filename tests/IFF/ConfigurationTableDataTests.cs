@@ -1,4 +1,5 @@
 using Galsavel.Sinapsis.Core.Domain.IFF;
+using Galsavel.Sinapsis.Core.Infrastructure;
 using Galsavel.Sinapsis.Data.SQLServer;
 using System;
 using System.Linq;
@@ -27,12 +28,15 @@ namespace Galsavel.Sinapsis.Data.Tests.IFF
             Insert("Setting " + Guid.NewGuid(), "Other", "30");
 
             var result = new ConfigurationTableData<ConfigurationTable<Guid>>().GetListByOtherValues(Guid.Empty, identifer2: name);
+            var page = new ConfigurationTableData<ConfigurationTable<Guid>>().GetListByOtherValues(Guid.Empty, identifer2: name, gridOptions: new GridOptions { Page = 2, PageSize = 1 });
 
             Assert.Equal(new[] { first, second }, result.Data.Select(c => c.ConfigurationTableID));
             Assert.Equal(new[] { "A first", "B second" }, result.Data.Select(c => c.ConfigurationTableDescription));
             Assert.Equal(new[] { "10", "20" }, result.Data.Select(c => c.ConfigurationTableValue));
             Assert.All(result.Data, c => Assert.Equal(name, c.ConfigurationTableName));
             Assert.Equal(0, result.Total);
+            Assert.Equal(second, Assert.Single(page.Data).ConfigurationTableID);
+            Assert.Equal(2, page.Total);
         }
     }
 }

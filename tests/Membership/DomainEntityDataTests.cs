@@ -32,6 +32,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Membership
             Assert.Equal("Alias of " + name, listed.DomainEntityAlias);
             Assert.Single(page.Data);
             Assert.Equal(all.Data.Count(), page.Total);
+            // An entity at the top of the tree reads the empty Guid as its parent.
+            Assert.Equal(Guid.Empty, data.Get(parent).DomainEntityParentID);
         }
     }
 }

@@ -22,10 +22,13 @@ namespace Galsavel.Sinapsis.Data.Tests.Membership
             var id = Db.ObjectRole(view, role, "A button", true, false);
             Db.ObjectRole(view, role, "B grid", false, true);
             Db.ObjectRole(otherView, role, "C field", true, true);
+            var rootRoleName = "Role " + Guid.NewGuid();
+            Db.ObjectRole(Db.Entity(Vistas.Listado.ToString(), null, Modulos.Licitacion.ToString()), Db.Role(company, rootRoleName), "D root", true, true);
             var data = new DomainObjectRoleData<DomainObjectRole<Guid>>(company);
 
             var all = data.GetInformation(roleName, Modulos.Licitacion, Vistas.Listado);
             var page = data.GetInformation(roleName, Modulos.Licitacion, Vistas.Listado, new GridOptions { Page = 1, PageSize = 1 });
+            var ofRoot = data.GetInformation(rootRoleName, Modulos.Licitacion, Vistas.Listado).Data.Single();
 
             Assert.Equal(new[] { "A button", "B grid" }, all.Data.Select(r => r.DomainObject.DomainObjectName));
             var first = all.Data.First();
@@ -38,6 +41,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Membership
             Assert.Equal(module, first.DomainObject.DomainEntity.DomainEntityParentID);
             Assert.Single(page.Data);
             Assert.Equal(2, page.Total);
+            // A view at the top of the tree reads the empty Guid as its parent.
+            Assert.Equal(Guid.Empty, ofRoot.DomainObject.DomainEntity.DomainEntityParentID);
         }
 
         [Fact]

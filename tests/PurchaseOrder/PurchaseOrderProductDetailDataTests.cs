@@ -28,7 +28,6 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             PurchaseOrderProductDeliveryDate = sent,
             PurchaseOrderProductDeliveryQuantity = quantity,
             PurchaseOrderProductDeliveryComment = "Sent " + guide,
-            PurchaseOrderProductReceivedDate = sent,
             PurchaseOrderProductReceivedComment = "Pending"
         };
 
@@ -46,10 +45,11 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             var received = data.Get(added.PurchaseOrderProductDetailID);
             data.Delete(added);
 
+            // Not yet received: the receipt date reads as the delivery date.
             Assert.True(read.PurchaseOrderProductDeliveryGuide == "G1" && read.PurchaseOrderProductDeliveryDate == new DateTime(2024, 3, 1)
-                && read.PurchaseOrderProductDeliveryQuantity == 4 && !read.IsReceived);
+                && read.PurchaseOrderProductDeliveryQuantity == 4 && !read.IsReceived && read.PurchaseOrderProductReceivedDate == new DateTime(2024, 3, 1));
             Assert.True(received.IsReceived && received.PurchaseOrderProductReceivedQuantity == 3 && received.PurchaseOrderProductReceivedComment == "One broken"
-                && received.PurchaseOrderProductReceivedDate.Date == DateTime.Today);
+                && received.PurchaseOrderProductReceivedDate.Value.Date == DateTime.Today);
             Assert.Equal(Guid.Empty, data.Get(added.PurchaseOrderProductDetailID).PurchaseOrderProductDetailID);
         }
 
@@ -61,16 +61,6 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
 
             Assert.Throws<ApplicationException>(() => data.Update(unknown));
             Assert.Throws<ApplicationException>(() => data.Delete(unknown));
-        }
-
-        [Fact]
-        public void APagedListNamesAProcedureTheDatabaseLacksAndGivesError2812()
-        {
-            var data = new PurchaseOrderProductDetailData<PurchaseOrderProductDetail<Guid>>(Guid.NewGuid());
-
-            var ex = Assert.Throws<System.Data.SqlClient.SqlException>(() => data.GetListByIdOptionTwo(Guid.NewGuid(), new GridOptions()));
-
-            Assert.Equal(2812, ex.Number);
         }
 
         [Fact]
@@ -87,6 +77,9 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             var ofLine = data.GetListByIdOptionOne(line);
             var page = data.GetListByIdOptionOne(line, new GridOptions { Page = 1, PageSize = 1 });
             var toSend = data.GetListByOtherValues(db.SupplierID, order).Data.Single();
+            var sendedPage = data.GetListByIdOptionTwo(order, new GridOptions { Page = 2, PageSize = 1 });
+            var withReceiptPage = data.GetListPaginadoById(order, new GridOptions { Page = 1, PageSize = 1 });
+            var toSendPage = data.GetListByOtherValues(db.SupplierID, order, null, new GridOptions { Page = 1, PageSize = 1 });
 
             // One entry per line: the latest shipment, its guide as a tracking link.
             Assert.Equal("https://track.test/G2", sended.PurchaseOrderProductDeliveryGuide);
@@ -99,6 +92,13 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             Assert.Single(page.Data);
             // 10 ordered, 6 shipped: 4 are left to send.
             Assert.True(toSend.PurchaseOrderProductQuantityAvaliable == 4 && toSend.PurchaseOrderProductDeliveryQuantity == 4);
+            // Paged: two shipments, one a page, the latest first.
+            Assert.Equal("https://track.test/G1", Assert.Single(sendedPage.Data).PurchaseOrderProductDeliveryGuide);
+            Assert.Equal(2, sendedPage.Total);
+            Assert.Equal("https://track.test/G2", Assert.Single(withReceiptPage.Data).PurchaseOrderProductDeliveryGuide);
+            Assert.Equal(2, withReceiptPage.Total);
+            Assert.Equal(4, Assert.Single(toSendPage.Data).PurchaseOrderProductQuantityAvaliable);
+            Assert.Equal(1, toSendPage.Total);
         }
 
         [Fact]

@@ -75,14 +75,12 @@ namespace Galsavel.Sinapsis.Core.Data
         }
 
         /// <summary>
-        /// Adds the page, its size and the sort of gridOptions to a paged procedure's command.
+        /// Adds the page and page size of gridOptions to a paged procedure's command.
         /// </summary>
         protected SqlCommand AddFilter(GridOptions gridOptions, SqlCommand cmd)
         {
             cmd.Parameters.AddWithValue("@Page", gridOptions.Page);
             cmd.Parameters.AddWithValue("@PageSize", gridOptions.PageSize);
-            cmd.Parameters.AddWithValue("@SortField", (object)gridOptions.SortField ?? DBNull.Value);
-            cmd.Parameters.AddWithValue("@SortDirection", (object)gridOptions.SortDirection ?? DBNull.Value);
             return cmd;
         }
 

@@ -3,17 +3,13 @@ using System.Collections.Generic;
 namespace Galsavel.Sinapsis.Core.Infrastructure
 {
     /// <summary>
-    /// What a grid asks of a paged list: its page, its sort, its columns and filters.
+    /// What a grid asks of a paged list: its page, its columns and filters.
     /// </summary>
     public class GridOptions
     {
         public int Page { get; set; } = 1;
 
         public int PageSize { get; set; } = 10;
-
-        public string SortField { get; set; }
-
-        public string SortDirection { get; set; }
 
         public List<string> GridColumns { get; set; } = new List<string>();
 

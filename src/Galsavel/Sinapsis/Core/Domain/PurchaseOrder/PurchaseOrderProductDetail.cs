@@ -31,7 +31,7 @@ namespace Galsavel.Sinapsis.Core.Domain.PurchaseOrder
 
         public virtual string PurchaseOrderProductReceivedCommentString { get; set; }
 
-        public virtual DateTime PurchaseOrderProductReceivedDate { get; set; }
+        public virtual DateTime? PurchaseOrderProductReceivedDate { get; set; }
 
         public virtual string PurchaseOrderProductReceivedDateString { get; set; }
 
