@@ -424,6 +424,11 @@ where T : PurchaseOrderProductDetail<Guid>, new()
                             LogisticCompany<Guid> logisticCompany = new LogisticCompany<Guid>();
                             PurchaseOrder<Guid> purchaseOrder = new PurchaseOrder<Guid>();
 
+                            if (gridOptions != null)
+                            {
+                                count = dataReader.GetSqlInt32(dataReader.GetOrdinal("Rows")).Value;
+                            }
+
                             product.ProductName = dataReader.GetSqlString(dataReader.GetOrdinal("ProductName")).Value;
                             product.ProductSKU = dataReader.GetSqlString(dataReader.GetOrdinal("ProductSKU")).Value;
                             biddingOfferSupplier.ProductSupplierProduct = new ProductSupplierProduct<Guid>();
@@ -458,7 +463,7 @@ where T : PurchaseOrderProductDetail<Guid>, new()
                 }
             }
 
-            // Total is 0 even in the paginated case, because the row count is not read here.
+            // Without grid options Total stays 0.
             return new GridResult<T>
             {
                 Data = internalData,

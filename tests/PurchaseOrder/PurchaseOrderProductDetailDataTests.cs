@@ -90,6 +90,7 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             Assert.Equal(new[] { "G1", "G2" }, ofLine.Data.Select(d => d.PurchaseOrderProductDeliveryGuide));
             Assert.Equal("Logistic " + db.Tag, ofLine.Data.First().LogisticCompany.LogisticCompanyName);
             Assert.Single(page.Data);
+            Assert.Equal(2, page.Total);
             // 10 ordered, 6 shipped: 4 are left to send.
             Assert.True(toSend.PurchaseOrderProductQuantityAvaliable == 4 && toSend.PurchaseOrderProductDeliveryQuantity == 4);
             // Paged: two shipments, one a page, the latest first.
