@@ -285,7 +285,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                         // This step writes the validated variables back to the supplier database.
                         // It is keyed by the SupplierProductID of the first variable and by the
                         // final offer id.
-                        if (item.SupplierProductVariables.Count > 0)
+                        if (item.SupplierProductVariables != null && item.SupplierProductVariables.Count > 0)
                         {
                             //Conectamos con la BD de Suppliers
                             using (SqlConnection conn = new SqlConnection(SupplierBossConnection))

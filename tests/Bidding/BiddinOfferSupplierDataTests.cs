@@ -137,6 +137,10 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var data = new Offers(Guid.NewGuid());
             var offer = data.Get(good.BiddinOfferSupplier.BiddinOfferSupplierID);
             var info = data.GetAllInfo(w.Bidding, Guid.Empty).Data.ToList();
+            // An item may come without a list of variables at all.
+            var plain = w.Offer(1, 0, 12m);
+            plain.SupplierProductVariables = null;
+            var plainErrors = new Offers(Guid.NewGuid()).MakeOffer(new List<MakeOfferDomain<Guid>> { plain }, false);
 
             var error = Assert.Single(errors);
             Assert.Equal(w.Sku(1), error.Product);
@@ -150,6 +154,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal("Acme", variable.VariableValue);
             Assert.Equal("Brand " + w.Tag, variable.Variable.VariableName);
             Assert.Equal(w.Tag, item.ProductSupplierProduct.TypeSaleTax.TypeSaleTaxName);
+            Assert.Empty(plainErrors);
         }
     }
 }
