@@ -30,7 +30,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             var xParam = new SqlParameter[]{
                    new SqlParameter("@BiddingID", identifer),
                    new SqlParameter("@ProductID", identifer3),
-                    new SqlParameter("@TipoConsulta", identifer2)
+                    new SqlParameter("@TipoConsulta", (object)identifer2 ?? DBNull.Value)
                 };
 
             string query = "[Contract].[prcGetContractsExtraforCreate]";
@@ -182,7 +182,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
                 var xParam = new SqlParameter[]{
                  new SqlParameter("@SupplierProductID", SupplierProductID),
-                 new SqlParameter("@OfferDate", OfferDate)
+                 new SqlParameter("@OfferDate", (object)OfferDate ?? DBNull.Value)
                 };
 
                 SupplierCommand.Parameters.AddRange(xParam);
