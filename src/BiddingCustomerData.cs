@@ -311,6 +311,10 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                     CommandType = CommandType.StoredProcedure
                 };
 
+                if (gridOptions != null)
+                {
+                    cmd = AddFilter(gridOptions, cmd);
+                }
                 cmd.Parameters.AddRange(param);
                 SqlDataReader reader = cmd.ExecuteReader();
 
@@ -366,6 +370,10 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                     CommandType = CommandType.StoredProcedure
                 };
 
+                if (gridOptions != null)
+                {
+                    cmd = AddFilter(gridOptions, cmd);
+                }
                 cmd.Parameters.AddRange(param);
                 SqlDataReader reader = cmd.ExecuteReader();
 

@@ -292,6 +292,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 string cmdproc = (gridOptions != null) ? "PurchasePlanning.prcGetPurchasePlanningProductFilterPaginado" : "PurchasePlanning.prcGetPurchasePlanningProductListFilter";
 
                 SqlCommand cmd = new SqlCommand(cmdproc, _conn) { CommandType = CommandType.StoredProcedure };
+                if (gridOptions != null)
+                    AddFilter(gridOptions, cmd);
                 cmd.Parameters.AddRange(_params);
 
                 SqlDataReader reader = cmd.ExecuteReader();

@@ -323,6 +323,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                     CommandType = CommandType.StoredProcedure
                 };
 
+                if (gridOptions != null)
+                    AddFilter(gridOptions, cmd);
                 cmd.Parameters.AddRange(_params);
 
                 SqlDataReader dr = cmd.ExecuteReader();

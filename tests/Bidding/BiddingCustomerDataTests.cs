@@ -34,6 +34,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var ofBiddingPage = data.GetListByIdOptionTwo(bidding, new GridOptions { Page = 1, PageSize = 10 });
             var ofCustomer = data.GetListByIdOptionOne(customer.CustomerID, new GridOptions());
             var ofBoth = data.GetListByOtherValues(customer.CustomerID, bidding);
+            data.Add(new BiddingCustomer<Guid> { Bidding = new Bidding<Guid> { BiddingID = BiddingDataTests.AddBidding(Guid.NewGuid()) }, Customer = customer });
+            var ofCustomerPage2 = data.GetListByIdOptionOne(customer.CustomerID, new GridOptions { Page = 2, PageSize = 1 });
             input.Customer = other;
             data.Update(input);
             var changed = data.Get(input.BiddingCustomerID);
@@ -49,6 +51,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(1, ofBiddingPage.Total);
             Assert.Equal("Bidding " + user, Assert.Single(ofCustomer.Data).Bidding.BiddingName);
             Assert.Equal(1, ofCustomer.Total);
+            // The page asked for: the second of the customer's two biddings.
+            Assert.Single(ofCustomerPage2.Data);
+            Assert.Equal(2, ofCustomerPage2.Total);
             Assert.Equal(input.BiddingCustomerID, Assert.Single(ofBoth.Data).BiddingCustomerID);
             Assert.Equal(other.CustomerID, changed.Customer.CustomerID);
             Assert.Equal(Guid.Empty, data.Get(input.BiddingCustomerID).BiddingCustomerID);
