@@ -194,7 +194,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             bidding.BiddingName = reader.GetSqlString(2).Value;
                             bidding.BiddingIsPrivate = reader.GetSqlBoolean(3).Value;
                             bidding.BiddingHasEndPrice = reader.GetSqlBoolean(4).Value;
-                            bidding.BiddingComment = reader.GetSqlString(5).Value;
+                            bidding.BiddingComment = reader.IsDBNull(5) ? "" : reader.GetSqlString(5).Value;
                             bidding.BiddingStartDate = reader.GetSqlDateTime(6).Value;
                             bidding.BiddingEndDate = BiddingEndDate;
                             bidding.BiddingStatus = biddingStatus;

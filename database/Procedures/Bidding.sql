@@ -86,7 +86,7 @@ CREATE PROCEDURE [BIDDING].[prcGetBidding]
     @BiddingID uniqueidentifier
 AS
 BEGIN
-    SELECT b.BiddingID, b.BiddingCode, b.BiddingName, b.BiddingIsPrivate, b.BiddingHasEndPrice, ISNULL(b.BiddingComment, '') AS BiddingComment,
+    SELECT b.BiddingID, b.BiddingCode, b.BiddingName, b.BiddingIsPrivate, b.BiddingHasEndPrice, b.BiddingComment,
         b.BiddingStartDate, b.BiddingEndDate, b.BiddingStatusID, b.CurrencyID, b.PaymentMethodID, b.BiddingCreationDate, b.BiddingCreationUser,
         s.BiddingStatusName, c.CurrencyCode, c.CurrencyName, pm.PaymentMethodName, pm.PaymentMethodWeight, b.PurchaseMethodID, pu.PurchaseMethodName,
         (SELECT COUNT(*) FROM [BIDDING].[BiddingProduct] bp WHERE bp.BiddingID = b.BiddingID) AS BiddingItemsQuantity, b.BiddingRehabilitate

@@ -57,6 +57,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             read.BiddingEndDate = new DateTime(2021, 5, 6, 7, 8, 9);
             data.Update(read);
             var changed = data.Get(id);
+            changed.BiddingComment = null;
+            data.Update(changed);
+            var cleared = data.Get(id);
             data.Delete(read);
 
             Assert.Equal("B-" + user.ToString().Substring(0, 8), read.BiddingCode);
@@ -72,6 +75,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal("Renamed " + user, changed.BiddingName);
             Assert.True(changed.BiddingRehabilitate);
             Assert.Equal(new DateTime(2021, 5, 6, 7, 8, 9), changed.BiddingEndDate);
+            // A cleared comment reads as empty, as in the lists.
+            Assert.Equal("", cleared.BiddingComment);
             Assert.Equal(Guid.Empty, data.Get(id).BiddingID);
             // A user without a draft gets no bidding; the deleted bidding can't be updated or deleted again.
             read.UserID = Guid.NewGuid();
