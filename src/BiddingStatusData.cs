@@ -142,17 +142,15 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                                 it.BiddingStatusName = dr.GetSqlString(1).Value;
                                 it.BiddingStatusDefault = dr.GetSqlBoolean(2).Value;
                                 ListBiddingStatus.Add(it);
-                                // Each non-matching row replaces the option list with an empty one
-                                // and overwrites the flags, so the outcome depends on row order:
-                                // the matching row must come after the others for its own flags
-                                // and the collected list to survive.
-                                result.BiddingStatusOption = new List<Core.Domain.IFF.BiddingStatus<Guid>>();
-                                result.BiddingStatusFinished = dr.GetSqlBoolean(3).Value;
-                                result.BiddingStatusLock = dr.GetSqlBoolean(4).Value;
-                                result.BiddingStatusPublish = dr.GetSqlBoolean(5).Value;
-                                result.BiddingStatusOrder = dr.GetSqlInt32(6).Value;
-                                result.BiddingStatusAward = dr.GetSqlBoolean(7).Value;
-                                result.BiddingStatusClosed = dr.GetSqlBoolean(8).Value;
+                                // Each non-matching row keeps its own flags on the option item and
+                                // the result shares the collected list, whatever the row order.
+                                result.BiddingStatusOption = ListBiddingStatus;
+                                it.BiddingStatusFinished = dr.GetSqlBoolean(3).Value;
+                                it.BiddingStatusLock = dr.GetSqlBoolean(4).Value;
+                                it.BiddingStatusPublish = dr.GetSqlBoolean(5).Value;
+                                it.BiddingStatusOrder = dr.GetSqlInt32(6).Value;
+                                it.BiddingStatusAward = dr.GetSqlBoolean(7).Value;
+                                it.BiddingStatusClosed = dr.GetSqlBoolean(8).Value;
                             }
                             else
                             {

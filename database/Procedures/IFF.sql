@@ -1781,8 +1781,8 @@ END
 GO
 
 -- prcGetBiddingStatus: BiddingStatusData.Get takes the rows of other ids as the status's options
--- and the row of the id asked for as the status itself, read last. The options chosen here are
--- all the other statuses, by order; no rows when the id is unknown.
+-- and the row of the id asked for as the status itself. The options chosen here are all the
+-- other statuses, by order; no rows when the id is unknown.
 CREATE PROCEDURE [IFF].[prcGetBiddingStatus]
     @BiddingStatusID uniqueidentifier
 AS
@@ -1790,7 +1790,7 @@ BEGIN
     SELECT BiddingStatusID, BiddingStatusName, BiddingStatusDefault, BiddingFinished, BiddingStatusLock, BiddingStatusPublish, BiddingStatusOrder, BiddingStatusAward, BiddingStatusClosed
     FROM [IFF].[BiddingStatus]
     WHERE EXISTS (SELECT 1 FROM [IFF].[BiddingStatus] WHERE BiddingStatusID = @BiddingStatusID)
-    ORDER BY CASE WHEN BiddingStatusID = @BiddingStatusID THEN 1 ELSE 0 END, BiddingStatusOrder, BiddingStatusName;
+    ORDER BY BiddingStatusOrder, BiddingStatusName;
 END
 GO
 

@@ -52,11 +52,14 @@ namespace Galsavel.Sinapsis.Data.Tests.IFF
         {
             var first = Add("Bidding status " + Guid.NewGuid(), false);
             var second = Add("Bidding status " + Guid.NewGuid(), false);
+            // Its name sorts after the first's, so the row asked for is not the last one read.
+            var later = Add("Zz bidding status " + Guid.NewGuid(), false);
 
             var read = Data().Get(first.BiddingStatusID);
 
             Assert.Equal(first.BiddingStatusID, read.BiddingStatusID);
             Assert.Contains(read.BiddingStatusOption, o => o.BiddingStatusID == second.BiddingStatusID);
+            Assert.Contains(read.BiddingStatusOption, o => o.BiddingStatusID == later.BiddingStatusID);
             Assert.DoesNotContain(read.BiddingStatusOption, o => o.BiddingStatusID == first.BiddingStatusID);
         }
 
