@@ -629,6 +629,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
 			List<T> lst = new List<T>();
 			int total = 0;
+			identifer2 = identifer2 ?? string.Empty;
 			// Three parameter sets are prepared and only one is attached, chosen by identifer2.
 			// identifer3 is sent as the supplier status for 'En Tramite' or empty, and as the
 			// contract identifier for 'Info'.

@@ -101,6 +101,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Contract
             Assert.Equal("Company " + seed.Tag, bySupplier.Data.Single().Company.CompanyName);
             Assert.Equal(1, bySupplier.Total);
             Assert.Single(data.GetListByOtherValues(seed.SupplierID, identifer2: "En Tramite").Data);
+            // Without a query type, the same list as "En Tramite".
+            Assert.Single(data.GetListByOtherValues(seed.SupplierID).Data);
             Assert.Empty(data.GetListByOtherValues(seed.SupplierID, seed.AgreeStatusID, "En Tramite").Data);
         }
 
