@@ -58,9 +58,8 @@ namespace Galsavel.Sinapsis.Data.SqlServer.Dynamic
                     sortOrFilter = true;
                     foreach (var option in definition.SortData)
                     {
-                        // Each sort wraps the previous call, so every option after the first emits
-                        // another OrderBy rather than ThenBy, and the last one in the list becomes
-                        // the primary order.
+                        // Each sort wraps the previous call; options after the first emit ThenBy,
+                        // so the first one in the list is the primary order.
                         methodCall = SetExpression<T>(option, ref pe, methodCall, queryable.Expression);
                     }
                 }
@@ -121,15 +120,16 @@ namespace Galsavel.Sinapsis.Data.SqlServer.Dynamic
                 option.Field = namePropertyNested;
             }
 
+            bool sorted = me != null && (me.Method.Name.StartsWith("OrderBy") || me.Method.Name.StartsWith("ThenBy"));
             // Any option other than Asc or Desc leaves the method name empty, and Expression.Call
             // then throws.
             switch (option.Option)
             {
                 case QueryOptions.Asc:
-                    metodo = "OrderBy";
+                    metodo = sorted ? "ThenBy" : "OrderBy";
                     break;
                 case QueryOptions.Desc:
-                    metodo = "OrderByDescending";
+                    metodo = sorted ? "ThenByDescending" : "OrderByDescending";
                     break;
             }
             var accessExpre = Expression.Property(pe, option.Field);

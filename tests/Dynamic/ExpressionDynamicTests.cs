@@ -82,17 +82,21 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
         public void ANestedFieldFiltersAndSortsOnTheViewsFlatColumn()
         {
             var tag = Guid.NewGuid().ToString("N");
-            var second = ProductDataTests.AddProduct(Guid.NewGuid().ToString(), CategoryDataTests.AddCategory(tag + " B", 1));
-            var first = ProductDataTests.AddProduct(Guid.NewGuid().ToString(), CategoryDataTests.AddCategory(tag + " A", 1));
+            var second = ProductDataTests.AddProduct(tag + " 2", CategoryDataTests.AddCategory(tag + " B", 1));
+            var first = ProductDataTests.AddProduct(tag + " 1", CategoryDataTests.AddCategory(tag + " A", 1));
 
             using (var context = new ProductProductContext(Connection()))
             {
                 // Only the text after the dot is used: the view's own CategoryName column.
                 var result = new ExpressionDynamic().ExecuteQuery(new QueryDefinition {
                     QueryData = { Value("Category.CategoryName", tag) }, SortData = { Value("Category.CategoryName", null, QueryOptions.Asc) } }, context.View_ProductGrid);
+                // A second sort only orders rows the first leaves equal.
+                var twoSorts = new ExpressionDynamic().ExecuteQuery(new QueryDefinition { QueryData = { Value("CategoryName", tag) },
+                    SortData = { Value("CategoryName", null, QueryOptions.Asc), Value("ProductName", null, QueryOptions.Desc) } }, context.View_ProductGrid);
 
                 Assert.Equal(2, result.Total);
                 Assert.Equal(new[] { first.ProductID, second.ProductID }, result.Data.Select(p => p.ProductID));
+                Assert.Equal(new[] { first.ProductID, second.ProductID }, twoSorts.Data.Select(p => p.ProductID));
             }
         }
 
