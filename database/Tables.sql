@@ -844,7 +844,7 @@ LEFT JOIN [IFF].[BiddingStatus] s ON s.BiddingStatusID = b.BiddingStatusID;
 -- the supplier product and price offered; OfferDate is stamped when MakeOffer writes it;
 -- SimulatedExpiration is set on offers of a simulated rehabilitation, which are deleted once it
 -- has passed.
-CREATE TABLE [BIDDING].[BiddinOfferSupplier] (
+CREATE TABLE [BIDDING].[BiddingOfferSupplier] (
     [BiddinOfferSupplierID] uniqueidentifier NOT NULL PRIMARY KEY,
     [BiddingOfferSupplierID] AS ([BiddinOfferSupplierID]), -- the key under the name the LINQ to SQL model maps
     [BiddingSupplierID] uniqueidentifier NOT NULL REFERENCES [BIDDING].[BiddingSupplier],
@@ -872,7 +872,7 @@ CREATE TABLE [BIDDING].[BiddinOfferSupplier] (
 CREATE VIEW [BIDDING].[View_AwardedOffer] AS
 SELECT bp.BiddingID, bp.ProductID, bs.SupplierID, o.AwardedOptionID, o.ProductSupplierProductID, o.Quantity,
     o.MinimumQuantity, o.Discount, o.Comment
-FROM [BIDDING].[BiddinOfferSupplier] o
+FROM [BIDDING].[BiddingOfferSupplier] o
     JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
     JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
 WHERE o.AwardedOptionID IS NOT NULL;

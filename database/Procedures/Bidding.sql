@@ -890,7 +890,7 @@ AS
 BEGIN
     -- The offer goes on the bidding product of @ProductID in the bidding supplier's bidding.
     IF @BiddinOfferSupplierID IS NULL OR @BiddinOfferSupplierID = '00000000-0000-0000-0000-000000000000' SET @BiddinOfferSupplierID = NEWID();
-    INSERT INTO [BIDDING].[BiddinOfferSupplier] (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, Quantity, Discount, Comment, MinimumQuantity)
+    INSERT INTO [BIDDING].[BiddingOfferSupplier] (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, Quantity, Discount, Comment, MinimumQuantity)
     SELECT @BiddinOfferSupplierID, bs.BiddingSupplierID, bp.BiddingProductID, @Quantity, @Discount, @Comment, ISNULL(@MinimumQuantity, 0)
     FROM [BIDDING].[BiddingSupplier] bs
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = bs.BiddingID
@@ -911,7 +911,7 @@ CREATE PROCEDURE [Bidding].[prcBiddinOfferSupplier_UPD]
 AS
 BEGIN
     -- The awarded option is found by its name; an empty reason id leaves the reason unset.
-    UPDATE [BIDDING].[BiddinOfferSupplier]
+    UPDATE [BIDDING].[BiddingOfferSupplier]
     SET BiddingSupplierID = @BiddingSupplierID,
         BiddingProductID = @BiddingProductID,
         AwardedOptionID = (SELECT AwardedOptionID FROM [IFF].[AwardedOption] WHERE AwardedOptionName = @AwardedOptionName),
@@ -928,7 +928,7 @@ CREATE PROCEDURE [Bidding].[prcBiddinOfferSupplier_DEL]
     @BiddinOfferSupplierID uniqueidentifier OUTPUT
 AS
 BEGIN
-    DELETE FROM [BIDDING].[BiddinOfferSupplier] WHERE BiddinOfferSupplierID = @BiddinOfferSupplierID;
+    DELETE FROM [BIDDING].[BiddingOfferSupplier] WHERE BiddinOfferSupplierID = @BiddinOfferSupplierID;
 END
 GO
 
@@ -943,7 +943,7 @@ BEGIN
         p.TypeSaleTaxID, o.BiddingProductID, o.Rehabilitate, o.RehabilitateDate, o.HasContract,
         o.RehabilitateReasonID, rr.RehabilitateReasonName, o.DeliveryDays, o.AwardChangeComment,
         o.AwardChangeReasonID, acr.AwardChangeReasonName
-    FROM [BIDDING].[BiddinOfferSupplier] o
+    FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
         JOIN [BIDDING].[Bidding] b ON b.BiddingID = bs.BiddingID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
@@ -963,7 +963,7 @@ AS
 BEGIN
     SELECT b.BiddingName, bs.BiddingSupplierID, s.SupplierID, s.SupplierName, p.ProductID, p.ProductName,
         o.BiddinOfferSupplierID, psp.Price, o.Quantity, o.Discount, o.AwardedOptionID, COUNT(*) OVER () AS [Rows]
-    FROM [BIDDING].[BiddinOfferSupplier] o
+    FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
         JOIN [BIDDING].[Bidding] b ON b.BiddingID = bs.BiddingID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
@@ -986,7 +986,7 @@ GO
 CREATE PROCEDURE [Bidding].[GetBOStoOffRehabilitate]
 AS
 BEGIN
-    SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier]
+    SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddingOfferSupplier]
     WHERE Rehabilitate = 1 AND RehabilitateDate < GETDATE();
 END
 GO
@@ -1026,7 +1026,7 @@ BEGIN
         se.SalesExperienceVolume, a.AcknowledgmentID, a.AcknowledgmentName, s.SupplierEmployeesNumber,
         s.SupplierNegotiableRates, s.SupplierDeadlinesFlexibility, s.SupplierChangeQuantityFlexibility,
         se.SalesExperienceWeight AS SEW, a.AcknowledgmentWeight AS AW
-    FROM [BIDDING].[BiddinOfferSupplier] o
+    FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
@@ -1052,7 +1052,7 @@ BEGIN
         s.SupplierEmployeesNumber, s.SupplierNegotiableRates, s.SupplierDeadlinesFlexibility,
         s.SupplierChangeQuantityFlexibility, se.SalesExperienceWeight AS SEW, a.AcknowledgmentWeight AS AW,
         bs.BiddingSupplierID, o.HasContract
-    FROM [BIDDING].[BiddinOfferSupplier] o
+    FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
@@ -1083,10 +1083,10 @@ AS
 BEGIN
     ;WITH scores AS (
         SELECT o.BiddinOfferSupplierID, s.SupplierID, s.SupplierName, bp.BiddingProductID, p.ProductID, p.ProductSKU,
-            ISNULL(@Price_Criteria * (SELECT MIN(xp.Price) FROM [BIDDING].[BiddinOfferSupplier] xo
+            ISNULL(@Price_Criteria * (SELECT MIN(xp.Price) FROM [BIDDING].[BiddingOfferSupplier] xo
                 JOIN [PRODUCT].[ProductSupplierProduct] xp ON xp.ProductSupplierProductID = xo.ProductSupplierProductID
                 WHERE xo.BiddingProductID = bp.BiddingProductID) / psp.Price, 0) AS PriceScore,
-            ISNULL(@ProductQuality_Criteria * pq.ProductQualityValue / (SELECT MAX(xq.ProductQualityValue) FROM [BIDDING].[BiddinOfferSupplier] xo
+            ISNULL(@ProductQuality_Criteria * pq.ProductQualityValue / (SELECT MAX(xq.ProductQualityValue) FROM [BIDDING].[BiddingOfferSupplier] xo
                 JOIN [PRODUCT].[ProductSupplierProduct] xp ON xp.ProductSupplierProductID = xo.ProductSupplierProductID
                 JOIN [IFF].[ProductQuality] xq ON xq.ProductQualityID = xp.ProductQualityID
                 WHERE xo.BiddingProductID = bp.BiddingProductID), 0) AS ProductQualityScore,
@@ -1094,7 +1094,7 @@ BEGIN
         FROM @xElements.nodes('/*/BiddingProduct') AS X(c)
             JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = X.c.value('@BiddingProductID', 'uniqueidentifier')
             JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
-            JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID
+            JOIN [BIDDING].[BiddingOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID
             JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
             JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
             LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
@@ -1119,9 +1119,9 @@ CREATE PROCEDURE [Bidding].[prcMakeAwardAutomatic]
     @xElements xml
 AS
 BEGIN
-    UPDATE [BIDDING].[BiddinOfferSupplier]
+    UPDATE [BIDDING].[BiddingOfferSupplier]
     SET AwardedOptionID = (SELECT X.c.value('@AwardedOptionID', 'uniqueidentifier') FROM @xElements.nodes('/*/Offer') AS X(c)
-        WHERE X.c.value('@BiddinOfferSupplierID', 'uniqueidentifier') = [BIDDING].[BiddinOfferSupplier].BiddinOfferSupplierID)
+        WHERE X.c.value('@BiddinOfferSupplierID', 'uniqueidentifier') = [BIDDING].[BiddingOfferSupplier].BiddinOfferSupplierID)
     WHERE BiddinOfferSupplierID IN (SELECT X.c.value('@BiddinOfferSupplierID', 'uniqueidentifier') FROM @xElements.nodes('/*/Offer') AS X(c));
 END
 GO
@@ -1193,18 +1193,18 @@ BEGIN
         FROM [Temporary].[BiddingOfferSupplier] t
             LEFT JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = t.BiddingID AND bp.ProductID = t.ProductID
             LEFT JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = t.BiddingID AND bs.SupplierID = t.SupplierID
-            LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID
+            LEFT JOIN [BIDDING].[BiddingOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID AND o.BiddingSupplierID = bs.BiddingSupplierID
         WHERE t.Token = @Token
         GROUP BY t.BiddingID, t.ProductID, bp.BiddingProductID
     ), n AS (
         SELECT g.*,
-            (SELECT s.SupplierName FROM [BIDDING].[BiddinOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+            (SELECT s.SupplierName FROM [BIDDING].[BiddingOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
                 JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
                 WHERE o.BiddingProductID = g.BiddingProductID AND ao.AwardedOptionPosition = 1) AS OLD1,
-            (SELECT s.SupplierName FROM [BIDDING].[BiddinOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+            (SELECT s.SupplierName FROM [BIDDING].[BiddingOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
                 JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
                 WHERE o.BiddingProductID = g.BiddingProductID AND ao.AwardedOptionPosition = 2) AS OLD2,
-            (SELECT s.SupplierName FROM [BIDDING].[BiddinOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
+            (SELECT s.SupplierName FROM [BIDDING].[BiddingOfferSupplier] o JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
                 JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
                 WHERE o.BiddingProductID = g.BiddingProductID AND ao.AwardedOptionPosition = 3) AS OLD3,
             (SELECT s.SupplierName FROM [Temporary].[BiddingOfferSupplier] t JOIN [Supplier].[Supplier] s ON s.SupplierID = t.SupplierID
@@ -1258,7 +1258,7 @@ BEGIN
     FROM @xmlElements.nodes('/*/BiddingProduct') AS X(c)
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = X.c.value('@BiddingProductID', 'uniqueidentifier')
         JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
-        JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID
+        JOIN [BIDDING].[BiddingOfferSupplier] o ON o.BiddingProductID = bp.BiddingProductID
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
     WHERE o.MinimumQuantity > X.c.value('@Quantity', 'int')
@@ -1281,14 +1281,14 @@ BEGIN
         (SELECT pq.ProductQualityID FROM [IFF].[ProductQuality] pq WHERE pq.ProductQualityValue = X.c.value('@ProductQualityValue', 'int')),
         X.c.value('@Reason', 'nvarchar(max)')
     FROM @xmlElements.nodes('/*/Offer') AS X(c)
-        JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddinOfferSupplierID = X.c.value('@BiddinOfferSupplierID', 'uniqueidentifier')
+        JOIN [BIDDING].[BiddingOfferSupplier] o ON o.BiddinOfferSupplierID = X.c.value('@BiddinOfferSupplierID', 'uniqueidentifier')
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID;
     UPDATE [PRODUCT].[ProductSupplierProduct]
     SET ProductQualityID = (SELECT MAX(t.ProductQualityID) FROM [Temporary].[BiddingOfferSupplier] t
-        JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddinOfferSupplierID = t.BiddinOfferSupplierID
+        JOIN [BIDDING].[BiddingOfferSupplier] o ON o.BiddinOfferSupplierID = t.BiddinOfferSupplierID
         WHERE t.Token = @Token AND o.ProductSupplierProductID = [PRODUCT].[ProductSupplierProduct].ProductSupplierProductID)
     WHERE ProductSupplierProductID IN (SELECT o.ProductSupplierProductID FROM [Temporary].[BiddingOfferSupplier] t
-        JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddinOfferSupplierID = t.BiddinOfferSupplierID
+        JOIN [BIDDING].[BiddingOfferSupplier] o ON o.BiddinOfferSupplierID = t.BiddinOfferSupplierID
         WHERE t.Token = @Token AND t.ProductQualityID IS NOT NULL);
     SELECT t.BiddingID, p.ProductID, p.ProductName, p.ProductSKU, MAX(t.Reason) AS Reason,
         SUM(CASE WHEN t.ProductQualityID IS NOT NULL THEN 1 ELSE 0 END) AS TotalOk,
@@ -1310,14 +1310,14 @@ CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_UpdateRehabilitateMassive]
     @BiddingID uniqueidentifier
 AS
 BEGIN
-    UPDATE [BIDDING].[BiddinOfferSupplier]
+    UPDATE [BIDDING].[BiddingOfferSupplier]
     SET Rehabilitate = 1,
         RehabilitateDate = (SELECT X.c.value('@RehabilitateDate', 'datetime') FROM @xmlElements.nodes('/*/Supplier') AS X(c)
             JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
-            WHERE bs.BiddingSupplierID = [BIDDING].[BiddinOfferSupplier].BiddingSupplierID),
+            WHERE bs.BiddingSupplierID = [BIDDING].[BiddingOfferSupplier].BiddingSupplierID),
         RehabilitateReasonID = (SELECT X.c.value('@RehabilitateReasonID', 'uniqueidentifier') FROM @xmlElements.nodes('/*/Supplier') AS X(c)
             JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
-            WHERE bs.BiddingSupplierID = [BIDDING].[BiddinOfferSupplier].BiddingSupplierID)
+            WHERE bs.BiddingSupplierID = [BIDDING].[BiddingOfferSupplier].BiddingSupplierID)
     WHERE BiddingSupplierID IN (SELECT bs.BiddingSupplierID FROM @xmlElements.nodes('/*/Supplier') AS X(c)
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
         WHERE bs.BiddingID = @BiddingID);
@@ -1339,11 +1339,11 @@ CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_SimulatedRehabilitate]
     @BiddingID uniqueidentifier
 AS
 BEGIN
-    UPDATE [BIDDING].[BiddinOfferSupplier]
+    UPDATE [BIDDING].[BiddingOfferSupplier]
     SET Rehabilitate = 1,
         SimulatedExpiration = (SELECT X.c.value('@ExpirationDate', 'datetime') FROM @xmlElements.nodes('/*/Supplier') AS X(c)
             JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
-            WHERE bs.BiddingSupplierID = [BIDDING].[BiddinOfferSupplier].BiddingSupplierID)
+            WHERE bs.BiddingSupplierID = [BIDDING].[BiddingOfferSupplier].BiddingSupplierID)
     WHERE BiddingSupplierID IN (SELECT bs.BiddingSupplierID FROM @xmlElements.nodes('/*/Supplier') AS X(c)
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.SupplierID = X.c.value('@SupplierID', 'uniqueidentifier')
         WHERE bs.BiddingID = @BiddingID);
@@ -1361,8 +1361,8 @@ GO
 CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_DeleteSimulatedOffersExpired]
 AS
 BEGIN
-    SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier] WHERE SimulatedExpiration < GETDATE();
-    DELETE FROM [BIDDING].[BiddinOfferSupplier] WHERE SimulatedExpiration < GETDATE();
+    SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddingOfferSupplier] WHERE SimulatedExpiration < GETDATE();
+    DELETE FROM [BIDDING].[BiddingOfferSupplier] WHERE SimulatedExpiration < GETDATE();
 END
 GO
 
@@ -1391,7 +1391,7 @@ BEGIN
         b.BiddingStartDate, b.BiddingEndDate, cu.CurrencyID, cu.CurrencyCode, cu.CurrencyName,
         pm.PaymentMethodID, pm.PaymentMethodName, st.BiddingStatusName, pum.PurchaseMethodName,
         ao.AwardedOptionID, ao.AwardedOptionName, ao.AwardedOptionPrent AS AwardedOptionIcon, ao.AwardedOptionPosition
-    FROM [BIDDING].[BiddinOfferSupplier] o
+    FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
         JOIN [BIDDING].[Bidding] b ON b.BiddingID = bp.BiddingID
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
@@ -1433,14 +1433,14 @@ CREATE PROCEDURE [Bidding].[prcGetOffersNotMaded]
 AS
 BEGIN
     SELECT s.SupplierID, s.SupplierName, bp.BiddingProductID, p.ProductSKU, p.ProductName, bs.BiddingSupplierID,
-        CAST(CASE WHEN EXISTS (SELECT 1 FROM [BIDDING].[BiddinOfferSupplier] x
+        CAST(CASE WHEN EXISTS (SELECT 1 FROM [BIDDING].[BiddingOfferSupplier] x
             WHERE x.BiddingProductID = bp.BiddingProductID AND x.HasContract = 1) THEN 1 ELSE 0 END AS bit) AS HasContract
     FROM [BIDDING].[BiddingSupplier] bs
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = bs.BiddingID
         JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
     WHERE bs.BiddingID = @BiddingID
-        AND NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddinOfferSupplier] o
+        AND NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddingOfferSupplier] o
             WHERE o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID)
     ORDER BY s.SupplierName, p.ProductSKU;
 END
@@ -1478,7 +1478,7 @@ BEGIN
         LEFT JOIN [IFF].[PackageUnit] pu ON pu.PackageUnitID = p.PackageUnitID
         LEFT JOIN [IFF].[Manufacturer] m ON m.ManufacturerID = p.ManufacturerID
         LEFT JOIN [IFF].[Category] c ON c.CategoryID = p.CategoryID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID
+        LEFT JOIN [BIDDING].[BiddingOfferSupplier] o ON o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
         LEFT JOIN [Supplier].[SupplierProduct] sp ON sp.SupplierProductID = psp.SupplierProductID
         LEFT JOIN [IFF].[ProductQuality] pq ON pq.ProductQualityID = psp.ProductQualityID
@@ -1514,7 +1514,7 @@ BEGIN
             WHERE vb.BiddinOfferSupplierID = o.BiddinOfferSupplierID) AS VariableValue,
         o.BiddinOfferSupplierID, o.Quantity, o.Discount, o.Comment, o.MinimumQuantity, o.DeliveryDays,
         o.BiddingSupplierID, psp.Price, COUNT(*) OVER () AS [Rows]
-    FROM [BIDDING].[BiddinOfferSupplier] o
+    FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
         JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
         LEFT JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
@@ -1544,7 +1544,7 @@ BEGIN
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingID = bs.BiddingID
         JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
     WHERE bs.BiddingSupplierID = @BiddingSupplierID
-        AND NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddinOfferSupplier] o
+        AND NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddingOfferSupplier] o
             WHERE o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID)
     ORDER BY p.ProductSKU
     OFFSET (@Page - 1) * @PageSize ROWS FETCH NEXT @PageSize ROWS ONLY;
@@ -1569,7 +1569,7 @@ BEGIN
     FROM [BIDDING].[BiddingProduct] bp
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingID = bp.BiddingID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
-        LEFT JOIN [BIDDING].[BiddinOfferSupplier] o ON o.BiddingSupplierID = bs.BiddingSupplierID
+        LEFT JOIN [BIDDING].[BiddingOfferSupplier] o ON o.BiddingSupplierID = bs.BiddingSupplierID
             AND o.BiddingProductID = bp.BiddingProductID AND o.AwardedOptionID IS NOT NULL
         LEFT JOIN [IFF].[AwardedOption] ao ON ao.AwardedOptionID = o.AwardedOptionID
     WHERE bp.BiddingProductID = @BiddingProductID
@@ -1592,12 +1592,12 @@ CREATE PROCEDURE [Bidding].[prcBiddingOfferSupplier_ADDOffer]
 AS
 BEGIN
     DECLARE @ExistingID uniqueidentifier;
-    SELECT @ExistingID = BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier]
+    SELECT @ExistingID = BiddinOfferSupplierID FROM [BIDDING].[BiddingOfferSupplier]
     WHERE BiddingSupplierID = @BiddingSupplierID AND BiddingProductID = @BiddingProductID;
     IF @ExistingID IS NOT NULL
     BEGIN
         SET @BiddingOfferSupplierID = @ExistingID;
-        UPDATE [BIDDING].[BiddinOfferSupplier]
+        UPDATE [BIDDING].[BiddingOfferSupplier]
         SET ProductSupplierProductID = @ProductSupplierProductID, Quantity = @Quantity, MinimumQuantity = ISNULL(@MinimumQuantity, 0),
             Discount = @Discount, Comment = @Comment, DeliveryDays = @DeliveryDays, OfferDate = GETDATE()
         WHERE BiddinOfferSupplierID = @ExistingID;
@@ -1605,7 +1605,7 @@ BEGIN
     ELSE
     BEGIN
         IF @BiddingOfferSupplierID IS NULL OR @BiddingOfferSupplierID = '00000000-0000-0000-0000-000000000000' SET @BiddingOfferSupplierID = NEWID();
-        INSERT INTO [BIDDING].[BiddinOfferSupplier] (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID,
+        INSERT INTO [BIDDING].[BiddingOfferSupplier] (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID,
             Quantity, MinimumQuantity, Discount, Comment, DeliveryDays, OfferDate)
         VALUES (@BiddingOfferSupplierID, @BiddingSupplierID, @BiddingProductID, @ProductSupplierProductID,
             @Quantity, ISNULL(@MinimumQuantity, 0), @Discount, @Comment, @DeliveryDays, GETDATE());
@@ -1638,9 +1638,9 @@ CREATE PROCEDURE [Bidding].[prcDeleteSupplierOffer]
 AS
 BEGIN
     SELECT psp.SupplierProductID, o.OfferDate
-    FROM [BIDDING].[BiddinOfferSupplier] o
+    FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
     WHERE o.BiddinOfferSupplierID = @BiddinOfferSupplierID;
-    DELETE FROM [BIDDING].[BiddinOfferSupplier] WHERE BiddinOfferSupplierID = @BiddinOfferSupplierID;
+    DELETE FROM [BIDDING].[BiddingOfferSupplier] WHERE BiddinOfferSupplierID = @BiddinOfferSupplierID;
 END
 GO

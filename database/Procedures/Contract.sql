@@ -31,7 +31,7 @@ BEGIN
         SELECT @ContractStatusID = ContractStatusID FROM [IFF].[ContractStatus] WHERE ContractStatusAgree = 1 ORDER BY ContractStatusOrder DESC, ContractStatusName DESC;
     ELSE
         SELECT @ContractStatusID = ContractStatusID FROM [IFF].[ContractStatus] WHERE ContractStatusDefault = 1 ORDER BY ContractStatusOrder DESC, ContractStatusName DESC;
-    IF EXISTS (SELECT 1 FROM [Bidding].[BiddinOfferSupplier] o
+    IF EXISTS (SELECT 1 FROM [Bidding].[BiddingOfferSupplier] o
             JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
             JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
         WHERE bp.BiddingID = @BiddingID AND bs.SupplierID = @SupplierID AND o.AwardedOptionID IS NOT NULL
@@ -45,14 +45,14 @@ BEGIN
             @BiddingID, @SupplierID, @CurrencyID, @PaymentMethodID, @ContractStatusID, ISNULL(@AutomaticContractAgree, 0), SESSION_CONTEXT(N'CompanyID'));
         INSERT INTO [Contract].[ContractProduct] (ContractProductID, ContractID, ProductID, ContractProductQuantity, ContractProductComment, ContractProductDeliveryDate)
         SELECT NEWID(), @ContractID, bp.ProductID, ISNULL(o.Quantity, bp.BiddingProductQuantity), bp.BiddingProductComment, bp.BiddingProductDeliveryDate
-        FROM [Bidding].[BiddinOfferSupplier] o
+        FROM [Bidding].[BiddingOfferSupplier] o
             JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID
             JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
         WHERE bp.BiddingID = @BiddingID AND bs.SupplierID = @SupplierID AND o.AwardedOptionID IS NOT NULL
             AND (@ProductID IS NULL OR bp.ProductID = @ProductID)
             AND NOT EXISTS (SELECT 1 FROM [Contract].[ContractProduct] cp JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
                 WHERE c.BiddingID = @BiddingID AND c.SupplierID = @SupplierID AND cp.ProductID = bp.ProductID AND cp.ContractID <> @ContractID);
-        UPDATE [Bidding].[BiddinOfferSupplier] SET HasContract = 1
+        UPDATE [Bidding].[BiddingOfferSupplier] SET HasContract = 1
         WHERE AwardedOptionID IS NOT NULL
             AND BiddingSupplierID IN (SELECT BiddingSupplierID FROM [Bidding].[BiddingSupplier] WHERE BiddingID = @BiddingID AND SupplierID = @SupplierID)
             AND BiddingProductID IN (SELECT bp.BiddingProductID FROM [Bidding].[BiddingProduct] bp
@@ -80,12 +80,12 @@ CREATE PROCEDURE [Contract].[prcContract_DEL]
     @ContractID uniqueidentifier
 AS
 BEGIN
-    UPDATE [Bidding].[BiddinOfferSupplier] SET HasContract = 0
+    UPDATE [Bidding].[BiddingOfferSupplier] SET HasContract = 0
     WHERE BiddinOfferSupplierID IN (SELECT o.BiddinOfferSupplierID FROM [Contract].[Contract] c
         JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = c.BiddingID AND bs.SupplierID = c.SupplierID
         JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingID = c.BiddingID
         JOIN [Contract].[ContractProduct] cp ON cp.ContractID = c.ContractID AND cp.ProductID = bp.ProductID
-        JOIN [Bidding].[BiddinOfferSupplier] o ON o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID
+        JOIN [Bidding].[BiddingOfferSupplier] o ON o.BiddingSupplierID = bs.BiddingSupplierID AND o.BiddingProductID = bp.BiddingProductID
         WHERE c.ContractID = @ContractID);
     DELETE FROM [Contract].[ContractProduct] WHERE ContractID = @ContractID;
     DELETE FROM [Contract].[ContractCategory] WHERE ContractID = @ContractID;
@@ -208,7 +208,7 @@ BEGIN
         JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = b.BiddingID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
     WHERE b.BiddingID = @BiddingID
-        AND EXISTS (SELECT 1 FROM [Bidding].[BiddinOfferSupplier] o
+        AND EXISTS (SELECT 1 FROM [Bidding].[BiddingOfferSupplier] o
                 JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
             WHERE o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
                 AND NOT EXISTS (SELECT 1 FROM [Contract].[ContractProduct] cp JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
@@ -229,7 +229,7 @@ BEGIN
         JOIN [Bidding].[BiddingSupplier] bs ON bs.BiddingID = b.BiddingID
         JOIN [Supplier].[Supplier] s ON s.SupplierID = bs.SupplierID
     WHERE b.BiddingID = @BiddingID
-        AND EXISTS (SELECT 1 FROM [Bidding].[BiddinOfferSupplier] o
+        AND EXISTS (SELECT 1 FROM [Bidding].[BiddingOfferSupplier] o
                 JOIN [Bidding].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
             WHERE o.BiddingSupplierID = bs.BiddingSupplierID AND o.AwardedOptionID IS NOT NULL
                 AND NOT EXISTS (SELECT 1 FROM [Contract].[ContractProduct] cp JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
@@ -1201,7 +1201,7 @@ AS
 BEGIN
     SELECT s.SupplierID, s.SupplierName, s.SupplierTIN, s.SupplierFundationDate, p.ProductID, p.ProductSKU,
         p.ProductName, p.ProductLookUp, bp.BiddingProductID, COUNT(*) OVER () AS [Rows]
-    FROM [BIDDING].[BiddinOfferSupplier] o
+    FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
         JOIN [PRODUCT].[Product] p ON p.ProductID = bp.ProductID
         JOIN [BIDDING].[BiddingSupplier] bs ON bs.BiddingSupplierID = o.BiddingSupplierID

@@ -806,8 +806,8 @@ AS
 BEGIN
     DELETE FROM [Supplier].[SupplierProductVariableBiddingOfferSupplier]
     WHERE SupplierProductVariableID IN (SELECT SupplierProductVariableID FROM [Supplier].[SupplierProductVariable] WHERE SupplierProductID = @SupplierProductID)
-        AND BiddinOfferSupplierID NOT IN (SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddinOfferSupplier]);
-    IF NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddinOfferSupplier] o
+        AND BiddinOfferSupplierID NOT IN (SELECT BiddinOfferSupplierID FROM [BIDDING].[BiddingOfferSupplier]);
+    IF NOT EXISTS (SELECT 1 FROM [BIDDING].[BiddingOfferSupplier] o
             JOIN [PRODUCT].[ProductSupplierProduct] psp ON psp.ProductSupplierProductID = o.ProductSupplierProductID
         WHERE psp.SupplierProductID = @SupplierProductID)
     BEGIN

@@ -47,7 +47,7 @@ INSERT INTO BIDDING.BiddingSupplier (BiddingSupplierID, BiddingID, SupplierID) V
 VALUES (@p5, 'SKU' + @p0, 'Product ' + @p0, @p1, NEWID(), @p3, 0, @p2, 1, @p9);
 INSERT INTO PRODUCT.ProductSupplierProduct (ProductSupplierProductID, ProductID, SupplierProductID, ProductQualityID, Price) VALUES (@p6, @p5, NEWID(), NEWID(), 12.5);
 INSERT INTO BIDDING.BiddingProduct (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity, BiddingProductDeliveryDate) VALUES (@p7, @p8, @p5, 10, '2030-01-15');
-INSERT INTO BIDDING.BiddinOfferSupplier (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID, Quantity,
+INSERT INTO BIDDING.BiddingOfferSupplier (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID, Quantity,
     Discount, Comment, MinimumQuantity, AwardedOptionID)
 SELECT NEWID(), BiddingSupplierID, @p7, @p6, 4 + @p4, 1.5, 'Offer ' + @p0, 1, @p10 FROM BIDDING.BiddingSupplier WHERE BiddingID = @p8;",
                     i + Tag, TypeID, MakerID, TaxID, i, ProductIDs[i], Guid.NewGuid(), Guid.NewGuid(), BiddingID, CategoryID, AwardedOptionID);

@@ -59,7 +59,7 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
                      "INSERT INTO PRODUCT.ProductSupplierProduct (ProductSupplierProductID, ProductID, SupplierProductID, ProductQualityID, Price) " +
                      "VALUES (@p15, @p8, @p12, NEWID(), @p16);" +
                      "INSERT INTO BIDDING.BiddingProduct (BiddingProductID, BiddingID, ProductID, BiddingProductQuantity) VALUES (@p17, @p18, @p8, 100);" +
-                     "INSERT INTO BIDDING.BiddinOfferSupplier (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID, Discount, AwardedOptionID) " +
+                     "INSERT INTO BIDDING.BiddingOfferSupplier (BiddinOfferSupplierID, BiddingSupplierID, BiddingProductID, ProductSupplierProductID, Discount, AwardedOptionID) " +
                      "SELECT NEWID(), bs.BiddingSupplierID, @p17, @p15, @p19, NEWID() FROM BIDDING.BiddingSupplier bs WHERE bs.BiddingID = @p18 AND bs.SupplierID = @p20;" +
                      "INSERT INTO Contract.ContractProduct (ContractProductID, ContractID, ProductID, ContractProductQuantity, ContractProductComment) " +
                      "VALUES (NEWID(), @p21, @p8, 100, @p22)",

@@ -500,7 +500,7 @@ namespace Galsavel.Sinapsis.Data.SqlServer.Dynamic.Models
     /// mapped table and key column are spelled differently; the mapping depends on the Name values,
     /// not on the C# names.
     /// </summary>
-    [global::System.Data.Linq.Mapping.TableAttribute(Name="BIDDING.BiddinOfferSupplier")]
+    [global::System.Data.Linq.Mapping.TableAttribute(Name="BIDDING.BiddingOfferSupplier")]
     public class BiddinOfferSupplierTable : Galsavel.Sinapsis.Core.Domain.Bidding.BiddinOfferSupplier<Guid>
     {
         private EntityRef<BiddingSupplierTable> _BiddingSupplier;
