@@ -45,6 +45,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 				new SqlParameter("@offset",offset)
 			};
 			var result = new System.Collections.Generic.List<T>();
+			bool opened = _conn.State == System.Data.ConnectionState.Closed;
 			// The SinapsisCnx connection is only swapped in when the current one is closed. An
 			// already open connection is reused as it is.
 			if (_conn.State == System.Data.ConnectionState.Closed)
@@ -61,8 +62,9 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 			// 180 seconds, against the ADO.NET default of 30, for a procedure that returns the
 			// whole consumption set.
 			sqlCommand.CommandTimeout = 180;
+			sqlCommand.Parameters.AddRange(sp);
 
-			sqlDataReader = sqlCommand.ExecuteReader();
+			sqlDataReader = sqlCommand.ExecuteReader(opened ? CommandBehavior.CloseConnection : CommandBehavior.Default);
 
 			
 			// Columns are read by name, so the procedure may change column order but not column
@@ -119,12 +121,12 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 			int iFin = 5000;
 			// Disposing _conn at the end leaves the field holding a disposed connection. Later
 			// methods therefore create their own connection rather than reuse it.
+			if (_conn.State == System.Data.ConnectionState.Open)
+				base.Close();
+			_conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString);
+			_strConn = _conn.ConnectionString;
 			using (_conn)
 			{
-				if (_conn.State == System.Data.ConnectionState.Open)
-					base.Close();
-				_conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString);
-				_strConn = _conn.ConnectionString;
 				base.Open();
 				string queryString = "Select COUNT(*) from [PurchasePlanning].[HistoricalConsumption]";
 				SqlCommand command = new SqlCommand(queryString, _conn);
@@ -245,6 +247,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 					iFin += 5000;
 				
 				}
+				// The connection of the last pass is not the one the using block disposes.
+				base.Close();
 				
 			}
             // Success is reported once no exception has been thrown, even when the source gave no
@@ -361,12 +365,12 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             var result = new System.Collections.Generic.List<T>();
             // A connection left open by an earlier call is closed before the SinapsisCnx one
             // replaces it.
+            if (_conn.State == System.Data.ConnectionState.Open)
+                base.Close();
+            _conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString);
+            _strConn = _conn.ConnectionString;
             using (_conn)
             {
-                if (_conn.State == System.Data.ConnectionState.Open)
-                    base.Close();
-                _conn = new SqlConnection(ConfigurationManager.ConnectionStrings["SinapsisCnx"].ConnectionString);
-                _strConn = _conn.ConnectionString;
                 base.Open();
                 SqlDataReader sqlDataReader = null;
                 string sp_name = string.Empty;

@@ -18,14 +18,18 @@ BEGIN
 END
 GO
 
--- Every source row with its ID.
+-- The same window of the source rows, each with its ID.
 CREATE PROCEDURE [dbo].[SP_loadHistoricalConsumptionV2]
+    @init int,
+    @offset int
 AS
 BEGIN
-    SELECT h.HistoricalConsumptionID, h.BirthDate, h.Genre, h.City, h.Department, h.EntityCode, h.EntityName, h.EntryNum, h.EntryDate,
-        h.[Day], h.[Month], h.[Year], h.DiagnosisCode, h.DiagnosisName, h.ProductSKU, h.ProductName, h.ProductSKUHomologation,
-        h.FunctionalUnitCode, h.FunctionalUnitName, h.Quantity, h.MeasureUnit
-    FROM [dbo].[HistoricalConsumptionSource] h
-    ORDER BY h.[Year], h.[Month], h.[Day], h.EntryNum;
+    SELECT s.HistoricalConsumptionID, s.BirthDate, s.Genre, s.City, s.Department, s.EntityCode, s.EntityName, s.EntryNum, s.EntryDate,
+        s.[Day], s.[Month], s.[Year], s.DiagnosisCode, s.DiagnosisName, s.ProductSKU, s.ProductName, s.ProductSKUHomologation,
+        s.FunctionalUnitCode, s.FunctionalUnitName, s.Quantity, s.MeasureUnit
+    FROM (SELECT h.*, ROW_NUMBER() OVER (ORDER BY h.[Year], h.[Month], h.[Day], h.EntryNum, h.HistoricalConsumptionID) AS RowNumber
+        FROM [dbo].[HistoricalConsumptionSource] h) s
+    WHERE s.RowNumber BETWEEN @init AND @offset
+    ORDER BY s.RowNumber;
 END
 GO

@@ -82,9 +82,12 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchasePlanning
                 new XElement("Product", new XAttribute("Fila", 3), new XAttribute("ProductSKU", "NONE" + db.Tag)));
 
             var source = Data().GetListMultipleParams3(new List<int> { 0, 5000 });
+            var firstRow = Data().GetListMultipleParams3(new List<int> { 1, 1 });
             var errors = Data().ValidateHistoricalConsumption(new List<XElement> { upload }, Guid.NewGuid()).Data.Single().Errores;
 
             Assert.Equal(3, source.Count(r => r.ProductSKU == sku && r.HistoricalConsumptionID != Guid.Empty));
+            // The window of rows 1 to 1.
+            Assert.Single(firstRow);
             Assert.True(errors.Fila == 3 && errors.ProductSKU == "NONE" + db.Tag && errors.Error == "El producto no existe");
         }
     }
