@@ -50,7 +50,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 var xml = string.Empty;
                 foreach (var item in xmlElements)
                 {
-                    xml = item.ToString();
+                    xml += item.ToString();
                 }
                 var storedprocedure = string.Empty;
                 SqlParameter[] parameters;
@@ -252,7 +252,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 var xml = string.Empty;
                 foreach (var item in xmlElements)
                 {
-                    xml = item.ToString();
+                    xml += item.ToString();
                 }
                 var storedprocedure = string.Empty;
                 SqlParameter[] parameters;

@@ -502,6 +502,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             List<T> list = new List<T>();
             int total = 0;
 
+            identifer2 = identifer2 ?? string.Empty;
+
             var params1 = new[]
             {
                new SqlParameter("@SupplierID",identifer),
@@ -682,7 +684,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
             foreach (var xmlelement in xmlElements)
             {
-                xmlstring = xmlelement.ToString();
+                xmlstring += xmlelement.ToString();
 
             }
 

@@ -141,7 +141,7 @@ class Db
         conn.CreateFunction("XML_VALUE", (string xml, string path, string type) =>
             XmlValue(xml, path, true) is var v && SqlType.Parse(type) is var t && (v != "" || t?.N == "nvarchar") ? Store(v, t) : null);
         conn.CreateFunction("XML_NODES", (string xml, string path) => System.Text.Json.JsonSerializer.Serialize(xml == null ? []
-            : XDocument.Parse(xml).Root.XPathSelectElements(path).Select(e => e.ToString(SaveOptions.DisableFormatting)).ToList()));
+            : XmlDocs(xml).SelectMany(d => d.Root.XPathSelectElements(path)).Select(e => e.ToString(SaveOptions.DisableFormatting)).ToList()));
         var top = Path.Combine(folder, "Tables.sql");
         var files = Directory.GetFiles(folder, "*.sql", SearchOption.AllDirectories).Where(f => f != top).Order(StringComparer.Ordinal);
         foreach (var f in File.Exists(top) ? files.Prepend(top) : files)
@@ -420,6 +420,14 @@ class Db
     }
 
     // ---- values ----
+
+    // An xml value may also be a fragment, several top-level elements, as SQL Server allows: each
+    // one is then a document of its own.
+    static IEnumerable<XDocument> XmlDocs(string xml)
+    {
+        try { return [XDocument.Parse(xml)]; }
+        catch (System.Xml.XmlException) { return XElement.Parse("<x>" + xml + "</x>").Elements().Select(e => new XDocument(e)).ToList(); }
+    }
 
     static string XmlValue(string xml, string path, bool fromRoot = false)
     {

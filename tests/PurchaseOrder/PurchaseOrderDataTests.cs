@@ -93,6 +93,7 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             var inProcess = data.GetListByOtherValues(db.SupplierID, Guid.Empty, "En Tramite");
             var all = data.GetListByOtherValues(db.SupplierID, Guid.Empty, string.Empty, new GridOptions { Page = 1, PageSize = 10 });
             var ofDone = data.GetListByOtherValues(db.SupplierID, done, string.Empty);
+            var ofDoneWithoutType = data.GetListByOtherValues(db.SupplierID, done);
 
             var o = ofStatus.Data.Single();
             Assert.True(o.PurchaseOrderID == open && o.Contract.ContractCode == "CT-" + db.Tag && o.Supplier.SupplierName == db.SupplierName);
@@ -106,6 +107,7 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             Assert.True(inProcess.Data.Single().PurchaseOrderID == open && inProcess.Data.Single().Company.CompanyName == "Company " + db.Tag);
             Assert.Equal(2, all.Total);
             Assert.Equal("Done " + db.Tag, ofDone.Data.Single().Estado);
+            Assert.Equal("Done " + db.Tag, ofDoneWithoutType.Data.Single().Estado);
         }
 
         [Fact]
@@ -123,6 +125,9 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             var result = data.CargueArchivo(file, Guid.NewGuid()).Data.ToList();
             var page = data.CargueArchivo(file, Guid.NewGuid(), new GridOptions { Page = 1, PageSize = 2 });
             var lines = new PurchaseOrderProductData<PurchaseOrderProduct<Guid>>(db.CompanyID).GetListByIdOptionTwo(id).Data;
+            // A file given in two elements: the records of both are read.
+            var split = data.CargueArchivo(new List<XElement> { new XElement("PurchaseOrders", row(code, "B" + db.Tag)),
+                new XElement("PurchaseOrders", row("NONE-" + db.Tag, "B" + db.Tag)) }, Guid.NewGuid()).Data;
 
             Assert.Equal(3, result.Count);
             // IsActive carries the record's Error flag, PurchaseOrderName its SKU, the supplier's name its e-mail.
@@ -131,6 +136,7 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             Assert.True(result[2].IsActive && result[2].PurchaseOrderStatusReason == "El producto no existe");
             Assert.True(page.Data.Count() == 2 && page.Total == 3);
             Assert.Equal(2, lines.Count(l => l.Product.ProductSKU == "B" + db.Tag && l.PurchaseOrderProductQuantity == 3));
+            Assert.Equal(2, split.Count());
         }
 
         [Fact]
