@@ -788,9 +788,10 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             productPO.LastBrand = null;
                             try
                             {
-                                // GetSqlString(...).Value never returns null. A null cell throws
-                                // SqlNullValueException instead, which the catch below absorbs.
-                                if (reader.GetSqlString(reader.GetOrdinal("VariableValue")).Value != null)
+                                // GetSqlString(...).Value never returns null. A null VariableValue
+                                // is skipped; a null LastBrand throws SqlNullValueException, which
+                                // the catch below absorbs.
+                                if (!reader.IsDBNull(reader.GetOrdinal("VariableValue")))
                                 {
                                     productPO.LastBrand = reader.GetSqlString(reader.GetOrdinal("VariableValue")).Value;
                                 }

@@ -105,8 +105,10 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             Assert.Equal(1, last.Total);
             var product = last.Data.Single().Product;
             Assert.True(product.ProductID == a && product.LastPrice == 90m && product.LastQuantity == 5 && product.LastSupplier == db.SupplierName);
-            // With a variable value the brand is the manufacturer's.
+            // With a variable value the brand is the manufacturer's; without one, too.
             Assert.Equal("Maker A" + db.Tag, product.LastBrand);
+            var plain = PurchaseOrderDataTests.AddOrder(db, "PO2-" + db.Tag, Guid.NewGuid(), (db.Product("B" + db.Tag), 2));
+            Assert.Equal("Maker B" + db.Tag, data.GetProductsPurchaseOrdersforUpdate(plain).Data.Single().Product.LastBrand);
             Assert.Throws<ApplicationException>(() => data.UpdateQuantitySupplierTaked(new List<XElement> { new XElement("Products") }));
         }
     }
