@@ -127,8 +127,11 @@ namespace Galsavel.Sinapsis.Data.SQLServer
 
                             // Grosses up the stored price by the discount: price * 100 / (100 -
                             // discount). Example: 90 at a 10 percent discount gives 9000 / 90 =
-                            // 100. A discount of 100 divides by zero.
-                            _BidddingOfferSupplier.ProductSupplierProduct.Price = ((_BidddingOfferSupplier.ProductSupplierProduct.Price * 100) / (tax_rate - _BidddingOfferSupplier.Discount)).Value;
+                            // 100. A discount of 100 leaves the stored price as it is.
+                            if (tax_rate - _BidddingOfferSupplier.Discount != 0)
+                            {
+                                _BidddingOfferSupplier.ProductSupplierProduct.Price = ((_BidddingOfferSupplier.ProductSupplierProduct.Price * 100) / (tax_rate - _BidddingOfferSupplier.Discount)).Value;
+                            }
 
                             _dataRow.ContractProduct = _ContracProduct;
                             // Quantity times the adjusted price, so the discount is already

@@ -29,6 +29,9 @@ namespace Galsavel.Sinapsis.Data.Tests.PurchaseOrder
             Assert.Equal("Peso " + db.Tag, line.PurchaseOrder.Contract.Currency.CurrencyName);
             Assert.Equal("TIN-" + db.Tag, line.PurchaseOrder.Supplier.SupplierTIN);
             Assert.Empty(data.GetProductListByPurchaseOrderCode("NONE-" + db.Tag));
+            // At a full discount the stored price stays as it is.
+            PurchaseOrderDataTests.AddOrder(db, "FREE-" + db.Tag, Guid.NewGuid(), (db.Product("F" + db.Tag, 0m, 100m), 2));
+            Assert.Equal(0m, data.GetProductListByPurchaseOrderCode("FREE-" + db.Tag).Single().TotalPrice.Value);
         }
     }
 }
