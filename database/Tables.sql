@@ -315,7 +315,7 @@ CREATE TABLE [IFF].[ContactType] (
     [ContactTypeName] nvarchar(100) NOT NULL
 );
 
--- Membership: roles, menus, domain entities and objects, audit settings (issue 8).
+-- Membership: roles, menus, domain entities and objects, audit settings.
 -- A role belongs to one company; the role lists show the company of the session context.
 CREATE TABLE [Membership].[Role] (
     [RoleID] uniqueidentifier NOT NULL PRIMARY KEY,
@@ -393,7 +393,7 @@ CREATE TABLE [Person].[Seguro] (
     [SeguroName] nvarchar(100) NOT NULL
 );
 
--- Team: teams and their members (issue 8).
+-- Team: teams and their members.
 CREATE TABLE [Team].[Team] (
     [TeamID] uniqueidentifier NOT NULL PRIMARY KEY,
     [TeamName] nvarchar(100) NOT NULL,
@@ -612,7 +612,7 @@ CREATE TABLE [BIDDING].[BiddingOfferSupplierPriceHistorical] (
     [BiddingOfferSupplierPriceHistoricalDate] datetime NOT NULL
 );
 
--- LINQ to SQL models (issue 13): the company type that CompanyTable's association maps.
+-- LINQ to SQL models: the company type that CompanyTable's association maps.
 CREATE TABLE [IFF].[CompanyType] (
     [CompanyTypeID] uniqueidentifier NOT NULL PRIMARY KEY,
     [CompanyTypeName] nvarchar(100) NOT NULL
@@ -801,7 +801,7 @@ CREATE TABLE [Contract].[JoinContract] (
     [Contract_JoinID] uniqueidentifier NOT NULL REFERENCES [Contract].[Contract]
 );
 
--- Purchase orders and their product lines (issue 12; the contract lists read QuantityPOP, the
+-- Purchase orders and their product lines (the contract lists read QuantityPOP, the
 -- quantity of a contract's product already ordered). An order is placed on a contract, with the
 -- contract's supplier, for the company of the session; TokenID is the token the customer's
 -- receiving system (VIE) reads and confirms the order's shipments with. A line that is rejected
@@ -902,7 +902,7 @@ CREATE TABLE [Temporary].[BiddingOfferSupplier] (
     [AwardChangeReasonName] nvarchar(100) NULL
 );
 
--- The shipments of a purchase order's lines (issue 12).
+-- The shipments of a purchase order's lines.
 CREATE TABLE [PurchaseOrder].[PurchaseOrderProductDetail] (
     [PurchaseOrderProductDetailID] uniqueidentifier NOT NULL PRIMARY KEY,
     [PurchaseOrderProductID] uniqueidentifier NOT NULL REFERENCES [PurchaseOrder].[PurchaseOrderProduct],
@@ -919,7 +919,7 @@ CREATE TABLE [PurchaseOrder].[PurchaseOrderProductDetail] (
     [UserReceivedID] uniqueidentifier NULL
 );
 
--- Purchase plannings and the products planned in each (issue 12).
+-- Purchase plannings and the products planned in each.
 CREATE TABLE [PurchasePlanning].[PurchasePlanning] (
     [PurchasePlanningID] uniqueidentifier NOT NULL PRIMARY KEY,
     [PurchasePlanningCode] nvarchar(50) NOT NULL,

@@ -177,7 +177,7 @@ BEGIN
 END
 GO
 
--- Lookups of issue 4, part 1 (acknowledgments, address purposes, certifications, geography, documents, ...).
+-- Lookups (acknowledgments, address purposes, certifications, geography, documents, ...).
 
 CREATE PROCEDURE [IFF].[prcAcknowledgment_ADD]
     @AcknowledgmentID uniqueidentifier = NULL OUTPUT,
@@ -1639,7 +1639,7 @@ BEGIN
 END
 GO
 
--- Issue 5: bidding, contract, order and team lookups.
+-- Bidding, contract, order and team lookups.
 
 CREATE PROCEDURE [IFF].[prcAwardChangeReason_ADD]
     @AwardChangeReasonID uniqueidentifier = NULL OUTPUT,

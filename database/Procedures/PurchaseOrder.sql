@@ -66,7 +66,7 @@ BEGIN
 END
 GO
 
--- Purchase orders, their product lines and the shipments of each line (issue 12). The price and
+-- Purchase orders, their product lines and the shipments of each line. The price and
 -- discount of a line are those of the supplier's awarded offer (an AwardedOptionID) on the
 -- contract's bidding product, as in prcGetProductsContractsBySupplier. An order's supplier is its
 -- contract's.

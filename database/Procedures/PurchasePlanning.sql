@@ -1,5 +1,5 @@
 -- Procedures of the PurchasePlanning schema: purchase plannings, their products and the
--- historical consumption they are planned from (issue 12; conventions: see the top of IFF.sql).
+-- historical consumption they are planned from (conventions: see the top of IFF.sql).
 
 -- Creates a planning from @DataValue (PurchasePlanning.Values), a JSON object with the planning's
 -- members and its products: {"PurchasePlanningID"?, "PurchasePlanningCode", "PurchasePlanningDescription",

@@ -1,4 +1,4 @@
--- Procedures of the dbo schema: the source of the historical consumption (issue 12), read through
+-- Procedures of the dbo schema: the source of the historical consumption, read through
 -- CrystalCnx.
 
 -- One window of the source rows, numbered from 1 in the order of their dates: the rows numbered
