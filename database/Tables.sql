@@ -99,7 +99,7 @@ CREATE TABLE [IFF].[AwardChangeReason] (
 CREATE TABLE [IFF].[AwardedOption] (
     [AwardedOptionID] uniqueidentifier NOT NULL PRIMARY KEY,
     [AwardedOptionName] nvarchar(100) NOT NULL,
-    [AwardedOptionPrent] nvarchar(100) NULL,
+    [AwardedOptionIcon] nvarchar(100) NULL,
     [AwardedOptionPosition] int NULL,
     [AwardedOptionExtra] bit NULL
 );

@@ -31,6 +31,10 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                 SqlParameter[] parameters =
                     {
                         new SqlParameter("@AuditEntityID", data.AuditEntityID),
+                        new SqlParameter("@AuditEntityName", data.AuditEntityName),
+                        new SqlParameter("@AuditEntityValue", data.AuditEntityValue),
+                        new SqlParameter("@AuditEntityAdvanceApply", data.AuditEntityAdvanceApply),
+                        new SqlParameter("@AuditEntityApply", data.AuditEntityApply),
                     };
                 var cmd = new SqlCommand("Membership.prcAuditEntity_UPD", _conn)
                 {

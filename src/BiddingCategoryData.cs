@@ -261,11 +261,12 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             using (_conn)
             {
                 Open();
-                // The paged procedure is chosen when options are given, but no filter is added to
-                // the command, so the procedure must work with its own defaults for paging
-                // parameters.
                 var cadenaSql = gridOptions != null ? "Bidding.prcGetBiddingCategoryPaginadoByBidding" : "Bidding.prcGetBiddingCategoryByBidding";
                 var cmd = new SqlCommand(cadenaSql, _conn) { CommandType = CommandType.StoredProcedure };
+                if (gridOptions != null)
+                {
+                    cmd = AddFilter(gridOptions, cmd);
+                }
                 cmd.Parameters.AddRange(parameter);
                 var dr = cmd.ExecuteReader();
                 using (dr)

@@ -87,12 +87,12 @@ namespace Galsavel.Sinapsis.Data.SQLServer
             using (_conn)
             {
                 Open();
-                // Unlike Add, no weight is sent, so the weight is not changed by this call.
                 SqlParameter[] parameters =
                     {
                         new SqlParameter("@BiddingPodiumCriteriaID", data.BiddingPodiumCriteriaID),
                         new SqlParameter("@BiddingID", data.Bidding.BiddingID),
                         new SqlParameter("@PodiumCriteriaID", data.PodiumCriteria.PodiumCriteriaID),
+                        new SqlParameter("@BiddingPodiumCriteriaWeight", data.BiddingPodiumCriteriaWeight),
                         new SqlParameter("@BiddingPodiumCriteriaFirstUnequal", data.BiddingPodiumCriteriaFirstUnequal),
                         new SqlParameter("@BiddingPodiumCriteriaSecondUnequal", data.BiddingPodiumCriteriaSecondUnequal),
 

@@ -232,7 +232,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             contractProduct.Contract.ContractID = reader.GetSqlGuid(reader.GetOrdinal("ContractID")).Value;
                             contractProduct.ContractProductID = reader.GetSqlGuid(reader.GetOrdinal("ContractProductID")).Value;
                             contractProduct.ContractProductQuantity = reader.GetSqlInt32(reader.GetOrdinal("ContractProductQuantity")).Value;
-                            contractProduct.ContractProductComment = !string.IsNullOrEmpty(reader.GetSqlString(reader.GetOrdinal("ContractProductComment")).Value)
+                            contractProduct.ContractProductComment = !string.IsNullOrEmpty(reader["ContractProductComment"].ToString())
                                                                       ? reader.GetSqlString(reader.GetOrdinal("ContractProductComment")).Value : string.Empty;
                             contractProduct.ContractProductDeliveryDate = string.IsNullOrEmpty(reader["ContractProductDeliveryDate"].ToString())
                                                                           ? null : (DateTime?)reader.GetSqlDateTime(reader.GetOrdinal("ContractProductDeliveryDate")).Value;
@@ -317,7 +317,7 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                                 Manufacturer = new Core.Domain.IFF.Manufacturer<Guid> { ManufacturerName = reader.GetSqlString(reader.GetOrdinal("ManufacturerName")).Value }
                             };
                             contractProduct.ContractProductQuantity = reader.GetSqlInt32(reader.GetOrdinal("ContractProductQuantity")).Value;
-                            contractProduct.ContractProductComment = reader.GetSqlString(reader.GetOrdinal("ContractProductComment")).Value;
+                            contractProduct.ContractProductComment = !reader.IsDBNull(reader.GetOrdinal("ContractProductComment")) ? reader.GetSqlString(reader.GetOrdinal("ContractProductComment")).Value : string.Empty;
                             // An empty string from the column's text form maps to a null delivery
                             // date, and any other value is read as a date.
                             contractProduct.ContractProductDeliveryDate = string.IsNullOrEmpty(reader["ContractProductDeliveryDate"].ToString()) ?

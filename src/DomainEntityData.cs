@@ -56,9 +56,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             data.DomainEntityID = reader.GetSqlGuid(reader.GetOrdinal("DomainEntityID")).Value;
                             data.DomainEntityName = reader.GetSqlString(reader.GetOrdinal("DomainEntityName")).Value;
                             data.DomainEntityDescription = reader.GetSqlString(reader.GetOrdinal("DomainEntityDescription")).Value;
-                            // DomainEntityParentID has no NULL check here; the procedure gives a
-                            // root entity the empty Guid as its parent.
-                            data.DomainEntityParentID = reader.GetSqlGuid(reader.GetOrdinal("DomainEntityParentID")).Value;
+                            // A root entity has no parent (NULL) and gets the empty Guid.
+                            data.DomainEntityParentID = !reader.IsDBNull(reader.GetOrdinal("DomainEntityParentID")) ? reader.GetSqlGuid(reader.GetOrdinal("DomainEntityParentID")).Value : Guid.Empty;
                             data.DomainEntityAlias = reader.GetSqlString(reader.GetOrdinal("DomainEntityAlias")).Value;
                             data.Modulo = reader.GetSqlString(reader.GetOrdinal("Modulo")).Value;
                             return data;

@@ -120,9 +120,8 @@ namespace Galsavel.Sinapsis.Data.SQLServer
                             entity.DomainEntityID = reader.GetSqlGuid(reader.GetOrdinal("DomainEntityID")).Value;
                             entity.DomainEntityName = reader.GetSqlString(reader.GetOrdinal("DomainEntityName")).Value;
                             entity.DomainEntityDescription = reader.GetSqlString(reader.GetOrdinal("DomainEntityDescription")).Value;
-                            // DomainEntityParentID is read without a NULL check; the procedure
-                            // gives a root entity the empty Guid as its parent.
-                            entity.DomainEntityParentID = reader.GetSqlGuid(reader.GetOrdinal("DomainEntityParentID")).Value;
+                            // A root entity has no parent (NULL) and gets the empty Guid.
+                            entity.DomainEntityParentID = !reader.IsDBNull(reader.GetOrdinal("DomainEntityParentID")) ? reader.GetSqlGuid(reader.GetOrdinal("DomainEntityParentID")).Value : Guid.Empty;
 
 
                             obj.DomainObjectName = reader.GetSqlString(reader.GetOrdinal("DomainObjectName")).Value;

@@ -335,7 +335,6 @@ BEGIN
 END
 GO
 
--- Called without the paging parameters, so it gives the first page of the defaults.
 CREATE PROCEDURE [BIDDING].[prcGetBiddingCategoryPaginadoByBidding]
     @Page int = 1,
     @PageSize int = 10,
@@ -503,11 +502,13 @@ CREATE PROCEDURE [BIDDING].[prcBiddingPodiumCriteria_UPD]
     @BiddingPodiumCriteriaID uniqueidentifier,
     @BiddingID uniqueidentifier,
     @PodiumCriteriaID uniqueidentifier,
+    @BiddingPodiumCriteriaWeight decimal(18,2),
     @BiddingPodiumCriteriaFirstUnequal bit,
     @BiddingPodiumCriteriaSecondUnequal bit
 AS
 BEGIN
     UPDATE [BIDDING].[BiddingPodiumCriteria] SET BiddingID = @BiddingID, PodiumCriteriaID = @PodiumCriteriaID,
+        BiddingPodiumCriteriaWeight = @BiddingPodiumCriteriaWeight,
         BiddingPodiumCriteriaFirstUnequal = @BiddingPodiumCriteriaFirstUnequal, BiddingPodiumCriteriaSecondUnequal = @BiddingPodiumCriteriaSecondUnequal
     WHERE BiddingPodiumCriteriaID = @BiddingPodiumCriteriaID;
 END
@@ -1367,8 +1368,7 @@ END
 GO
 
 -- Every offer of a bidding (@ProductID: of one product), one row per offer and variable value.
--- ControlKey is the bidding product's id and ControlKeyProductQuality the supplier product link's;
--- the awarded option's icon is its AwardedOptionPrent.
+-- ControlKey is the bidding product's id and ControlKeyProductQuality the supplier product link's.
 CREATE PROCEDURE [Bidding].[prcGetBiddingProductParent_Massive_Indv]
     @BiddingID uniqueidentifier,
     @ProductID uniqueidentifier = NULL
@@ -1390,7 +1390,7 @@ BEGIN
         b.BiddingID, b.BiddingCode, b.BiddingName, b.BiddingIsPrivate, b.BiddingHasEndPrice, b.BiddingComment,
         b.BiddingStartDate, b.BiddingEndDate, cu.CurrencyID, cu.CurrencyCode, cu.CurrencyName,
         pm.PaymentMethodID, pm.PaymentMethodName, st.BiddingStatusName, pum.PurchaseMethodName,
-        ao.AwardedOptionID, ao.AwardedOptionName, ao.AwardedOptionPrent AS AwardedOptionIcon, ao.AwardedOptionPosition
+        ao.AwardedOptionID, ao.AwardedOptionName, ao.AwardedOptionIcon, ao.AwardedOptionPosition
     FROM [BIDDING].[BiddingOfferSupplier] o
         JOIN [BIDDING].[BiddingProduct] bp ON bp.BiddingProductID = o.BiddingProductID
         JOIN [BIDDING].[Bidding] b ON b.BiddingID = bp.BiddingID

@@ -1000,7 +1000,7 @@ GO
 CREATE PROCEDURE [Contract].[prcGetContractProductList]
 AS
 BEGIN
-    SELECT ContractProductID, ContractID, ProductID, ContractProductQuantity, ISNULL(ContractProductComment, '') AS ContractProductComment,
+    SELECT ContractProductID, ContractID, ProductID, ContractProductQuantity, ContractProductComment,
         ContractProductDeliveryDate, ContractProductLock
     FROM [Contract].[ContractProduct];
 END
@@ -1011,7 +1011,7 @@ CREATE PROCEDURE [Contract].[prcGetContractProductPaginado]
     @PageSize int = 10
 AS
 BEGIN
-    SELECT ContractProductID, ContractID, ProductID, ContractProductQuantity, ISNULL(ContractProductComment, '') AS ContractProductComment,
+    SELECT ContractProductID, ContractID, ProductID, ContractProductQuantity, ContractProductComment,
         ContractProductDeliveryDate, ContractProductLock, COUNT(*) OVER () AS [Rows]
     FROM [Contract].[ContractProduct]
     ORDER BY ContractProductID
@@ -1025,7 +1025,7 @@ AS
 BEGIN
     SELECT cp.ContractProductID, cp.ContractID, c.ContractName, c.SupplierID, cp.ProductID, p.ProductName, p.ProductSKU,
         ISNULL(p.ProductLookUp, '') AS ProductLookUp, ISNULL(cat.CategoryName, '') AS CategoryName, pt.ProductTypeName, m.ManufacturerName,
-        cp.ContractProductQuantity, ISNULL(cp.ContractProductComment, '') AS ContractProductComment, cp.ContractProductDeliveryDate,
+        cp.ContractProductQuantity, cp.ContractProductComment, cp.ContractProductDeliveryDate,
         cp.ContractProductLock
     FROM [Contract].[ContractProduct] cp
         JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID
@@ -1046,7 +1046,7 @@ AS
 BEGIN
     SELECT cp.ContractProductID, cp.ContractID, c.ContractName, c.SupplierID, cp.ProductID, p.ProductName, p.ProductSKU,
         ISNULL(p.ProductLookUp, '') AS ProductLookUp, ISNULL(cat.CategoryName, '') AS CategoryName, pt.ProductTypeName, m.ManufacturerName,
-        cp.ContractProductQuantity, ISNULL(cp.ContractProductComment, '') AS ContractProductComment, cp.ContractProductDeliveryDate,
+        cp.ContractProductQuantity, cp.ContractProductComment, cp.ContractProductDeliveryDate,
         cp.ContractProductLock, COUNT(*) OVER () AS [Rows]
     FROM [Contract].[ContractProduct] cp
         JOIN [Contract].[Contract] c ON c.ContractID = cp.ContractID

@@ -120,7 +120,7 @@ CREATE PROCEDURE [Membership].[prcGetDomainEntity]
 AS
 BEGIN
     SELECT DomainEntityID, DomainEntityName, DomainEntityDescription,
-        CAST(ISNULL(DomainEntityParentID, '00000000-0000-0000-0000-000000000000') AS uniqueidentifier) AS DomainEntityParentID, DomainEntityAlias, Modulo
+        DomainEntityParentID, DomainEntityAlias, Modulo
     FROM [Membership].[DomainEntity] WHERE DomainEntityID = @DomainEntityID;
 END
 GO
@@ -168,7 +168,7 @@ AS
 BEGIN
     SELECT dor.DomainObjectRoleID, dor.DomainObjectRoleEnable, dor.DomainObjectRoleVisible,
            e.DomainEntityID, e.DomainEntityName, e.DomainEntityDescription,
-           CAST(ISNULL(e.DomainEntityParentID, '00000000-0000-0000-0000-000000000000') AS uniqueidentifier) AS DomainEntityParentID,
+           e.DomainEntityParentID,
            o.DomainObjectName, o.DomainObjectDescription
     FROM [Membership].[DomainObjectRole] dor
     INNER JOIN [Membership].[Role] r ON r.RoleID = dor.RoleID
@@ -189,7 +189,7 @@ AS
 BEGIN
     SELECT dor.DomainObjectRoleID, dor.DomainObjectRoleEnable, dor.DomainObjectRoleVisible,
            e.DomainEntityID, e.DomainEntityName, e.DomainEntityDescription,
-           CAST(ISNULL(e.DomainEntityParentID, '00000000-0000-0000-0000-000000000000') AS uniqueidentifier) AS DomainEntityParentID,
+           e.DomainEntityParentID,
            o.DomainObjectName, o.DomainObjectDescription, COUNT(*) OVER () AS [Rows]
     FROM [Membership].[DomainObjectRole] dor
     INNER JOIN [Membership].[Role] r ON r.RoleID = dor.RoleID
@@ -233,12 +233,17 @@ BEGIN
 END
 GO
 
--- Shape chosen: the update takes only the id, so it puts the entity under audit (AuditEntityApply = 1).
 CREATE PROCEDURE [Membership].[prcAuditEntity_UPD]
-    @AuditEntityID uniqueidentifier
+    @AuditEntityID uniqueidentifier,
+    @AuditEntityName nvarchar(100),
+    @AuditEntityValue nvarchar(100),
+    @AuditEntityAdvanceApply bit,
+    @AuditEntityApply bit
 AS
 BEGIN
-    UPDATE [Membership].[AuditEntity] SET AuditEntityApply = 1 WHERE AuditEntityID = @AuditEntityID;
+    UPDATE [Membership].[AuditEntity] SET AuditEntityName = @AuditEntityName, AuditEntityValue = @AuditEntityValue,
+        AuditEntityAdvanceApply = @AuditEntityAdvanceApply, AuditEntityApply = @AuditEntityApply
+    WHERE AuditEntityID = @AuditEntityID;
 END
 GO
 

@@ -1,6 +1,7 @@
 using Galsavel.Sinapsis.Core.Infrastructure;
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 using System.Linq.Expressions;
 using System.Reflection;
@@ -206,8 +207,16 @@ namespace Galsavel.Sinapsis.Data.SqlServer.Dynamic
                     right);
             }
 
+            // A property of any other type, such as an int or a Guid, must equal the value.
+            if (methodExp == null)
+            {
+                var left = Expression.Property(pe, option.Field);
+                var con = Expression.Constant(TypeDescriptor.GetConverter(left.Type).ConvertFromInvariantString(option.Value));
+                methodExp = Expression.Equal(left, Expression.Convert(con, left.Type));
+            }
+
             // NotExist, or a first filter with nothing to combine with, replaces the condition
-            // built so far with this one. A property of any other type leaves methodExp null here.
+            // built so far with this one.
             if (e == null || option.Option == QueryOptions.NotExist)
             {
                 return methodExp;

@@ -29,20 +29,23 @@ namespace Galsavel.Sinapsis.Data.Tests.Audit
         }
 
         [Fact]
-        public void UpdatePutsTheEntityUnderAuditAsTheComponentListShows()
+        public void UpdateStoresTheEntityAsTheComponentListShows()
         {
             var name = "Entity " + Guid.NewGuid();
             var id = AddEntity(name, false);
             var before = new AuditEntityData<AuditEntity<Guid>>().GetListforAuditComponent().Find(e => e.AuditEntity.AuditEntityID == id);
 
-            new AuditEntityData<AuditEntity<Guid>>().Update(new AuditEntity<Guid> { AuditEntityID = id });
+            var changed = before.AuditEntity;
+            changed.AuditEntityApply = true;
+            changed.AuditEntityAdvanceApply = false;
+            changed.AuditEntityValue = "Changed";
+            new AuditEntityData<AuditEntity<Guid>>().Update(changed);
 
             var after = new AuditEntityData<AuditEntity<Guid>>().GetListforAuditComponent().Find(e => e.AuditEntity.AuditEntityID == id);
-            Assert.False(before.AuditEntity.AuditEntityApply);
             Assert.True(after.AuditEntity.AuditEntityApply);
-            Assert.True(after.AuditEntity.AuditEntityAdvanceApply);
+            Assert.False(after.AuditEntity.AuditEntityAdvanceApply);
             Assert.Equal(name, after.AuditEntity.AuditEntityName);
-            Assert.Equal("Value of " + name, after.AuditEntity.AuditEntityValue);
+            Assert.Equal("Changed", after.AuditEntity.AuditEntityValue);
             Assert.Throws<ApplicationException>(() =>
                 new AuditEntityData<AuditEntity<Guid>>().Update(new AuditEntity<Guid> { AuditEntityID = Guid.NewGuid() }));
         }

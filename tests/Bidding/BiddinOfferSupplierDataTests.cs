@@ -33,7 +33,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Sql.Exec(@"INSERT INTO [IFF].[Category] (CategoryID, CategoryName, CategoryWeight) VALUES (@p0, @p1, 1);
                 INSERT INTO [IFF].[TypeSaleTax] (TypeSaleTaxID, TypeSaleTaxName, TypeSaleTaxState) VALUES (@p2, @p1, 1);
                 INSERT INTO [IFF].[ProductQuality] (ProductQualityID, ProductQualityValue) VALUES (@p3, @p4);
-                INSERT INTO [IFF].[AwardedOption] (AwardedOptionID, AwardedOptionName, AwardedOptionPrent, AwardedOptionPosition) VALUES (@p5, 'First ' + @p1, 'icon-1', 1), (@p6, 'Second ' + @p1, 'icon-2', 2);
+                INSERT INTO [IFF].[AwardedOption] (AwardedOptionID, AwardedOptionName, AwardedOptionIcon, AwardedOptionPosition) VALUES (@p5, 'First ' + @p1, 'icon-1', 1), (@p6, 'Second ' + @p1, 'icon-2', 2);
                 INSERT INTO [IFF].[SalesExperience] (SalesExperienceID, SalesExperienceVolume, SalesExperienceWeight) VALUES (@p0, @p1, 4);
                 INSERT INTO [IFF].[Acknowledgment] (AcknowledgmentID, AcknowledgmentName, AcknowledgmentWeight) VALUES (@p0, @p1, 2);
                 INSERT INTO [IFF].[Variable] (VariableID, VariableName, VariableTypeID, VariableIsRequired, VariableToSupplier) VALUES (@p7, 'Brand ' + @p1, @p2, 0, 1);

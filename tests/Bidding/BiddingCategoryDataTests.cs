@@ -33,6 +33,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             var ofBidding = data.GetListByIdOptionTwo(bidding);
             var ofBiddingPage = data.GetListByIdOptionTwo(bidding, new GridOptions { Page = 1, PageSize = 10 });
             var ofBiddingLoaded = data.GetListPaginadoById(bidding, new GridOptions());
+            var pastTheLastPage = data.GetListPaginadoById(bidding, new GridOptions { Page = 2, PageSize = 1 });
             input.Category = other;
             data.Update(input);
             var changed = data.Get(input.BiddingCategoryID);
@@ -48,6 +49,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal(1, ofBiddingPage.Total);
             Assert.Equal("Bidding " + user, Assert.Single(ofBiddingLoaded.Data).Bidding.BiddingName);
             Assert.Equal(1, ofBiddingLoaded.Total);
+            Assert.Empty(pastTheLastPage.Data);
             Assert.Equal(other.CategoryID, changed.Category.CategoryID);
             Assert.Equal(Guid.Empty, data.Get(input.BiddingCategoryID).BiddingCategoryID);
             // The row is gone, so updating or deleting it again changes no row.

@@ -58,10 +58,9 @@ namespace Galsavel.Sinapsis.Data.Tests.Bidding
             Assert.Equal("Criteria " + user, listed.PodiumCriteria.PodiumCriteriaName);
             Assert.Equal(input.BiddingPodiumCriteriaID, Assert.Single(ofBiddingPage.Data).BiddingPodiumCriteriaID);
             Assert.Equal(1, ofBiddingPage.Total);
-            // Update sends no weight, so the weight stays.
             Assert.Equal("Other " + user, changed.PodiumCriteria.PodiumCriteriaName);
             Assert.True(changed.BiddingPodiumCriteriaSecondUnequal);
-            Assert.Equal(35.5m, changed.BiddingPodiumCriteriaWeight);
+            Assert.Equal(99m, changed.BiddingPodiumCriteriaWeight);
             Assert.Equal(Guid.Empty, data.Get(input.BiddingPodiumCriteriaID).BiddingPodiumCriteriaID);
             // The row is gone, so updating or deleting it again changes no row.
             Assert.Throws<ApplicationException>(() => data.Update(input));

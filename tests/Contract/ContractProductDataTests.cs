@@ -27,6 +27,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Contract
             Assert.Equal("Product 0" + seed.Tag, fromBidding.Product.ProductName);
             Assert.Equal("Maker " + seed.Tag, fromBidding.Product.Manufacturer.ManufacturerName);
             Assert.Equal(4, fromBidding.ContractProductQuantity);
+            Assert.Equal(string.Empty, fromBidding.ContractProductComment);
             Assert.Equal(new DateTime(2030, 1, 15), fromBidding.ContractProductDeliveryDate);
             Assert.Equal(1, Data().GetListByIdOptionTwo(contract.ContractID, new GridOptions { Page = 1, PageSize = 5 }).Total);
 

@@ -62,6 +62,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
             // The supplier's offer on the product, then awarded: the model reads offers that have an awarded option.
             var option = new AwardedOption<Guid> { AwardedOptionName = "Option " + user };
             new AwardedOptionData<AwardedOption<Guid>>().Add(option);
+            Sql.Exec("UPDATE IFF.AwardedOption SET AwardedOptionIcon = 'icon' WHERE AwardedOptionName = @p0", option.AwardedOptionName);
             var offers = new Offers(Guid.NewGuid());
             var offerId = offers.Add(new BiddinOfferSupplier<Guid> { BiddingSupplier = new BiddingSupplier<Guid> { BiddingSupplierID = biddingSupplierId },
                 BiddingProduct = new BiddingProduct<Guid> { Product = product }, Quantity = 4, Discount = 2.5m }).BiddinOfferSupplierID;
@@ -96,6 +97,7 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
                 Assert.Equal(4, offer.Quantity);
                 Assert.Equal(2.5m, offer.Discount);
                 Assert.Equal("Option " + user, offer.AwardedOption.AwardedOptionName);
+                Assert.Equal("icon", offer.AwardedOption.AwardedOptionIcon);
                 Assert.Equal(supplier.SupplierID, offer.BiddingSupplier.Supplier.SupplierID);
             }
         }

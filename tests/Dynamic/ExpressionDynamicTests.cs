@@ -75,6 +75,8 @@ namespace Galsavel.Sinapsis.Data.Tests.Dynamic
                 Assert.Equal(id, Run("BiddingEndDate", "2099-12-31 18:00:00").Data.Single().BiddingID);
                 // A date matches only with the same time of day.
                 Assert.Equal(0, Run("BiddingEndDate", "2099-12-31").Total);
+                // Any other type, here a Guid, matches the value exactly.
+                Assert.Equal(id, Run("BiddingID", id.ToString()).Data.Single().BiddingID);
             }
         }
 

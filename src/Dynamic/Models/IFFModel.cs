@@ -92,7 +92,7 @@ namespace Galsavel.Sinapsis.Data.SqlServer.Dynamic.Models
         /// <summary>
         /// The icon value is read from the column named here.
         /// </summary>
-        [Column(Name ="AwardedOptionPrent")]
+        [Column(Name ="AwardedOptionIcon")]
         public override string AwardedOptionIcon{ get; set; }
 
 
